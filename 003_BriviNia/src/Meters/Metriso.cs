@@ -1,0 +1,21 @@
+using BriviNia.Structures.Base;
+using BriviNia.CommunicationHandlers.Loggers;
+using BriviNia.Meters.Parsers;
+
+namespace BriviNia.Meters
+{
+    /// <summary>
+    /// Uses the Profitest behaviour with the Metriso parser.
+    /// </summary>
+    class Metriso : Profitest
+    {
+        #region C'tors
+        public Metriso()
+        { 
+            _model = MeterModel.Metriso;
+            z = new MetrisoParser();
+        }
+        #endregion
+
+   }
+}

@@ -1,0 +1,9 @@
+namespace NortaTia
+{
+    /// <summary>
+    /// Has no members here.
+    /// </summary>
+    public class Styles
+    {
+    }
+}

@@ -1,0 +1,392 @@
+using Helpers;
+using NortaTia.Components;
+using NortaTia.Dialogs;
+using Newtonsoft.Json;
+using BelvoVan;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Forms;
+using System.Windows.Interop;
+
+
+namespace NortaTia.View
+{
+    /// <summary>
+    /// Interaction logic for MergedXLSView.xaml
+    /// </summary>
+    public partial class MergedXLSView : System.Windows.Window
+    {
+
+        public string BackgroundPath { get; private set; } = System.AppDomain.CurrentDomain.BaseDirectory + "//Images//MyScreenBackground.png";
+        public string TitleWindows { get; private set; } = LanguageManager.Lang.ReadString("DATA_FROM_FILE");
+        public string NextButtonText { get; private set; } = LanguageManager.Lang.ReadString("NEXT_BUTTON_TEXT");
+        public string CancelButtonText { get; private set; } = LanguageManager.Lang.ReadString("CANCEL");
+        public string ClientTitleLabel { get; private set; } = LanguageManager.Lang.ReadString("ClientText");
+        public string DeviceTitleLabel { get; private set; } = LanguageManager.Lang.ReadString("DeviceText");
+        public string InstallationTitleLabel { get; private set; } = LanguageManager.Lang.ReadString("InstallationText");
+        public string MachinesTitleLabel { get; private set; } = LanguageManager.Lang.ReadString("MachinesText");
+        public string MedicalDeviceTitleLabel { get; private set; } = LanguageManager.Lang.ReadString("MedicalDeviceText");
+        public ObservableCollection<NortaTia.View.XLSImport.BindPair> ClientsElement { get; set; } = new ObservableCollection<XLSImport.BindPair>();
+        public ObservableCollection<NortaTia.View.XLSImport.BindPair> DeviceElement { get; set; } = new ObservableCollection<XLSImport.BindPair>();
+        public ObservableCollection<NortaTia.View.XLSImport.BindPair> MedicalDeviceElement { get; set; } = new ObservableCollection<XLSImport.BindPair>();
+        public string InstallationText { get; private set; } = LanguageManager.Lang.ReadString("Installation_LabelTitle");
+        public string InstallationElementsText { get; private set; } = LanguageManager.Lang.ReadString("InstallationElementsText_LabelTitle");
+        public string MachineText { get; private set; } = LanguageManager.Lang.ReadString("Machines_LabelTitle");
+        public string MachineElementsText { get; private set; } = LanguageManager.Lang.ReadString("MachinesElementsText_LabelTitle");
+        public ObservableCollection<XLSImport.BindPair> InstallationProperty { get; set; } = new ObservableCollection<XLSImport.BindPair>();
+        public ObservableCollection<XLSImport.BindPair> InstallationElementsProperty { get; set; } = new ObservableCollection<XLSImport.BindPair>();
+        public ObservableCollection<XLSImport.BindPair> MachinesElement { get; set; } = new ObservableCollection<XLSImport.BindPair>();
+
+        private static int ErrorCode = 0;
+        public XLSImport.ResultBindins resultOfBinding;
+
+        /// <summary>
+        /// Constructor where the element of class where created
+        /// </summary>
+        /// <param name="_XLSColumnList"></param>
+        public MergedXLSView(string[] _XLSColumnList)
+        {
+
+            InitializeComponent();
+
+            XLSColumnList = new ObservableCollection<string>(_XLSColumnList);
+
+
+
+            // The leading empty entry lets a combo box show "no column selected" for a field that
+            // should stay unmapped.
+            XLSColumnList.Insert(0, "");
+            CreateClientProperty();
+            CreateDeviceProperty();
+            CreateInstallationProperty();
+            CreateMachinesProperty();
+            CreateMedicalDeviceProperty();
+
+            // The window binds to itself, so the collections must be filled before this line or
+            // the item controls start empty.
+            this.DataContext = this;
+
+            // The handle here is taken before the window is shown, so the screen returned may not
+            // be the one the window ends up on.
+            Screen s = Screen.FromHandle(new WindowInteropHelper(this).Handle);
+            // Keeps a 50 pixel margin so the SizeToContent window never grows past the screen; a
+            // tall mapping list scrolls instead.
+            this.MaxHeight = s.Bounds.Height - 50;
+            this.MaxWidth = s.Bounds.Width - 50;
+        }
+
+        /// <summary>
+        /// Returns null when no path is set or the file cannot be read or parsed; callers must
+        /// handle the null.
+        /// </summary>
+        private BindingClients OpenJsonFile()
+        {
+            try
+            {
+                if (!String.IsNullOrEmpty(App.autoTaskToRun.JsonFilePath))
+                {
+                    using (StreamReader r = new StreamReader(App.autoTaskToRun.JsonFilePath))
+                    {
+                        string json = r.ReadToEnd();
+                        // Keys missing from the JSON leave the matching dictionary null, which
+                        // FillTextBoxes uses to pick the target tab.
+                        return JsonConvert.DeserializeObject<BindingClients>(json);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                Console.Error.WriteLine("Can't open Json file!");
+            }
+            return null;
+        }
+
+
+        /// <summary>
+        /// Prefills the mapping from the saved JSON and validates it without user input; errorCode
+        /// is 302 when a required field is unmapped, otherwise 0.
+        /// </summary>
+        public void FillTextBoxes(out int errorCode)
+        {
+            BindingClients jsonData = OpenJsonFile();
+            errorCode = 0;
+            // jsonData is dereferenced here without a null check, so a missing or unreadable file
+            // throws at this point.
+            Fill(jsonData.Client, ClientsElement);
+            // Only the first present section is filled, in the order InstallationElements,
+            // Machine, Device, MedicalDevice; later sections in the same file are ignored.
+            if (jsonData.InstallationElements != null)
+            {
+                Fill(jsonData.Installation, InstallationProperty);
+                Fill(jsonData.InstallationElements, InstallationElementsProperty);
+            }
+            else if (jsonData.Machine != null)
+            {
+                Fill(jsonData.Machine, MachinesElement);
+                Fill(jsonData.Installation, InstallationProperty);
+            }
+            else if (jsonData.Device != null)
+            {
+                Fill(jsonData.Device, DeviceElement);
+            }
+            else if (jsonData.MedicalDevice != null)
+            {
+                Fill(jsonData.MedicalDevice, MedicalDeviceElement);
+            }
+            // Passing jsonData makes validation follow the sections in the file rather than only
+            // the selected tab.
+            AgregateAndValidateOfBinding(jsonData);
+            errorCode = ErrorCode;
+        }
+
+        /// <summary>
+        /// Matches each field by its enum name; a JSON key with no matching field is ignored and a
+        /// field with no key keeps its current column.
+        /// </summary>
+        private void Fill(Dictionary<string,string> dataToBind, ObservableCollection<XLSImport.BindPair> element)
+        {
+            for (int i = 0; i < element.Count; i++)
+            {
+                foreach (KeyValuePair<string, string> pair in dataToBind)
+                {
+                    if (pair.Key == element[i].Property.ToString())
+                    {
+                        element[i].ColumnMaped = pair.Value;
+                        break;
+                    }
+                   
+                }
+            }
+        }
+
+        private XLSImport.BindPair PrepareBindingItem(XLSImport.BindProperty _property)
+        {
+            // The display label is looked up under "BindProperty_" plus the enum name, e.g.
+            // "BindProperty_Zip" for Zip.
+            return new XLSImport.BindPair(_property, LanguageManager.Lang.ReadString("BindProperty_" + _property.ToString()));
+        }
+
+        private void CreateClientProperty()
+        {
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.OwnId));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.ClientOtherData1));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.ClientOtherData2));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.ClientOtherData3));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Non_emergency_contact_name));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Non_emergency_phone));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Non_emergency_mobile));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Non_emergency_email));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Address));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Country));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.City));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Zip));
+        }
+
+        private void CreateDeviceProperty()
+        {
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.Model));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.Manufacturer));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.UDI_DI));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.ModelNumber));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.AFCSourceType));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.AFCSourceId));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.AFC_URL));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.ServiceLockDate));
+        }
+
+        private void CreateMedicalDeviceProperty()
+        {
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.Model));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.Manufacturer));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.UDI_DI));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.ModelNumber));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.AFCSourceType));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.AFCSourceId));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.AFC_URL));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.ServiceLockDate));
+        }
+
+        /// <summary>
+        /// Installation fields and installation element fields are created together because the
+        /// installation tab shows both lists.
+        /// </summary>
+        private void CreateInstallationProperty()
+        {
+            InstallationProperty.Add(PrepareBindingItem(XLSImport.BindProperty.Model_group));
+            InstallationProperty.Add(PrepareBindingItem(XLSImport.BindProperty.Vertical_Market_Code));
+            InstallationProperty.Add(PrepareBindingItem(XLSImport.BindProperty.Vertical_Market_Title));
+            // The same three BindProperty values are also created for MachinesElement; the two
+            // lists hold separate BindPair objects, so mapping one does not change the other.
+            InstallationElementsProperty.Add(PrepareBindingItem(XLSImport.BindProperty.DranelorConstruct));
+            InstallationElementsProperty.Add(PrepareBindingItem(XLSImport.BindProperty.DranelorConstruct_Description));
+            InstallationElementsProperty.Add(PrepareBindingItem(XLSImport.BindProperty.DranelorConstruct_Version));
+         }
+
+        private void CreateMachinesProperty()
+        {
+            MachinesElement.Add(PrepareBindingItem(XLSImport.BindProperty.DranelorConstruct));
+            MachinesElement.Add(PrepareBindingItem(XLSImport.BindProperty.DranelorConstruct_Description));
+            MachinesElement.Add(PrepareBindingItem(XLSImport.BindProperty.DranelorConstruct_Version));
+        }
+
+
+        public ObservableCollection<string> XLSColumnList { get; set; }
+
+        /// <summary>
+        /// Agregate all the data and check if all the required data are Mapped to some XLS column
+        /// </summary>
+        /// <returns bool value>Return true if all the required data where mapped</returns>
+        private bool AgregateAndValidateOfBinding(BindingClients jsonData = null)
+        {      
+            ErrorCode = 0;
+
+            resultOfBinding = new XLSImport.ResultBindins();
+
+            resultOfBinding.ClientBinding = ClientsElement.ToArray();
+            // Optimise is called after every array assignment so the getter checks below see the
+            // processed bindings.
+            resultOfBinding.Optimise();
+            // The client needs at least one of OwnId or ClientOtherData1 mapped; the other client
+            // fields are optional.
+            if (resultOfBinding.ClientBinding == null || resultOfBinding.ClientBinding.Length == 0 || (resultOfBinding.getClientBinding(XLSImport.BindProperty.OwnId) == null
+                && resultOfBinding.getClientBinding(XLSImport.BindProperty.ClientOtherData1) == null))
+            {
+                ErrorCode = 302;
+                resultOfBinding = null;
+                return false;
+            }
+
+            // Both this block and the machines block can run when a file supplies both sections;
+            // the later one then replaces InstallationBindings with the same data.
+            if (tabControl2.SelectedItem == TabInstallation || jsonData?.InstallationElements != null)
+            {
+                resultOfBinding.InstallationBindings = InstallationProperty.ToArray();
+                resultOfBinding.Optimise();
+                // Model_group is required only when installation bindings remain after Optimise;
+                // an empty result skips this check.
+                if (resultOfBinding.InstallationBindings != null && resultOfBinding.InstallationBindings.Length != 0 && resultOfBinding.getInstallationBinding_CloumnMapped(XLSImport.BindProperty.Model_group) == null)
+                {
+                    ErrorCode = 302;
+                    resultOfBinding = null;
+                    return false;
+                }
+
+                resultOfBinding.InstallationElementsBinding = InstallationElementsProperty.ToArray();
+                resultOfBinding.Optimise();
+                // Installation elements need both DranelorConstruct and its description; the version
+                // is optional.
+                if (resultOfBinding.InstallationElementsBinding == null || resultOfBinding.InstallationElementsBinding.Length == 0 || resultOfBinding.getInstallationElementsBinding_CloumnMapped(XLSImport.BindProperty.DranelorConstruct) == null
+                    || resultOfBinding.getInstallationElementsBinding_CloumnMapped(XLSImport.BindProperty.DranelorConstruct_Description) == null)
+                {
+                    ErrorCode = 302;
+                    resultOfBinding = null;
+                    return false;
+                }
+            }
+
+            if (tabControl2.SelectedItem == TabMachines || jsonData?.Machine != null)
+            {
+                resultOfBinding.InstallationBindings = InstallationProperty.ToArray();
+                resultOfBinding.Optimise();
+                if (resultOfBinding.InstallationBindings != null && resultOfBinding.InstallationBindings.Length != 0 && resultOfBinding.getInstallationBinding_CloumnMapped(XLSImport.BindProperty.Model_group) == null)
+                {
+                    ErrorCode = 302;
+                    resultOfBinding = null;
+                    return false;
+                }
+
+
+                resultOfBinding.MachinesBinding = MachinesElement.ToArray();
+                resultOfBinding.Optimise();
+                // Machines use the same required pair as installation elements: DranelorConstruct
+                // and its description.
+                if (resultOfBinding.MachinesBinding == null || resultOfBinding.MachinesBinding.Length == 0 || resultOfBinding.getMachinesBinding_CloumnMapped(XLSImport.BindProperty.DranelorConstruct) == null
+                    || resultOfBinding.getMachinesBinding_CloumnMapped(XLSImport.BindProperty.DranelorConstruct_Description) == null)
+                {
+                    ErrorCode = 302;
+                    resultOfBinding = null;
+                    return false;
+                }
+            }
+
+
+
+            if (tabControl2.SelectedItem == TabDevice || jsonData?.Device != null)
+            {
+                resultOfBinding.DeviceBinding = DeviceElement.ToArray();
+                resultOfBinding.Optimise();
+                // For devices and medical devices only Model is required.
+                if (resultOfBinding.DeviceBinding == null || resultOfBinding.DeviceBinding.Length == 0 || resultOfBinding.getDeviceBinding_CloumnMapped(XLSImport.BindProperty.Model) == null)
+                {
+                    ErrorCode = 302;
+                    resultOfBinding = null;
+                    return false;
+                }
+            }
+
+            if (tabControl2.SelectedItem == TabMedicalDevice || jsonData?.MedicalDevice != null)
+            {
+                resultOfBinding.MedicalDeviceBinding = MedicalDeviceElement.ToArray();
+                resultOfBinding.Optimise();
+                if (resultOfBinding.MedicalDeviceBinding == null || resultOfBinding.MedicalDeviceBinding.Length == 0 || resultOfBinding.getMedicalDeviceBinding_CloumnMapped(XLSImport.BindProperty.Model) == null)
+                {
+                    ErrorCode = 302;
+                    resultOfBinding = null;
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Open Dialog window window with error code if the data where not mapped
+        /// Otherwise it close the window that ask the user to mapped the data
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ButtonNext_Click(object sender, RoutedEventArgs e)
+        {
+
+            // Called without JSON data, so only the client fields and the selected tab's fields
+            // are checked.
+            if (AgregateAndValidateOfBinding())
+            {
+                this.Close();
+            }
+            else
+            {
+                // Shows the missing-field message modally; the mapping window stays open so the
+                // user can correct it.
+                System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                {
+                    DialogWindow dialog = new DialogWindow();
+                    DialogWindowViewModel viewModel = new InformationDialogViewModel(x => dialog?.Close(), LanguageManager.Lang.ReadString("XLSErrors_FillData"), VectorIcon.Info);
+                    dialog.DataContext = viewModel;
+                    dialog?.ShowDialog();
+                });
+            }
+
+        }
+
+
+        /// <summary>
+        /// Clears the binding result and closes the window
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ButtonCancel_Click(object sender, RoutedEventArgs e)
+        {
+            // Cleared so callers treat a cancelled window the same as one that produced no valid
+            // mapping.
+            resultOfBinding = null;
+            this.Close();
+        }
+
+    }
+}

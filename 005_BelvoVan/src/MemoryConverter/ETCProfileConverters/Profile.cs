@@ -1,0 +1,16 @@
+namespace BelvoVan.MemoryConverter.ETCProfileConverters
+{
+    /// <summary>
+    /// Numeric values are fixed explicitly, so reordering members does not change stored values.
+    /// </summary>
+    public enum Profile : short
+    {
+        ETC = 0,
+        PC_doc = 1,
+        PS3_vFM = 2,
+        EManager = 3,
+        CAD = 4,
+        Variable = 5,
+        Unknown = 6,
+    }
+}

@@ -1,0 +1,9 @@
+namespace BelvoVan.MeterParsers
+{
+    /// <summary>
+    /// Inherits every behaviour from SecutestPSIParser unchanged.
+    /// </summary>
+    class Profitest204Parser : SecutestPSIParser
+    {
+    }
+}

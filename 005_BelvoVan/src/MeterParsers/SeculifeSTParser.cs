@@ -1,0 +1,11 @@
+using BelvoVan.Interfaces;
+
+namespace BelvoVan.MeterParsers
+{
+    /// <summary>
+    /// Uses the DevicesMeterParser behaviour with no changes.
+    /// </summary>
+    class SeculifeSTParser : DevicesMeterParser
+    {
+    }
+}

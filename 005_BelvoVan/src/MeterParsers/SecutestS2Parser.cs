@@ -1,0 +1,12 @@
+using BelvoVan.Interfaces;
+
+namespace BelvoVan.MeterParsers
+{
+    /// <summary>
+    /// Uses the DevicesMeterParser behaviour with no changes.
+    /// </summary>
+    class SecutestS2Parser : DevicesMeterParser
+    {
+    }
+
+}

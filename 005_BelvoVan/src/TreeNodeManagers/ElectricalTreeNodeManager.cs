@@ -1,0 +1,683 @@
+using DataTypes.Components;
+using BriviNia.Structures.Base.MemoryStructure;
+using Helpers;
+using BelvoVan.Components;
+using BelvoVan.MemoryConverter;
+using BelvoVan.TreeNodeFactories;
+using BelvoVan.XmlDataTypes;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace BelvoVan.TreeNodeManagers
+{
+    /// <summary>
+    /// This manager maps electrical memory records onto empty typed nodes from
+    /// ElectricalTreeNodeFactory. Each record type uses its own list of node parameter to property
+    /// pairs.
+    /// </summary>
+    internal class ElectricalTreeNodeManager : TreeNodeManager
+    {
+        private List<XmlNodeProperty<CustomerProperties>> _customerProperties;
+        private List<XmlNodeProperty<FacilityProperties>> _facilityProperties;
+        private List<XmlNodeProperty<MachineProperties>> _machineProperties;
+        private List<XmlNodeProperty<DeviceUnderTestProperties>> _deviceUnderTest;
+        private List<XmlNodeProperty<MedicalDeviceUnderTestProperties>> _medicalDeviceUnderTest;
+        private List<XmlNodeProperty<DistributionCabinetProperties>> _distributionCabinetProperties;
+        private List<XmlNodeProperty<RcdProperties>> _rcdProperties;
+        private List<XmlNodeProperty<RcboProperties>> _rcboProperties;
+        private List<XmlNodeProperty<RcmProperties>> _rcmProperties;
+        private List<XmlNodeProperty<ImdProperties>> _imdProperties;
+        private List<XmlNodeProperty<CircuitProperties>> _circuitProperties;
+        private List<XmlNodeProperty<EquipotentialBusBarProperties>> _equipotentialBusBarProperties;
+        private List<XmlNodeProperty<EquipotentialConductorProperties>> _equipotentialConductorProperties;
+        private List<XmlNodeProperty<GroundingProperties>> _groundingProperties;
+        private List<XmlNodeProperty<ElectricalEquipmentProperties>> _electricalEquipmentProperties;
+        private List<XmlNodeProperty<MeasuringPointProperties>> _measuringPointProperties;
+
+        public ElectricalTreeNodeManager()
+        {
+            // Each entry pairs a node parameter with a source property and names how the value is
+            // stored: plain, as a selection, or as a ranged value.
+            _customerProperties = new List<XmlNodeProperty<CustomerProperties>>
+            {
+                // Customer Properties
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerId, CustomerProperties.Id, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerName, CustomerProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerIdentification, CustomerProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerStreet, CustomerProperties.Street, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerZip, CustomerProperties.Zip, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerCity, CustomerProperties.City, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerPhoneNumber, CustomerProperties.PhoneNumber, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerEmail, CustomerProperties.EmailAddress, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerRemark, CustomerProperties.Remark, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerCountry, CustomerProperties.Country, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerFaxNumber, CustomerProperties.FaxNumber, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerUrl, CustomerProperties.Url, XmlNodeContainingMethod.SimpleValue),
+            };
+
+            // Several node parameters share FacilityProperties.Name and Identification, so the
+            // same source value can go to each of those parameters.
+            _facilityProperties = new List<XmlNodeProperty<FacilityProperties>>
+            {
+                // Provider Electrical Installation Properties
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.ProviderPiName, FacilityProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.ProviderPiIdentification, FacilityProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+
+                // Consumer Electrical Installation Properties
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.ConsumerPiName, FacilityProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.ConsumerPiIdentification, FacilityProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+
+                // Printout Schemas Properties
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.PrintoutSchemaName, FacilityProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.PrintoutSchemaIdentification, FacilityProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+
+                // Facility Properties
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.FacilityVoltage, FacilityProperties.NetVoltage, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.FacilityFrequency, FacilityProperties.NetFrequency, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.FacilityRemark, FacilityProperties.Remark, XmlNodeContainingMethod.SimpleValue),
+
+                // Facility Instances Properties
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.ProviderPcName, FacilityProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.ProviderPcIdentification, FacilityProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.ConsumerPcName, FacilityProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.ConsumerPcIdentification, FacilityProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.PcPrintoutSchemaName, FacilityProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.PcPrintoutSchemaIdentification, FacilityProperties.Identification, XmlNodeContainingMethod.SimpleValue)
+            };
+
+            // RangedValue entries go through the SI prefix handling in CompleteValueRangedNode,
+            // while SelectionString entries become a selection with only a representation.
+            _machineProperties = new List<XmlNodeProperty<MachineProperties>>()
+            {
+                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineIdentification, MachineProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineName, MachineProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineNominalCurrent, MachineProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineCharacteristic, MachineProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineCableType, MachineProperties.CableType, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineNumbersOfWires, MachineProperties.NumbersOfWires, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineCrossSection, MachineProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineRemark, MachineProperties.Remark, XmlNodeContainingMethod.SimpleValue)
+            };
+
+            _distributionCabinetProperties = new List<XmlNodeProperty<DistributionCabinetProperties>>()
+            {
+                new XmlNodeProperty<DistributionCabinetProperties>(NodeParameter.DistributionCabinetIdentification, DistributionCabinetProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DistributionCabinetProperties>(NodeParameter.DistributionCabinetName, DistributionCabinetProperties.Name, XmlNodeContainingMethod.SimpleValue)
+            };
+
+            _rcdProperties = new List<XmlNodeProperty<RcdProperties>>()
+            {
+                new XmlNodeProperty<RcdProperties>(NodeParameter.ResidualCurrentDeviceIdentification, RcdProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<RcdProperties>(NodeParameter.ResidualCurrentDeviceName, RcdProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<RcdProperties>(NodeParameter.ResidualCurrentDeviceCharacteristic, RcdProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<RcdProperties>(NodeParameter.ResidualCurrentDeviceNominalCurrent, RcdProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcdProperties>(NodeParameter.ResidualCurrentDeviceNominalFaultCurrent, RcdProperties.NominalFaultCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcdProperties>(NodeParameter.ResidualCurrentDeviceType, RcdProperties.Type, XmlNodeContainingMethod.SelectionString)
+            };
+
+            // Rcbo reuses the residual current device parameters and adds the circuit cross
+            // section, characteristic, wires and cable type.
+            _rcboProperties = new List<XmlNodeProperty<RcboProperties>>()
+            {
+                new XmlNodeProperty<RcboProperties>(NodeParameter.ResidualCurrentDeviceIdentification, RcboProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.ResidualCurrentDeviceName, RcboProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.ResidualCurrentDeviceCharacteristic, RcboProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.ResidualCurrentDeviceNominalCurrent, RcboProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.ResidualCurrentDeviceNominalFaultCurrent, RcboProperties.NominalFaultCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.ResidualCurrentDeviceType, RcboProperties.Type, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.CircuitCrossSection, RcboProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.CircuitCharacteristic, RcboProperties.CircuitCharacteristic, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.CircuitNumbersOfWires, RcboProperties.NumbersOfWires, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.CircuitCableType, RcboProperties.CableType, XmlNodeContainingMethod.SelectionString)
+            };
+
+            _rcmProperties = new List<XmlNodeProperty<RcmProperties>>()
+            {
+                new XmlNodeProperty<RcmProperties>(NodeParameter.ResidualCurrentMonitorIdentification, RcmProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<RcmProperties>(NodeParameter.ResidualCurrentMonitorName, RcmProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<RcmProperties>(NodeParameter.ResidualCurrentMonitorNominalCurrent, RcmProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcmProperties>(NodeParameter.ResidualCurrentMonitorCharacteristic, RcmProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<RcmProperties>(NodeParameter.ResidualCurrentMonitorNominalFaultCurrent, RcmProperties.NominalFaultCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcmProperties>(NodeParameter.ResidualCurrentMonitorType, RcmProperties.RcmType, XmlNodeContainingMethod.SelectionString)
+            };
+
+            _imdProperties = new List<XmlNodeProperty<ImdProperties>>()
+            {
+                new XmlNodeProperty<ImdProperties>(NodeParameter.InsultationMonitoringDeviceIdentification, ImdProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<ImdProperties>(NodeParameter.InsultationMonitoringDeviceName, ImdProperties.Name, XmlNodeContainingMethod.SimpleValue)
+            };
+
+            _circuitProperties = new List<XmlNodeProperty<CircuitProperties>>()
+            {
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitIdentification, CircuitProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitName, CircuitProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitNominalCurrent, CircuitProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitCrossSection, CircuitProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitCharacteristic, CircuitProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitNumbersOfWires, CircuitProperties.NumbersOfWires, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitCableType, CircuitProperties.CableType, XmlNodeContainingMethod.SelectionString)
+            };
+
+            _equipotentialBusBarProperties = new List<XmlNodeProperty<EquipotentialBusBarProperties>>()
+            {
+                new XmlNodeProperty<EquipotentialBusBarProperties>(NodeParameter.EquipotentialBusBarIdentification, EquipotentialBusBarProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<EquipotentialBusBarProperties>(NodeParameter.EquipotentialBusBarName, EquipotentialBusBarProperties.Name, XmlNodeContainingMethod.SimpleValue)
+            };
+
+            _equipotentialConductorProperties = new List<XmlNodeProperty<EquipotentialConductorProperties>>()
+            {
+                new XmlNodeProperty<EquipotentialConductorProperties>(NodeParameter.EquipotentialConductorIdentification, EquipotentialConductorProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<EquipotentialConductorProperties>(NodeParameter.EquipotentialConductorName, EquipotentialConductorProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<EquipotentialConductorProperties>(NodeParameter.EquipotentialConductorCrossSection, EquipotentialConductorProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<EquipotentialConductorProperties>(NodeParameter.EquipotentialConductorCableType, EquipotentialConductorProperties.CableType, XmlNodeContainingMethod.SelectionString)
+            };
+
+            _groundingProperties = new List<XmlNodeProperty<GroundingProperties>>()
+            {
+                new XmlNodeProperty<GroundingProperties>(NodeParameter.GroundingIdentification, GroundingProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<GroundingProperties>(NodeParameter.GroundingName, GroundingProperties.Name, XmlNodeContainingMethod.SimpleValue)
+            };
+
+            _electricalEquipmentProperties = new List<XmlNodeProperty<ElectricalEquipmentProperties>>()
+            {
+                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipmentIdentification, ElectricalEquipmentProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipmentName, ElectricalEquipmentProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipmentType, ElectricalEquipmentProperties.Type, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipmentNumberofWires, ElectricalEquipmentProperties.NumbersOfWires, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipmentCrossSection, ElectricalEquipmentProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipmentCableType, ElectricalEquipmentProperties.CableType, XmlNodeContainingMethod.SelectionString)
+            };
+
+            _measuringPointProperties = new List<XmlNodeProperty<MeasuringPointProperties>>()
+            {
+                new XmlNodeProperty<MeasuringPointProperties>(NodeParameter.MeasuringPointIdentification, MeasuringPointProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MeasuringPointProperties>(NodeParameter.MeasuringPointName, MeasuringPointProperties.Name, XmlNodeContainingMethod.SimpleValue)
+            };
+
+            // Device Under Test Properties
+            _deviceUnderTest = new List<XmlNodeProperty<DeviceUnderTestProperties>>
+            {
+                // Device Identified by ID
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutIdentification, DeviceUnderTestProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutName, DeviceUnderTestProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutType, DeviceUnderTestProperties.DeviceType, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutType, DeviceUnderTestProperties.DutType, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutManufacturer, DeviceUnderTestProperties.Manufacturer, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutSerialNumber, DeviceUnderTestProperties.SerialNumber, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutCostCentre, DeviceUnderTestProperties.CostCentre, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutDepartment, DeviceUnderTestProperties.Department, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutRemark, DeviceUnderTestProperties.Remark, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutDescription, DeviceUnderTestProperties.Remark, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutTestingInterval, DeviceUnderTestProperties.TestingInterval, XmlNodeContainingMethod.SimpleValue)
+            };
+
+            // This list has no DutDescription entry, unlike the device under test list.
+            _medicalDeviceUnderTest = new List<XmlNodeProperty<MedicalDeviceUnderTestProperties>>
+            {
+                // Device Identified by ID
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutIdentification, MedicalDeviceUnderTestProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutName, MedicalDeviceUnderTestProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutType, MedicalDeviceUnderTestProperties.DeviceType, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutType, MedicalDeviceUnderTestProperties.DutType, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutManufacturer, MedicalDeviceUnderTestProperties.Manufacturer, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutSerialNumber, MedicalDeviceUnderTestProperties.SerialNumber, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutCostCentre, MedicalDeviceUnderTestProperties.CostCentre, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutDepartment, MedicalDeviceUnderTestProperties.Department, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutRemark, MedicalDeviceUnderTestProperties.Remark, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutTestingInterval, MedicalDeviceUnderTestProperties.TestingInterval, XmlNodeContainingMethod.SimpleValue),
+            };
+        }
+
+        internal override XElement CompleteTreeNode(EasyTransferServiceModel type, MemoryNode data, TestingDeviceInfo deviceInfo)
+        {
+            // The node starts with all child elements for the type, and each Complete method fills
+            // only the children it finds by local name.
+            var currentNode = _nodeFactory.CreateEmptyNodeWithAnytypeNode(type);
+            // A type not listed here returns the empty node from the factory unchanged.
+            switch (type)
+            {
+                // Customers
+                case EasyTransferServiceModel.EasyTransferCustomerServiceModel:
+                    // Customers go straight to CompleteNode. They get no fresh Id, no LocationId
+                    // and no last test info.
+                    CompleteNode(currentNode, data, _customerProperties);
+                    break;
+
+                case EasyTransferServiceModel.EasyTransferElectricalUnitServiceModel:
+                    // Facilities use the device path, so they get a fresh Id, a LocationId and
+                    // last test info.
+                    CompleteDeviceNode(currentNode, data, _facilityProperties);
+                    break;
+
+                // Machines
+                case EasyTransferServiceModel.EasyTransferMachineServiceModel:
+                    CompleteDeviceNode(currentNode, data, _machineProperties);
+                    break;
+
+                // Devices
+                case EasyTransferServiceModel.EasyTransferDeviceUnderTest:
+                    CompleteDeviceNode(currentNode, data, _deviceUnderTest);
+                    break;
+
+                // Medical devices
+                case EasyTransferServiceModel.EasyTransferMedicalDeviceUnderTest:
+                    CompleteMedicalDeviceNode(currentNode, data, _medicalDeviceUnderTest);
+                    break;
+
+                // Distribution cabinets
+                case EasyTransferServiceModel.EasyTransferDistributionCabinetServiceModel:
+                    CompleteDeviceNode(currentNode, data, _distributionCabinetProperties);
+                    break;
+
+                //RcdProperties
+                case EasyTransferServiceModel.EasyTransferRcdServiceModel:
+                    CompleteDeviceNode(currentNode, data, _rcdProperties);
+                    break;
+
+                //RcboProperties
+                case EasyTransferServiceModel.EasyTransferRcboServiceModel:
+                    CompleteDeviceNode(currentNode, data, _rcboProperties);
+                    break;
+
+                //RcmProperties
+                case EasyTransferServiceModel.EasyTransferRcmServiceModel:
+                    CompleteDeviceNode(currentNode, data, _rcmProperties);
+                    break;
+
+                //ImdProperties
+                case EasyTransferServiceModel.EasyTransferImdServiceModel:
+                    CompleteDeviceNode(currentNode, data, _imdProperties);
+                    break;
+
+                case EasyTransferServiceModel.EasyTransferCircuitServiceModel:
+                    CompleteDeviceNode(currentNode, data, _circuitProperties);
+                    break;
+
+                case EasyTransferServiceModel.EasyTransferEquipotentialBusBarServiceModel:
+                    CompleteDeviceNode(currentNode, data, _equipotentialBusBarProperties);
+                    break;
+
+                case EasyTransferServiceModel.EasyTransferEquipotentialConductorServiceModel:
+                    CompleteDeviceNode(currentNode, data, _equipotentialConductorProperties);
+                    break;
+
+                case EasyTransferServiceModel.EasyTransferGroundingServiceModel:
+                    CompleteDeviceNode(currentNode, data, _groundingProperties);
+                    break;
+
+                case EasyTransferServiceModel.EasyTransferElectricalEquipmentServiceModel:
+                    CompleteDeviceNode(currentNode, data, _electricalEquipmentProperties);
+                    break;
+
+                case EasyTransferServiceModel.EasyTransferMeasuringPointServiceModel:
+                    CompleteDeviceNode(currentNode, data, _measuringPointProperties);
+                    break;
+            }
+
+            return currentNode;
+        }
+
+        /// <summary>
+        /// All child node sets used by this manager come from this factory.
+        /// </summary>
+        protected override TreeNodeFactory CreateNodeFactory()
+        {
+            return new ElectricalTreeNodeFactory();
+        }
+
+        private void CompleteDeviceNode<IzytronPropertyType>(XElement treeNode, MemoryNode data,
+                                                             List<XmlNodeProperty<IzytronPropertyType>> parameterList)
+        {
+            // Last test info is filled only on this path. Customers and medical devices never get
+            // LastTestingDate or LastTestingResult.
+            FillNodesWithLastTestingInfo(ref treeNode,data);
+
+            // Children are matched by local name only, so namespaces do not affect the lookup, and
+            // only the first match is used.
+            XElement idNode = treeNode.Elements().ToList().Where(x => string.Equals(x.Name.LocalName, "Id")).FirstOrDefault();
+            if (idNode != null)
+            {
+                // Every call makes a new random Id, so converting the same record twice gives two
+                // different Ids.
+                idNode.Value = Guid.NewGuid().ToString();
+                XmlElementsControler.RemoveNullAtribute(idNode);
+            }
+
+            var locationId = treeNode.Elements().ToList().Where(x => string.Equals(x.Name.LocalName, "LocationId")).FirstOrDefault();
+            if (locationId != null)
+            {
+                // LocationId takes the memory node's own Id only when the node is identifiable;
+                // any other node gets a fixed value.
+                if (data is IdentifiableMemoryNode)
+                {
+                    var tmpData = (IdentifiableMemoryNode)data;
+                    locationId.Value = tmpData.Id.ToString();
+                }
+                else
+                {
+                    locationId.Value = new Guid().ToString();
+                }
+                XmlElementsControler.RemoveNullAtribute(locationId);
+            }
+
+
+            // Property mapping runs last, so a mapped property whose element is Id or LocationId
+            // would overwrite the values set above.
+            CompleteNode(treeNode, data, parameterList);
+        }
+
+        private void FillNodesWithLastTestingInfo(ref XElement treeNode, MemoryNode node)
+        {
+            var lastTestingDateNode = treeNode.Elements().ToList().Where(x => string.Equals(x.Name.LocalName, "LastTestingDate")).FirstOrDefault();
+            var lastTestingResultNode = treeNode.Elements().ToList().Where(x => string.Equals(x.Name.LocalName, "LastTestingResult")).FirstOrDefault();
+            // DateTime.MinValue means the node has no last test. In that case neither the date nor
+            // the result is written, even when a result node exists.
+            if (lastTestingDateNode != null && NodesNameFiller.GetDateOfLastTest(node) != DateTime.MinValue)
+            {
+                XmlElementsControler.RemoveNullAtribute(lastTestingDateNode);
+                // The date is turned into a string with the current culture first, then passed to
+                // GetProperDateTimeFormat.
+                lastTestingDateNode.Value = MeasurementNodeManager.GetProperDateTimeFormat(NodesNameFiller.GetDateOfLastTest(node).ToString());
+                // The result is written only together with a date, never on its own.
+                if(lastTestingResultNode != null)
+                {
+                    XmlElementsControler.RemoveNullAtribute(lastTestingResultNode);
+                    // The last test result is looked up in LastTestResults and written as its
+                    // short number, not as a name.
+                    lastTestingResultNode.Value = ((short)MeasurementStepNodeManager.LastTestResults[NodesNameFiller.GetResultOfLastTest(node)]).ToString();
+                }
+            }
+        }
+
+        private void CompleteMedicalDeviceNode<IzytronPropertyType>(XElement treeNode, MemoryNode data,
+                                                             List<XmlNodeProperty<IzytronPropertyType>> parameterList)
+        {
+            
+            XElement idNode = treeNode.Elements().ToList().Where(x => string.Equals(x.Name.LocalName, "Id")).FirstOrDefault();
+            if (idNode != null)
+            {
+                idNode.Value = Guid.NewGuid().ToString();
+                XmlElementsControler.RemoveNullAtribute(idNode);
+            }
+
+            var locationId = treeNode.Elements().ToList().Where(x => string.Equals(x.Name.LocalName, "LocationId")).FirstOrDefault();
+            if (locationId != null)
+            {
+                if(data is IdentifiableMemoryNode)
+                {
+                    var tmpData = (IdentifiableMemoryNode)data;
+                    locationId.Value = tmpData.Id.ToString();
+                }
+                else
+                {
+                    locationId.Value = new Guid().ToString();
+                }
+                XmlElementsControler.RemoveNullAtribute(locationId);
+            }
+
+            // The three application part counts are always reset to 0 and are never read from
+            // data.
+            var applicationPartCountB = treeNode.Elements().ToList().Where(x => string.Equals(x.Name.LocalName, "ApplicationPartCountB")).FirstOrDefault();
+            var applicationPartCountBf = treeNode.Elements().ToList().Where(x => string.Equals(x.Name.LocalName, "ApplicationPartCountBf")).FirstOrDefault();
+            var applicationPartCountCf = treeNode.Elements().ToList().Where(x => string.Equals(x.Name.LocalName, "ApplicationPartCountCf")).FirstOrDefault();
+            if (applicationPartCountB != null)
+            {
+                applicationPartCountB.Value = 0.ToString();
+                XmlElementsControler.RemoveNullAtribute(applicationPartCountB);
+            }
+
+            if (applicationPartCountBf != null)
+            {
+                applicationPartCountBf.Value = 0.ToString();
+                XmlElementsControler.RemoveNullAtribute(applicationPartCountBf);
+            }
+
+            if (applicationPartCountCf != null)
+            {
+                applicationPartCountCf.Value = 0.ToString();
+                XmlElementsControler.RemoveNullAtribute(applicationPartCountCf);
+            }
+
+            // Unlike CompleteDeviceNode, this path skips FillNodesWithLastTestingInfo.
+            CompleteNode(treeNode, data, parameterList);
+        }
+
+        protected override void AddValueToNode(XElement nodeToAddValue, string value, XmlNodeContainingMethod containingMethod)
+        {
+            // The null attribute is removed before any content is added, whatever the containing
+            // method. A containing method outside the three cases leaves the node empty but no
+            // longer null.
+            XmlElementsControler.RemoveNullAtribute(nodeToAddValue);
+            switch (containingMethod)
+            {
+                case XmlNodeContainingMethod.SimpleValue:
+                    AddSimpleValueToNode(nodeToAddValue, value);
+                    break;
+
+                case XmlNodeContainingMethod.SelectionString:
+                    AddSelectionStringValueToNode(nodeToAddValue, value);
+                    break;
+
+                case XmlNodeContainingMethod.RangedValue:
+                    AddSelectionRangedValueToNode(nodeToAddValue, value);
+                    break;
+            }
+        }
+
+        protected void AddSelectionStringValueToNode(XElement nodeToAddValue, string value)
+        {
+            // The xsi:type attribute marks the element as a selection string, so the reader
+            // expects the SelectionRepresentation child that follows.
+            XAttribute newAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.Xsi] + "type", EasyTransferServiceModel.EasyTransferSelectionStringServiceModel.ToString());
+            nodeToAddValue.Add(newAtt);
+
+            var childNodes = this._nodeFactory.CreateEmptyTreeNodeChilds(EasyTransferServiceModel.EasyTransferSelectionStringServiceModel);
+            // Only SelectionRepresentation carries the value. The other children of the selection
+            // string stay empty.
+            var element = childNodes.Where(x => string.Equals(x.Name.LocalName, EasyTransferSelectionStringProperties.SelectionRepresentation.ToString())).FirstOrDefault();
+            if (element != null)
+            {
+                element.Value = value;
+                XmlElementsControler.RemoveNullAtribute(element);
+            }
+
+            try
+            {
+                // The children are attached in factory order. If one Add throws, the error is
+                // logged and the later children are skipped, but the method still returns
+                // normally.
+                for (int i = 0; i < childNodes.Count; i++)
+                {
+                    nodeToAddValue.Add(childNodes[i]);
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.LogError(e);
+            }
+            XmlElementsControler.RemoveNullAtribute(nodeToAddValue);
+        }
+
+        protected void AddSelectionRangedValueToNode(XElement nodeToAddValue, string value)
+        {
+            // The xsi:type attribute marks the element as a selection ranged value, whose
+            // ValueRanged child then gets a ranged value type of its own.
+            XAttribute newAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.Xsi] + "type", EasyTransferServiceModel.EasyTransferSelectionRangedServiceModel.ToString());
+            nodeToAddValue.Add(newAtt);
+
+            var childNodes = this._nodeFactory.CreateEmptyTreeNodeChilds(EasyTransferServiceModel.EasyTransferSelectionRangedServiceModel);
+            try
+            {
+                for (int i = 0; i < childNodes.Count; i++)
+                {
+                    nodeToAddValue.Add(childNodes[i]);
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.LogError(e);
+            }
+            XmlElementsControler.RemoveNullAtribute(nodeToAddValue);
+
+            // The ValueRanged child is filled only after it has been attached to nodeToAddValue.
+            // It is looked up in childNodes, not in the tree.
+            var valueRangedNode = childNodes.Where(x => string.Equals(x.Name.LocalName, EasyTransferSelectionRangedProperties.ValueRanged.ToString())).FirstOrDefault();
+            if (valueRangedNode != null)
+            {
+                CompleeteValueRangedNode(valueRangedNode, value);
+            }
+        }
+
+        protected void CompleeteValueRangedNode(XElement valueRangedNode, string value)
+        {
+            // ValueRanged gets its own xsi:type, so a ranged value sits inside the selection
+            // ranged wrapper.
+            XAttribute newAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.Xsi] + "type", EasyTransferServiceModel.EasyTransferRangedValueServiceModel.ToString());
+            
+            valueRangedNode.Add(newAtt);
+
+            var childNodes = this._nodeFactory.CreateEmptyTreeNodeChilds(EasyTransferServiceModel.EasyTransferRangedValueServiceModel);
+            try
+            {
+                for (int i = 0; i < childNodes.Count; i++)
+                {
+                    valueRangedNode.Add(childNodes[i]);
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.LogError(e);
+            }
+            XmlElementsControler.RemoveNullAtribute(valueRangedNode);
+
+            var nameNode = childNodes.Where(x => string.Equals(x.Name.LocalName, EasyTransferRangedValueProperties.Name.ToString())).FirstOrDefault();
+            if (nameNode != null)
+            {
+                // Name takes the raw string as read, before any parsing into number and prefix.
+                nameNode.Value = value;
+                XmlElementsControler.RemoveNullAtribute(nameNode);
+            }
+
+            var precisionNode = childNodes.Where(x => string.Equals(x.Name.LocalName, EasyTransferRangedValueProperties.Precision.ToString())).FirstOrDefault();
+            if (precisionNode != null)
+            {
+                // Precision is always "0" and RangerResult is always "WithinRange". Neither
+                // depends on value.
+                precisionNode.Value = "0";
+                XmlElementsControler.RemoveNullAtribute(precisionNode);
+            }
+
+            var rangerResultNode = childNodes.Where(x => string.Equals(x.Name.LocalName, EasyTransferRangedValueProperties.RangerResult.ToString())).FirstOrDefault();
+            if (rangerResultNode != null)
+            {
+                rangerResultNode.Value = "WithinRange";
+                XmlElementsControler.RemoveNullAtribute(rangerResultNode);
+            }
+
+            var rangedValuePrefixNode = childNodes.Where(x => string.Equals(x.Name.LocalName, EasyTransferRangedValueProperties.Prefix.ToString())).FirstOrDefault();
+            if(rangedValuePrefixNode != null)
+            {
+                var siPrefixChildNodes = this._nodeFactory.CreateEmptyTreeNodeChilds(EasyTransferServiceModel.EasyTransferSIPrefixServiceModel);
+
+                // Prefix is typed as an SI prefix before its children are added.
+                XAttribute siPrefixAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.Xsi] + "type", EasyTransferServiceModel.EasyTransferSIPrefixServiceModel.ToString());
+                rangedValuePrefixNode.Add(siPrefixAtt);
+                XmlElementsControler.RemoveNullAtribute(rangedValuePrefixNode);
+
+                var powerNode = siPrefixChildNodes.Where(x => string.Equals(x.Name.LocalName, EasyTransferSIPrefixProperties.FactorAsPowerOfTen.ToString())).FirstOrDefault();
+                // numValue is built from value before the empty check, so UnitNumber gets the raw
+                // string even when it is null or empty. Its fields are read only when value is
+                // non-empty.
+                var numValue = new UnitNumber(value);
+                if (powerNode != null && !String.IsNullOrEmpty(value))
+                {
+                    powerNode.Value = Convert.ToString(numValue.Power);
+                    XmlElementsControler.RemoveNullAtribute(powerNode);
+                }
+
+                var prefixNode = siPrefixChildNodes.Where(x => string.Equals(x.Name.LocalName, EasyTransferSIPrefixProperties.Name.ToString())).FirstOrDefault();
+                // Name and Representation are written only when a real prefix was parsed. With
+                // SIPrefix.none both stay in their null state.
+                if (prefixNode != null && !String.IsNullOrEmpty(value) && numValue.Prefix != UnitNumber.SIPrefix.none)
+                {
+                    prefixNode.Value = Convert.ToString(numValue.Prefix.ToString());
+                    XmlElementsControler.RemoveNullAtribute(prefixNode);
+                }
+
+                var representationNode = siPrefixChildNodes.Where(x => string.Equals(x.Name.LocalName, EasyTransferSIPrefixProperties.Representation.ToString())).FirstOrDefault();
+                if (representationNode != null && !String.IsNullOrEmpty(value) && numValue.Prefix != UnitNumber.SIPrefix.none)
+                {
+                    // Representation gets the same text as Name, the enum name of the prefix, not
+                    // the symbol.
+                    representationNode.Value = Convert.ToString(numValue.Prefix.ToString());
+                    XmlElementsControler.RemoveNullAtribute(representationNode);
+                }
+
+                var siSymbol = siPrefixChildNodes.Where(x => string.Equals(x.Name.LocalName, EasyTransferSIPrefixProperties.Symbol.ToString())).FirstOrDefault();
+                // Symbol is written for any non-empty value, even when the prefix is none, so it
+                // always matches what UnitNumber reports.
+                if (siSymbol != null && !String.IsNullOrEmpty(value))
+                {
+                    siSymbol.Value = Convert.ToString(numValue.PrefixSymbol);
+                    XmlElementsControler.RemoveNullAtribute(siSymbol);
+                }
+                // The SI prefix children are attached only after their values are set. If one Add
+                // throws, the error is logged and the remaining children are left out.
+                try
+                {
+                    for (int i = 0; i < siPrefixChildNodes.Count; i++)
+                    {
+                        rangedValuePrefixNode.Add(siPrefixChildNodes[i]);
+                        XmlElementsControler.RemoveNullAtribute(siPrefixChildNodes[i]);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Logger.LogError(e);
+                }
+            }
+
+            var unitNode = childNodes.Where(x => string.Equals(x.Name.LocalName, EasyTransferRangedValueProperties.Unit.ToString())).FirstOrDefault();
+            if(unitNode != null)
+            {
+                // The unit children get no values here. Only their null attributes are removed, so
+                // they go out empty.
+                var unitChildNodes = this._nodeFactory.CreateEmptyTreeNodeChilds(EasyTransferServiceModel.EasyTransferSIUnitServiceModel);
+                
+
+                // Unit is typed as an SI unit before its empty children are attached.
+                XAttribute siPrefixAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.Xsi] + "type", EasyTransferServiceModel.EasyTransferSIUnitServiceModel.ToString());
+                unitNode.Add(siPrefixAtt);
+                XmlElementsControler.RemoveNullAtribute(unitNode);
+
+                try
+                {
+                    for (int i = 0; i < unitChildNodes.Count; i++)
+                    {
+                        unitNode.Add(unitChildNodes[i]);
+                        XmlElementsControler.RemoveNullAtribute(unitChildNodes[i]);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Logger.LogError(e);
+                }
+            }
+
+            var valueNode = childNodes.Where(x => string.Equals(x.Name.LocalName, EasyTransferRangedValueProperties.Value.ToString())).FirstOrDefault();
+            // An empty or null value leaves Value in its null state, while Name, Precision and
+            // RangerResult are still filled.
+            if (valueNode != null && !String.IsNullOrEmpty(value))
+            {
+                var numValue = new UnitNumber(value);
+                // Convert.ToString uses the current culture, so a decimal comma is replaced with a
+                // dot for the XML. For example, "0,5" becomes "0.5". Only commas are replaced; any
+                // group separators the culture adds are kept as they are.
+                valueNode.Value = Convert.ToString(numValue.Number).Replace(',', '.');
+                XmlElementsControler.RemoveNullAtribute(valueNode);
+            }
+        }
+    }
+}
