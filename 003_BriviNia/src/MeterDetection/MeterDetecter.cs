@@ -171,7 +171,7 @@ namespace BriviNia.MeterDetection
                         SerialPortSearchObject port = (SerialPortSearchObject) searchObject;
                         // The models listed here are added only when the port description matches.
                         // Any other model is tried on every serial port.
-                        if (model == Meter.MeterModel.Profitest || model == Meter.MeterModel.ProfitestPrime|| model == Meter.MeterModel.MRU200 || model == Meter.MeterModel.SecutestS4 || model == Meter.MeterModel.SeculifeSR || model == Meter.MeterModel.HTZ)
+                        if (model == Meter.MeterModel.Profitest || model == Meter.MeterModel.ProfitestPrime|| model == Meter.MeterModel.MRU200 || model == Meter.MeterModel.SecutestS4 || model == Meter.MeterModel.SeculifeSR)
                         {
                             if (AllowForSearch(model, port))
                             {

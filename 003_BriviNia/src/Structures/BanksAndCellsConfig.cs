@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using BriviNia.Structures.Base;
 using BriviNia.Meters;
-using BriviNia.Meters.Meter; 
+using static BriviNia.Meters.Meter; 
 
 namespace BriviNia.Structures
 {

@@ -1,6 +1,6 @@
 using BriviNia.Structures.Base;
 using BriviNia.Meters;
-using BriviNia.Meters.Meter;
+using static BriviNia.Meters.Meter;
 
 namespace BriviNia.Structures
 {

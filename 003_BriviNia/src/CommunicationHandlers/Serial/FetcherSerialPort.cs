@@ -252,34 +252,26 @@ namespace BriviNia.CommunicationHandlers.Serial
                 return;
             }
 
-            // A validator that still rejects the bytes buys another full timeout period.
-            if (CanRead())
-            {
-                _receivedMessage.Status = ReceivedFrameHandler.MessageStatus.InProgress;
-                RestartTimeOutErrorHandler();
-            }
-            else
-            {
-                _receivedMessage.Status = ReceivedFrameHandler.MessageStatus.Complete;
-            }
-
+            // Nothing arrived within the timeout: the meter does not answer.
             if (_receivedMessage.Status == ReceivedFrameHandler.MessageStatus.Empty && _receivedMessage.Data.Length == 0)
             {
                 TriggerCommunicationErrorEvent(FetcherCommunicationErrorEventArgs.FetcherCommunicationErrorType.MeterIsNotResponding);
                 return;
             }
 
-            if (_receivedMessage.Status == ReceivedFrameHandler.MessageStatus.Empty)
+            // A validator that still rejects the bytes buys another full timeout period.
+            if (CanRead())
             {
-                this.StartReceivingMessage(_receivedMessage);
+                _receivedMessage.Status = ReceivedFrameHandler.MessageStatus.InProgress;
+                RestartTimeOutErrorHandler();
                 return;
             }
 
-            if (_receivedMessage.Status != ReceivedFrameHandler.MessageStatus.InProgress)
-            {
-                TriggerCommunicationErrorEvent(FetcherCommunicationErrorEventArgs.FetcherCommunicationErrorType.MeterIsNotResponding);
-            }
-
+            // The line went quiet after bytes arrived: the reply is finished. It is queued and a new
+            // handler collects the next reply.
+            _receivedMessage.Status = ReceivedFrameHandler.MessageStatus.Complete;
+            this.StartReceivingMessage(_receivedMessage);
+            _receivedMessage = new ReceivedFrameHandler();
         }
 
         /// <summary>
@@ -526,7 +518,7 @@ namespace BriviNia.CommunicationHandlers.Serial
 
                 _receivedMessage.Status = ReceivedFrameHandler.MessageStatus.Complete;
                 this.StartReceivingMessage(_receivedMessage);
-
+                _receivedMessage = new ReceivedFrameHandler();
             }
             catch (Exception ex)
             {

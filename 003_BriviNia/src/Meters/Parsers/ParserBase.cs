@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Forms;
-using BriviNia.Meters.Parsers.Structures;
 using BriviNia.Structures.Base;
 
 namespace BriviNia.Meters.Parsers

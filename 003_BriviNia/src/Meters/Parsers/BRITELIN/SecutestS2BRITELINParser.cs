@@ -1,6 +1,5 @@
 using BriviNia.Meters.Parsers.ETC;
 using BriviNia.Structures.Base;
-using BriviNia.Structures.Common;
 
 using System;
 using System.Collections.Generic;
@@ -193,7 +192,7 @@ namespace BriviNia.Meters.Parsers.BRITELIN
             if (measureUnit == ValueOperation.EnumUnit.NaN) return symbol + Convert.ToDecimal(valueParsed).ToString();
             if (measureUnit == ValueOperation.EnumUnit.Percent) return symbol + Convert.ToDecimal(valueParsed).ToString() + "%";
 
-            if (measureUnitPrefix == ValueOperation.EnumPrefix.None) return symbol + Convert.ToDecimal(valueParsed).ToString() + measureUnit.ToString();
+            if (measureUnitPrefix == ValueOperation.EnumPrefix.NaN) return symbol + Convert.ToDecimal(valueParsed).ToString() + measureUnit.ToString();
 
             return symbol + Convert.ToDecimal(valueParsed).ToString() + measureUnitPrefix.ToString() + measureUnit.ToString();
         }

@@ -101,7 +101,7 @@ namespace BriviNia.Meters.Parsers.ETC
                 {
                     return gt + Convert.ToDecimal(val).ToString() + "%";
                 }
-                else if(resultPrefix == ValueOperation.EnumPrefix.NoPrefix)
+                else if(resultPrefix == ValueOperation.EnumPrefix.NaN)
                 {
                     return gt + Convert.ToDecimal(val).ToString() + resultUnit.ToString();
                 }
@@ -133,7 +133,7 @@ namespace BriviNia.Meters.Parsers.ETC
             }
             else
             {
-                if (resultPrefix != ValueOperation.EnumPrefix.NoPrefix)
+                if (resultPrefix != ValueOperation.EnumPrefix.NaN)
                 {
                     // Scales to the base unit first, then rescales to the requested SI power: with
                     // a prefix exponent of 3, "2.5" becomes 2500; with si 3 it becomes 2.5 again,
@@ -149,7 +149,7 @@ namespace BriviNia.Meters.Parsers.ETC
 
                 if (resultUnit == ValueOperation.EnumUnit.NaN)
                 {
-                    if (resultPrefix != ValueOperation.EnumPrefix.NoPrefix)
+                    if (resultPrefix != ValueOperation.EnumPrefix.NaN)
                     {
                         decimal res = Convert.ToDecimal(val * Math.Pow(10, -SI));
                         result = res.ToString(format) + resultPrefix.ToString();
@@ -167,7 +167,7 @@ namespace BriviNia.Meters.Parsers.ETC
                 }
                 else
                 {
-                    if (resultPrefix != ValueOperation.EnumPrefix.NoPrefix)
+                    if (resultPrefix != ValueOperation.EnumPrefix.NaN)
                     {
                         decimal res = Convert.ToDecimal(val * Math.Pow(10, -SI));
 
