@@ -3,8 +3,6 @@ using System.Text;
 using BriviNia.CommunicationHandlers;
 using BriviNia.Meters.Parsers;
 using BriviNia.Structures.Base;
-using BriviNia.CommunicationHandlers.Loggers;
-using BriviNia.Logger;
 using BriviNia.CommunicationHandlers.Sockets;
 
 namespace BriviNia.Meters

@@ -1,5 +1,4 @@
 using BriviNia.Structures.Base;
-using BriviNia.CommunicationHandlers.Loggers;
 using BriviNia.Meters.Parsers;
 
 namespace BriviNia.Meters
@@ -13,7 +12,7 @@ namespace BriviNia.Meters
         public Metriso()
         { 
             _model = MeterModel.Metriso;
-            z = new MetrisoParser();
+            _parser = new MetrisoParser();
         }
         #endregion
 

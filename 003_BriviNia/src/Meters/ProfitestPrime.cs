@@ -37,7 +37,7 @@ namespace BriviNia.Meters
         public ProfitestPrime()
         {
             _model = MeterModel.ProfitestPrime;
-            Parser = new ProfitestPrimeParser();
+            _parser = new ProfitestPrimeParser();
             _builder = new ProfitestPrimeCommandBuilder();
         }
 
@@ -134,11 +134,11 @@ namespace BriviNia.Meters
             }
 
             // Parserrel feldolgozzuk az xml-t
-            Parser.OperationProgress += OnParserOperationProgress;
-            Parser.OperationCompleted += OnParserOperationCompleted;
-            Parser.OperationError += OnParserOperationError;
-            Parser.ProvideLanguageDataHandler = ProvideLanguageDataHandler;
-            ((ProfitestPrimeParser)Parser).ParseDocument(doc);
+            _parser.OperationProgress += OnParserOperationProgress;
+            _parser.OperationCompleted += OnParserOperationCompleted;
+            _parser.OperationError += OnParserOperationError;
+            _parser.ProvideLanguageDataHandler = ProvideLanguageDataHandler;
+            ((ProfitestPrimeParser)_parser).ParseDocument(doc);
         }
 
         /// <summary>
@@ -147,10 +147,10 @@ namespace BriviNia.Meters
         /// </summary>
         private void OnParserOperationError(object sender, EventArgs e)
         {
-            Parser.OperationProgress -= OnParserOperationProgress;
-            Parser.OperationCompleted -= OnParserOperationCompleted;
-            Parser.OperationError -= OnParserOperationError;
-            Parser.ProvideLanguageDataHandler = null;
+            _parser.OperationProgress -= OnParserOperationProgress;
+            _parser.OperationCompleted -= OnParserOperationCompleted;
+            _parser.OperationError -= OnParserOperationError;
+            _parser.ProvideLanguageDataHandler = null;
 
             this._isOperationInProgress = false;
 
@@ -164,14 +164,14 @@ namespace BriviNia.Meters
         /// </summary>
         private void OnParserOperationCompleted(object sender, EventArgs e)
         {
-            Parser.OperationProgress -= OnParserOperationProgress;
-            Parser.OperationCompleted -= OnParserOperationCompleted;
-            Parser.OperationError -= OnParserOperationError;
-            Parser.ProvideLanguageDataHandler = null;
+            _parser.OperationProgress -= OnParserOperationProgress;
+            _parser.OperationCompleted -= OnParserOperationCompleted;
+            _parser.OperationError -= OnParserOperationError;
+            _parser.ProvideLanguageDataHandler = null;
 
             this._isOperationInProgress = false;
 
-            StructureReadEventArgs ea = new StructureReadEventArgs(Parser.Structure);
+            StructureReadEventArgs ea = new StructureReadEventArgs(_parser.Structure);
             RaiseStructureReadingFinished(this, ea);
         }
 
@@ -485,7 +485,7 @@ namespace BriviNia.Meters
 
             // The parser gets the concatenated replies in request order. A null result means the
             // device was not recognised.
-            MeterBasicInformation meterBasicInformation = Parser.ParseVersionFrame(_searchData.ToArray());
+            MeterBasicInformation meterBasicInformation = _parser.ParseVersionFrame(_searchData.ToArray());
 
             if (_searchData != null)
             {

@@ -7,7 +7,6 @@ using BriviNia.CommunicationHandlers.MessageHandlers;
 using BriviNia.MeterDetection;
 using BriviNia.Meters.Extensions;
 using BriviNia.Meters.Parsers;
-using BriviNia.Models;
 using BriviNia.Structures.Base;
 
 
@@ -30,7 +29,7 @@ namespace BriviNia.Meters
         public SeculifeDF()
         {
             _model = MeterModel.SeculifeDF;
-            parser = new SeculifeDFParser();
+            _parser = new SeculifeDFParser();
             _builder = new SeculifeDFCommandBuilder();
         }
 
@@ -146,7 +145,7 @@ namespace BriviNia.Meters
         {
             _searchData.Write(e.Data, 0, e.Data.Length);
 
-            MeterBasicInformation basicInfo = parser.ParseVersionFrame(_searchData.ToArray());
+            MeterBasicInformation basicInfo = _parser.ParseVersionFrame(_searchData.ToArray());
 
             if (_searchData != null)
             {

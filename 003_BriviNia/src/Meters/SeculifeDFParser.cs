@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using BriviNia.Meters.Extensions;
-using BriviNia.Label;
 using BriviNia.Meters.Parsers;
-using BriviNia.Models;
 using BriviNia.Structures.Base;
-using BriviNia.Structures.StructureData;
 
 namespace BriviNia.Meters
 {

@@ -9,7 +9,6 @@ namespace BriviNia.Meters
     #region Private fields
 
     private SeculifeIFPROCommandBuilder _builder;
-    private SeculifeIFPROParser _parser;
     private System.IO.MemoryStream _searchData;
 
     #endregion

@@ -5,7 +5,6 @@ using BriviNia.Structures.Base;
 using System.Text;
 using BriviNia.CommunicationHandlers.Serial;
 using BriviNia.CommunicationHandlers.MessageHandlers;
-using CommandId = BriviNia.CommunicationHandlers.MessageHandlers.DataFrameNameStrategies.SeculifeIFPRODataFrameNameStrategy.CommandID;
 
 namespace BriviNia.Meters
 {

@@ -19,7 +19,6 @@ namespace BriviNia.Meters
         /// <summary>
         /// Parser.
         /// </summary>
-        private SeculifeNIBPParser _parser;
         /// <summary>
         /// Device informations.
         /// </summary>
@@ -135,11 +134,11 @@ namespace BriviNia.Meters
             // When step 1 left no information, a new record is made holding only the serial
             // number.
             if (this._basicInformation != null)
-                this._basicInformation.SerialNumber = this._parser.ParseDataFrame(e.Data);
+                this._basicInformation.SerialNumber = ((SeculifeNIBPParser)this._parser).ParseDataFrame(e.Data);
             else 
             {
                 this._basicInformation = new MeterBasicInformation();
-                this._basicInformation.SerialNumber = this._parser.ParseDataFrame(e.Data);
+                this._basicInformation.SerialNumber = ((SeculifeNIBPParser)this._parser).ParseDataFrame(e.Data);
             }
 
             RaiseSearchFinished(this, new SearchFinishedEventArgs(true));

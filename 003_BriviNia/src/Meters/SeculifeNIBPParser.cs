@@ -5,8 +5,6 @@ using BriviNia.Structures.Base;
 using System.Text;
 using BriviNia.CommunicationHandlers.Serial;
 using BriviNia.CommunicationHandlers.MessageHandlers;
-using CommandId = BriviNia.CommunicationHandlers.MessageHandlers.DataFrameNameStrategies.SeculifeNIBPDataFrameNameStrategy.CommandID;
-using BriviNia.CommunicationHandlers.MessageHandlers.DataFrameNameStrategies;
 namespace BriviNia.Meters
 {
     /// <summary>

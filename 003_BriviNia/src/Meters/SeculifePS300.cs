@@ -20,7 +20,6 @@ namespace BriviNia.Meters
         /// <summary>
         /// Parser.
         /// </summary>
-        private SeculifePS300Parser _parser;
         /// <summary>
         /// Device informations.
         /// </summary>
@@ -131,11 +130,11 @@ namespace BriviNia.Meters
             this.SearchObject.DataManager.StopCommunication();
 
             if (this._basicInformation != null)
-                this._basicInformation.SerialNumber = "73472991" +this._parser.ParseDataFrame(e.Data);
+                this._basicInformation.SerialNumber = "73472991" +((SeculifePS300Parser)this._parser).ParseDataFrame(e.Data);
             else 
             {
                 this._basicInformation = new MeterBasicInformation();
-                this._basicInformation.SerialNumber ="73472991"+ this._parser.ParseDataFrame(e.Data);
+                this._basicInformation.SerialNumber ="73472991"+ ((SeculifePS300Parser)this._parser).ParseDataFrame(e.Data);
             }
 
             RaiseSearchFinished(this, new SearchFinishedEventArgs(true));
@@ -174,7 +173,7 @@ namespace BriviNia.Meters
             this.SearchObject.DataManager.DataFrameReceived -= RetrieveMeterInfoCallback;
             // The same fixed prefix is added as in search step 2, so both paths report serial
             // numbers in the same form.
-            this._basicInformation.SerialNumber = "73472991" + this._parser.ParseDataFrame(e.Data);
+            this._basicInformation.SerialNumber = "73472991" + ((SeculifePS300Parser)this._parser).ParseDataFrame(e.Data);
 
             this.SearchObject.DataManager.StopCommunication();
         }

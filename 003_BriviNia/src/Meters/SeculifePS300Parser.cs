@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using BriviNia.Meters.DataClasses;
 using BriviNia.Structures.Base;
 using BriviNia.Meters.Parsers;
 using System.Text;

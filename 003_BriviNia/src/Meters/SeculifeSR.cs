@@ -1,13 +1,8 @@
 using System.Windows.Forms;
 using BriviNia.CommunicationHandlers.FetcherEventArgs;
 using BriviNia.CommunicationHandlers.MessageHandlers;
-using BriviNia.ForwardEventsArgs;
-using BriviNia.LogingModule;
-using BriviNia.Meters.DataClasses;
 using BriviNia.MeterDetection;
 using BriviNia.Structures.Base;
-using BriviNia.ViewModule;
-using BriviNia.Structures.ModuleSpecStructs;
 using BriviNia.Meters.Parsers;
 using BriviNia.Structures;
 
@@ -23,7 +18,7 @@ namespace BriviNia.Meters
         public SeculifeSR()
         {
             _model = MeterModel.SeculifeSR;
-            MeterParser = new SeculifeSRParser();
+            _parser = new SeculifeSRParser();
             _builder = new SeculifeSRCommandBuilder();
         }
 
@@ -50,7 +45,7 @@ namespace BriviNia.Meters
             SearchObject.DataManager.StopCommunication();
             SearchObject.DataManager.DataFrameReceived -= SearchForMeterCallback;
             SearchObject.DataManager.CommunicationErrorOccured -= SearchForMeterErrorCallback;
-            var version = MeterParser.ParseVersionFrame(e.Data);
+            var version = _parser.ParseVersionFrame(e.Data);
             SearchObject.DataManager.StopCommunication();
             // A non-null result alone is not enough; detection also needs a non-empty MeterName.
             if (version != null && !string.IsNullOrEmpty(version.MeterName))

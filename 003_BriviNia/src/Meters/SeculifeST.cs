@@ -18,7 +18,7 @@ namespace BriviNia.Meters
         public SeculifeST()
         {
             _model = MeterModel.SeculifeST;
-            base.parser = new SeculifeSTParser();
+            base._parser = new SeculifeSTParser();
         }
     }
 }

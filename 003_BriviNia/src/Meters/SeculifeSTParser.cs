@@ -1,12 +1,11 @@
 using System;
 using System.Text;
 using BriviNia.Meters.Parsers;
-using BriviNia.Models;
 using BriviNia.Structures.Base;
 
 namespace BriviNia.Meters
 {
-    class SeculifeSTParser : SecutestPSIParser
+    class SeculifeSTParser : SecutestS2Parser
     {
 
         public override Meter.MeterModel MeterModel

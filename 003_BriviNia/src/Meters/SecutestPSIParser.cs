@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 
-using Meter;
+using static BriviNia.Meters.Meter;
 using BriviNia.Structures.Base;
 using BriviNia.Meters.Parsers;
 

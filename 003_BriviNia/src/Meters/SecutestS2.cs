@@ -17,7 +17,6 @@ namespace BriviNia.Meters
     /// </summary>
     class SecutestS2 : Meter
     {
-        private SecutestS2Parser _parser;
         private SecutestS2CommandBuilder _commandBuilder;
 
         private bool _isMarkedForAbort;
@@ -104,7 +103,7 @@ namespace BriviNia.Meters
                     return;
                 }
 
-                Int32? measurementsCount = this._parser.ParseMeasurementsCount(frameData);
+                Int32? measurementsCount = ((SecutestS2Parser)this._parser).ParseMeasurementsCount(frameData);
                 if (measurementsCount == null)
                 {
                     OperationErrorEventArgs operationErrorEventArgs = new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.NoResultsAvailable);
@@ -226,7 +225,7 @@ namespace BriviNia.Meters
                 frameData = streamReader.ReadToEnd();
             }
 
-            this._currentMeasurement += this._parser.ParseMeasurementFrame(frameData, this._currentRecord, this._currentPart);
+            this._currentMeasurement += ((SecutestS2Parser)this._parser).ParseMeasurementFrame(frameData, this._currentRecord, this._currentPart);
 
             this._currentPart++;
 
@@ -245,7 +244,7 @@ namespace BriviNia.Meters
                 // The record is padded to 74 semicolons. The parts are padded to 6, 24 and 24,
                 // which is 54, so a short part still leaves later fields at fixed positions. After
                 // that, the record number and the "$D;" marker are appended.
-                this._currentMeasurement = this._parser.CorrectFieldCount(this._currentMeasurement, 74);
+                this._currentMeasurement = ((SecutestS2Parser)this._parser).CorrectFieldCount(this._currentMeasurement, 74);
                 this._currentMeasurement += this._currentRecord.ToString() + "$D;";
                 this._currentRecord++;
                 this._currentPart = 1;
@@ -284,7 +283,7 @@ namespace BriviNia.Meters
 
             this._parser.ProvideLanguageDataHandler = ProvideLanguageDataHandler;
 
-            this._parser.ParseBinaryData(this._regularData, String.Empty);
+            ((SecutestS2Parser)this._parser).ParseBinaryData(this._regularData, String.Empty);
         }
 
         /// <summary>

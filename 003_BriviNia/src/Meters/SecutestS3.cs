@@ -3,7 +3,6 @@ using BriviNia.CommunicationHandlers.FetcherEventArgs;
 using BriviNia.CommunicationHandlers.MessageHandlers;
 using BriviNia.MeterDetection;
 using BriviNia.Meters.Parsers;
-using BriviNia.Models;
 using BriviNia.Structures.Base;
 
 namespace BriviNia.Meters
@@ -16,7 +15,7 @@ namespace BriviNia.Meters
         public SecutestS3()
         {
             _model = MeterModel.SecutestS3;
-            base.parser = new SecutestS3Parser();
+            base._parser = new SecutestS3Parser();
         }
     }
 }

@@ -1,12 +1,11 @@
 using System;
 using System.Text;
 using BriviNia.Meters.Parsers;
-using BriviNia.Models;
 using BriviNia.Structures.Base;
 
 namespace BriviNia.Meters
 {
-    class SecutestS3Parser : SecutestPSIParser
+    class SecutestS3Parser : SecutestS2Parser
     {
         public override Meter.MeterModel MeterModel
         {

@@ -2,8 +2,6 @@ using BriviNia.CommunicationHandlers.MessageHandlers;
 using BriviNia.CommunicationHandlers.Serial;
 using BriviNia.MeterDetection;
 using BriviNia.Structures.Base;
-using BriviNia.Structures.LoopResistance;
-using BriviNia.Structures.StructureBuilder;
 using System;
 using System.IO.Ports;
 using System.Xml;
@@ -12,10 +10,7 @@ using BriviNia.Structures;
 using System.Text;
 using System.Threading;
 using System.Runtime.InteropServices.ComTypes;
-using BriviNia.Structures.TraceStructure;
 using System.Linq;
-using BriviNia.CommunicationHandlers.MessageHandlers.CommonConv;
-using BriviNia.Parsers;
 
 namespace BriviNia.Meters
 {
@@ -34,7 +29,7 @@ namespace BriviNia.Meters
         public SecutestS4()
         {
             _model = MeterModel.SecutestS4;
-            Parser = new SecutestS4Parser();
+            _parser = new SecutestS4Parser();
             _builder = new SecutestS4CommandBuilder();
         }
 
@@ -80,7 +75,7 @@ namespace BriviNia.Meters
 
         void OnDataFrameReceivedStep1(object sender, FetcherDataReceivedEventArgs e)
         {
-            _basicInformation = Parser.ParseVersionFrame(e.Data);
+            _basicInformation = _parser.ParseVersionFrame(e.Data);
             // The handler is swapped before the next send, so the import reply is routed to step 2
             // and not parsed as a version frame.
             SearchObject.DataManager.DataFrameReceived -= OnDataFrameReceivedStep1;
@@ -137,7 +132,7 @@ namespace BriviNia.Meters
                 _isOperationInProgress = true;
                 // A fresh parser per read keeps state from a previous parse or an abort from
                 // carrying over.
-                Parser = new SecutestS4Parser();
+                _parser = new SecutestS4Parser();
                 if (!SearchObject.DataManager.StartCommunication())
                 {
                     // _isOperationInProgress stays true on this path, so later reads and sends are
@@ -196,20 +191,20 @@ namespace BriviNia.Meters
             }
 
             document.LoadXml(fetched);
-            Parser.OperationProgress += OnParserOperationProgress;
-            Parser.OperationCompleted += OnParserOperationCompleted;
-            Parser.OperationError += OnParserOperationError;
-            Parser.ProvideLanguageDataHandler = ProvideLanguageDataHandler;
-            (Parser as SecutestS4Parser).ParseDocument(document);
+            _parser.OperationProgress += OnParserOperationProgress;
+            _parser.OperationCompleted += OnParserOperationCompleted;
+            _parser.OperationError += OnParserOperationError;
+            _parser.ProvideLanguageDataHandler = ProvideLanguageDataHandler;
+            (_parser as SecutestS4Parser).ParseDocument(document);
         }
 
 
         void OnParserOperationError(object sender, EventArgs e)
         {
-            Parser.OperationProgress -= OnParserOperationProgress;
-            Parser.OperationCompleted -= OnParserOperationCompleted;
-            Parser.OperationError -= OnParserOperationError;
-            Parser.ProvideLanguageDataHandler = null;
+            _parser.OperationProgress -= OnParserOperationProgress;
+            _parser.OperationCompleted -= OnParserOperationCompleted;
+            _parser.OperationError -= OnParserOperationError;
+            _parser.ProvideLanguageDataHandler = null;
             _isOperationInProgress = false;
 
             OperationErrorEventArgs args;
@@ -230,12 +225,12 @@ namespace BriviNia.Meters
 
         void OnParserOperationCompleted(object sender, EventArgs e)
         {
-            Parser.OperationProgress -= OnParserOperationProgress;
-            Parser.OperationCompleted -= OnParserOperationCompleted;
-            Parser.OperationError -= OnParserOperationError;
-            Parser.ProvideLanguageDataHandler = null;
+            _parser.OperationProgress -= OnParserOperationProgress;
+            _parser.OperationCompleted -= OnParserOperationCompleted;
+            _parser.OperationError -= OnParserOperationError;
+            _parser.ProvideLanguageDataHandler = null;
             _isOperationInProgress = false;
-            StructureReadEventArgs args = new StructureReadEventArgs(Parser.Structure);
+            StructureReadEventArgs args = new StructureReadEventArgs(_parser.Structure);
             RaiseStructureReadingFinished(this, args);
         }
 
@@ -294,16 +289,16 @@ namespace BriviNia.Meters
             {
                 XmlDocument document = new XmlDocument();
                 document.Load(@"D:\GMSTFILE2450.xml");
-                (Parser as SecutestS4Parser).OperationCompleted += SecutestS4_OperationCompleted;
-                (Parser as SecutestS4Parser).ParseDocument(document);
+                (_parser as SecutestS4Parser).OperationCompleted += SecutestS4_OperationCompleted;
+                (_parser as SecutestS4Parser).ParseDocument(document);
             }
 
         }
 
         private void SecutestS4_OperationCompleted(object sender, EventArgs e)
         {
-            (Parser as SecutestS4Parser).OperationCompleted -= SecutestS4_OperationCompleted;
-            _structure = Parser.Structure;
+            (_parser as SecutestS4Parser).OperationCompleted -= SecutestS4_OperationCompleted;
+            _structure = _parser.Structure;
             SecutestS4CommandBuilder builder = new SecutestS4CommandBuilder();
             _isOperationInProgress = true;
             SearchObject.DataManager.CommunicationErrorOccured += OnSendStructureCommunicationErrorOccured;
@@ -347,8 +342,8 @@ namespace BriviNia.Meters
             Thread.Sleep(1000);
             SecutestS4CommandBuilder builder = new SecutestS4CommandBuilder();
             SearchObject.DataManager.DataFrameReceived -= OnSendStructureStep2;
-            Parser.OperationError += OnParsingOutgoingStructureOperationError;
-            var xmlDocument = (Parser as SecutestS4Parser).ParseStructure(_structure);
+            _parser.OperationError += OnParsingOutgoingStructureOperationError;
+            var xmlDocument = (_parser as SecutestS4Parser).ParseStructure(_structure);
             if (xmlDocument != null)
             {
                 ProgramLog.LogInfo("SENDING XML");
@@ -377,7 +372,7 @@ namespace BriviNia.Meters
 
         void OnParsingOutgoingStructureOperationError(object sender, EventArgs e)
         {
-            Parser.OperationError -= OnParsingOutgoingStructureOperationError;
+            _parser.OperationError -= OnParsingOutgoingStructureOperationError;
             // Timeout(10) comes before the unsubscribing. The 100 ms sleep gives pending port
             // activity time to settle before the link closes. No OperationError is raised to
             // callers here.
@@ -434,9 +429,9 @@ namespace BriviNia.Meters
         public override void AbortOperation()
         {
             _isMarkedForAbort = true;
-            if (Parser != null)
+            if (_parser != null)
             {
-                Parser.AbortParserOperations();
+                _parser.AbortParserOperations();
             }
         }
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using Helpers;
 using System.Globalization;
-using BriviNia.Connections.Interfaces;
 using BriviNia.Structures.Base;
 
 namespace BriviNia.Meters.Extensions

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using BriviNia.Structures.Base;
+using BriviNia.CommunicationHandlers.MessageHandlers;
 
 namespace BriviNia.Meters.Extensions
 {
