@@ -5,41 +5,41 @@ using System.Text;
 namespace BriviNia.Meters
 {
     /// <summary>
-    /// Text commands end with Environment.NewLine, which is CR LF on Windows. The part after the
-    /// dollar sign is a fixed suffix per command.
+    /// Text commands end with CR LF on every platform (Environment.NewLine is a bare LF under Mono).
+    /// The part after the dollar sign is a fixed suffix per command.
     /// </summary>
     class Profitest204CommandBuilder
     {
         internal DataFrame IdentityFrame() //=> IDN Inquiry
         {
-            return new DataFrame(Encoding.UTF8.GetBytes("IDN0?$6E" + Environment.NewLine));
+            return new DataFrame(Encoding.UTF8.GetBytes("IDN0?$6E\r\n"));
         }
 
         internal DataFrame BeginReadFrame()
         {
-            return new DataFrame(Encoding.UTF8.GetBytes("SWI0?$86" + Environment.NewLine));
+            return new DataFrame(Encoding.UTF8.GetBytes("SWI0?$86\r\n"));
         }
 
         internal DataFrame ChangeMeterModeFrame()
         {
-            return new DataFrame(Encoding.UTF8.GetBytes("MODE0!HSP$85" + Environment.NewLine));
+            return new DataFrame(Encoding.UTF8.GetBytes("MODE0!HSP$85\r\n"));
         }
 
         internal DataFrame TransmitDataFrame()
         {
-            return new DataFrame(Encoding.UTF8.GetBytes("SWI0!PC$FB" + Environment.NewLine));
+            return new DataFrame(Encoding.UTF8.GetBytes("SWI0!PC$FB\r\n"));
         }
         internal DataFrame PrepareReadOutFrame()
         {
-            return new DataFrame(Encoding.UTF8.GetBytes("TASTE0!UP$9B" + Environment.NewLine));
+            return new DataFrame(Encoding.UTF8.GetBytes("TASTE0!UP$9B\r\n"));
         }
         internal DataFrame ReadFrame()
         {
-            return new DataFrame(Encoding.UTF8.GetBytes("TASTE0!START$84" + Environment.NewLine));
+            return new DataFrame(Encoding.UTF8.GetBytes("TASTE0!START$84\r\n"));
         }
         internal DataFrame SetDirectionFrame()
         {
-            return new DataFrame(Encoding.UTF8.GetBytes("TASTE0!DOWN$2E" + Environment.NewLine));
+            return new DataFrame(Encoding.UTF8.GetBytes("TASTE0!DOWN$2E\r\n"));
         }
 
         /// <summary>

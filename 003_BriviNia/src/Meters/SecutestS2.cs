@@ -258,8 +258,9 @@ namespace BriviNia.Meters
             if (this._currentRecord > this._measurementsCount)
             {
                 // Control character 17 is appended after the last record to close the data block
-                // before it goes to the parser.
-                this._regularData += "\u0011";
+                // before it goes to the parser. The ';' after the last "$D" goes first: the parser
+                // would take the empty field after it for one more record.
+                this._regularData = this._regularData.TrimEnd(';') + "\u0011";
                 this.FinalizeReading();
                 return;
             }
