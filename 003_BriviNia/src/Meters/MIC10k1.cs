@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using BriviNia.Structures.Base;
 using BriviNia.Structures;
-using BriviNia.CommunicationHandlers.MSD;
 using BriviNia.Meters.MIC.MIC10k1;
 using BriviNia.CommunicationHandlers;
 using System.Threading;
@@ -11,7 +10,6 @@ using BriviNia.CommunicationHandlers.SDS;
 using BriviNia.CommunicationHandlers.FetcherEventArgs;
 using BriviNia.MeterDetection;
 using BriviNia.Meters.Exceptions;
-using BriviNia._2032.Events;
 using System.Collections.Specialized;
 	
 namespace BriviNia.Meters
@@ -66,9 +64,15 @@ namespace BriviNia.Meters
         List<string> pathA;
         List<string> pathB;
 
+        /// <summary>
+        /// Files of the disc when they are not read through the SDS driver (disc images).
+        /// </summary>
+        SDSver2File _fileSource;
+
         public MIC10k1()
         {
             this._model = MeterModel.MIC10k1;
+            this._parser = new MIC10k1Parser();
         }
 
         #region SearchEvent
@@ -88,7 +92,7 @@ namespace BriviNia.Meters
         /// </summary>
         void OnDataFrameReceivedStep1(object sender, FetcherDataReceivedEventArgs e)
         {
-            this._basicInformation = z.ParseVersionFrame(e.Data);
+            this._basicInformation = _parser.ParseVersionFrame(e.Data);
             SearchObject.DataManager.DataFrameReceived -= OnDataFrameReceivedStep1;
             SearchObject.DataManager.StopCommunication();
             if (this._basicInformation != null)
@@ -166,6 +170,29 @@ namespace BriviNia.Meters
                         RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.FileNotFound);
                 }
             }
+        }
+
+        /// <summary>
+        /// Reads the tree and its measurements from pages and files given by the caller instead of
+        /// the SDS driver, e.g. from disc images. Null when the disc holds no tree root.
+        /// </summary>
+        internal TreeStructure ReadTree(SDSver2Raw pages, SDSver2File files)
+        {
+            GetDisc(this._basicInformation.Disc);
+            raw = pages;
+            _fileSource = files;
+            _currentReadingConfig = new TreeConfig(MeterModel.MIC10k1);
+            PageRootNr = SearchTreeRoot();
+            if (PageRootNr == 500)
+            {
+                return null;
+            }
+            RootTree = GenerateTreeRoot(raw.ReadPage(pathB[0], (UInt32)PageRootNr));
+            TreeNode = GenerateConfig(RootTree);
+            ((TreeConfig)_currentReadingConfig).Config = TreeNode;
+            _currentStructure = new TreeStructure((TreeConfig)_currentReadingConfig);
+            GetMeas();
+            return (TreeStructure)_currentStructure;
         }
 
         /// <summary>
@@ -256,7 +283,7 @@ namespace BriviNia.Meters
                 }
             }
             else
-                SDSfile = new SDSver2File();
+                SDSfile = _fileSource ?? new SDSver2File();
             string stuktura_logger = this.pathA[0] + ".bagel";
             byte[] structure = SDSfile.ReadAllBytes(stuktura_logger);
             SDSfile.CloseDisc();
@@ -1430,6 +1457,15 @@ namespace BriviNia.Meters
                     Meas_Entry.Add(data.AllEntry[i]);
                 }
 
+            }
+            // No further customer page follows the last customer, so its count is stored here.
+            for (int j = 0; j < val.Results.Count && countMeas != 0; j++)
+            {
+                if (val.Results[j].ID == id_klient)
+                {
+                    val.Results[j].MeasCount = countMeas / 4;
+                    countMeas = 0;
+                }
             }
             return val;
         }

@@ -2,9 +2,7 @@
 
 using System;
 using System.Collections.Generic;
-using BriviNia.Cfg;
 using BriviNia.Meters.MIC;
-using BriviNia.Structures.ConfigStructure.Base;
 using Result = BriviNia.Structures.Base.Result;
 
 #endregion
@@ -26,7 +24,7 @@ namespace BriviNia.Meters
         /// markers.
         /// </summary>
         private Structures.Base.ResultSet GenerateOscylo(byte[] data, uint pageNR, uint FirstPage, string pathLogger,
-            Structures.Base.ResultSet resultset, MIC10k1.TYPE_RISO type,
+            Structures.Base.ResultSet resultset, MIC.MIC10k1.TYPE_RISO type,
             Structures.Base.MemoryStructure.ResultIdentificator RISO_IDN,
             Structures.Base.MemoryStructure.ResultIdentificator IL_IDN)
         {
@@ -68,7 +66,7 @@ namespace BriviNia.Meters
             {
                 // Two-wire records hold a single series. There is no split and no per-pair marker,
                 // only the header and the samples.
-                case MIC10k1.TYPE_RISO.Wire_2: // 2线
+                case MIC.MIC10k1.TYPE_RISO.Wire_2: // 2线
                     RISO_VALUE_LIST = new List<float>();
                     IL_VALUE_LIST = new List<float>();
                     // Sample records start at byte 32 of the page and are 8 bytes each: a 4-byte
@@ -169,7 +167,7 @@ namespace BriviNia.Meters
                     break;
                 // Three-cable records store three pair series back to back in one flat run: L1G,
                 // then L2G, then L3G. The joined list is cut into three equal parts.
-                case MIC10k1.TYPE_RISO.AutoISO_5000_3Cable: // 3线
+                case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_3Cable: // 3线
                     // Same 8-byte record layout as above, but a record ends the run only when both
                     // floats are NaN.
                     for (var i = 32; i < data.Length; i += 8)
@@ -480,7 +478,7 @@ namespace BriviNia.Meters
 
                     break;
                 // Four-cable records hold four pair series back to back: L1G, L2G, L3G, then NG.
-                case MIC10k1.TYPE_RISO.AutoISO_5000_4Cable: // 4线
+                case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_4Cable: // 4线
                     // Same record layout and both-NaN stop rule as the three-cable branch.
                     for (var i = 32; i < data.Length; i += 8)
                     {
@@ -833,7 +831,7 @@ namespace BriviNia.Meters
                     break;
                 // Five-cable records hold five pair series back to back: L1G, L2G, L3G, NG, then
                 // PEG.
-                case MIC10k1.TYPE_RISO.AutoISO_5000_5Cable: // 5线
+                case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_5Cable: // 5线
                     // Same record layout and both-NaN stop rule as the other cable branches.
                     for (var i = 32; i < data.Length; i += 8)
                     {
@@ -1247,7 +1245,7 @@ namespace BriviNia.Meters
                 // Three-wire records hold three pair series in the order NPE, L1N, L1PE. This
                 // differs from the three-cable order, so the same slot index maps to a different
                 // pair here.
-                case MIC10k1.TYPE_RISO.AutoISO_5000_3Wire: // 3Wire
+                case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_3Wire: // 3Wire
                     // Same 8-byte record layout, ending only when both floats are NaN.
                     for (var i = 32; i < data.Length; i += 8)
                     {
@@ -1529,7 +1527,7 @@ namespace BriviNia.Meters
                     break;
                 // Four-wire records hold six pair series back to back, one for each pair among L1,
                 // L2, L3 and N: L1N, L1L2, L2N, L1L3, L2L3, then L3N.
-                case MIC10k1.TYPE_RISO.AutoISO_5000_4Wire: // 4Wire
+                case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_4Wire: // 4Wire
                     // Same record layout and both-NaN stop rule.
                     for (var i = 32; i < data.Length; i += 8)
                     {
@@ -2003,7 +2001,7 @@ namespace BriviNia.Meters
                     break;
                 // Five-wire records hold ten pair series back to back, one for each pair among L1,
                 // L2, L3, N and PE: NPE, L1N, L1PE, L1L2, L2N, L2PE, L1L3, L2L3, L3N, then L3PE.
-                case MIC10k1.TYPE_RISO.AutoISO_5000_5Wire: // 5Wire
+                case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_5Wire: // 5Wire
                     // Same record layout and both-NaN stop rule.
                     for (var i = 32; i < data.Length; i += 8)
                     {

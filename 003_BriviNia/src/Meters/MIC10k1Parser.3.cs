@@ -3,7 +3,6 @@ using System.Linq;
 
 
 using Helpers;
-using MSHelpers;
 using BriviNia.Meters.Parsers;
 
 namespace BriviNia.Meters

@@ -3,7 +3,7 @@ using System.Linq;
 
 using BriviNia.Meters.Parsers;
 using BriviNia.Meters.MIC.MIC10k1;
-using BriviNia.Structures.Base.MemoryStructure;
+using static BriviNia.Structures.Base.MemoryStructure;
 using BriviNia.Structures.Base;
 
 
@@ -13,7 +13,7 @@ namespace BriviNia.Meters
     /// The part shown turns one stored MIC10k1 insulation record into labelled, formatted result
     /// entries.
     /// </summary>
-    internal class MIC10k1Parser : ParserBase
+    internal partial class MIC10k1Parser : ParserBase
     {       
         /// <summary>
         /// Appends the display entries of one insulation record to resultset and returns the set.
@@ -219,7 +219,7 @@ namespace BriviNia.Meters
 						resultset.Results.Add(result);
 
 					// The two stored coefficients feed two label pairs. With absorption_flag
-					// UNDEFINED they appear as AB1/AB2, and DAR/PI show "---". With DAR_PI the
+					// AB1_AB2 they appear as AB1/AB2, and DAR/PI show "---". With DAR_PI the
 					// same numbers appear as DAR/PI, and AB1/AB2 show "---". Any other flag value
 					// leaves all four entries as "---". A NaN coefficient gives "---" under both
 					// labels.
@@ -227,7 +227,7 @@ namespace BriviNia.Meters
 						result.Identificator = ResultIdentificator.DDRISO_AB1;
 						if (!float.IsNaN(data.Wire2.coefficientAb1Dar))
 						{
-							if (data.Wire2.absorption_flag == Absorption_FLAG.UNDEFINED)
+							if (data.Wire2.absorption_flag == Absorption_FLAG.AB1_AB2)
 							{
 								format = Format(Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb1Dar);
 								result.Value = format.Value + " " + format.Unit;
@@ -247,7 +247,7 @@ namespace BriviNia.Meters
 						result.Identificator = ResultIdentificator.DDRISO_AB2;
 						if (!float.IsNaN(data.Wire2.coefficientAb2Pi))
 						{
-							if (data.Wire2.absorption_flag == Absorption_FLAG.UNDEFINED)
+							if (data.Wire2.absorption_flag == Absorption_FLAG.AB1_AB2)
 							{
 								format = Format(Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb2Pi);
 								result.Value = format.Value + " " + format.Unit;

@@ -1,13 +1,11 @@
 namespace BriviNia.Meters
 {
     using System;
-    using BriviNia.Helpers;
-    using BriviNia.Managers;
     using BriviNia.Meters.MIC.MIC10k1;
     using BriviNia.Meters.Parsers;
     using BriviNia.Structures;
     using BriviNia.Structures.Base;
-    using BriviNia.Structures.Base.MemoryStructure;
+    using static BriviNia.Structures.Base.MemoryStructure;
 
     internal partial class MIC10k1Parser : ParserBase
     {

@@ -1,5 +1,5 @@
 using BriviNia.Meters.Parsers;
-using BriviNia.Structures.Base.MemoryStructure;
+using static BriviNia.Structures.Base.MemoryStructure;
 using System;
 using Helpers;
 using BriviNia.Meters.MIC;
@@ -50,7 +50,6 @@ namespace BriviNia.Meters
                     case Verdict.NOT_OK:
                         result.Value = "BAD";
                         break;
-                    case Verdict.UNKNOWN:
                     default:
                         result.Value = "---";
                         break;
@@ -205,10 +204,10 @@ namespace BriviNia.Meters
             if (!float.IsNaN(data.Wire2.coefficientAb1Dar))
             {
                 // The stored coefficientAb1Dar holds either Ab1 or DAR, depending on
-                // absorption_flag. The value is shown under the Ab1 label only in Ab1_Ab2 mode,
+                // absorption_flag. The value is shown under the Ab1 label only in AB1_AB2 mode,
                 // and under the DAR label only in DAR_PI mode. The other label gets "---", so one
                 // number never appears as both.
-                if (data.Wire2.absorption_flag == Absorption_FLAG.Ab1_Ab2)
+                if (data.Wire2.absorption_flag == Absorption_FLAG.AB1_AB2)
                 {
                     tmpNumeric = Format(Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb1Dar);
                     result.Value = tmpNumeric.Value + " " + tmpNumeric.Unit;
@@ -230,8 +229,8 @@ namespace BriviNia.Meters
             if (!float.IsNaN(data.Wire2.coefficientAb2Pi))
             {
                 // coefficientAb2Pi holds either Ab2 or PI, in the same way. It is labelled Ab2
-                // only when the flag is Ab1_Ab2.
-                if (data.Wire2.absorption_flag == Absorption_FLAG.Ab1_Ab2)
+                // only when the flag is AB1_AB2.
+                if (data.Wire2.absorption_flag == Absorption_FLAG.AB1_AB2)
                 {
                     tmpNumeric = Format(Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb2Pi);
                     result.Value = tmpNumeric.Value + " " + tmpNumeric.Unit;
@@ -519,7 +518,6 @@ namespace BriviNia.Meters
                     case Verdict.NOT_OK:
                         result.Value = "BAD";
                         break;
-                    case Verdict.UNKNOWN:
                     default:
                         result.Value = "---";
                         break;
@@ -692,7 +690,7 @@ namespace BriviNia.Meters
                 // The absorption mode is passed in by the caller instead of being read from data.
                 // It decides whether coefficientAb1Dar is labelled Ab1 or DAR. Exactly one of the
                 // two labels gets a number, and the other gets "---".
-                if (absorption_FLAG == Absorption_FLAG.Ab1_Ab2)
+                if (absorption_FLAG == Absorption_FLAG.AB1_AB2)
                 {
                     tmpNumeric = Format(Ranges.AbsorptionCoefRanges, data.coefficientAb1Dar);
                     result.Value = tmpNumeric.Value + " " + tmpNumeric.Unit;
@@ -713,7 +711,7 @@ namespace BriviNia.Meters
             result.Identificator = AB2_IDN;
             if (!float.IsNaN(data.coefficientAb2Pi))
             {
-                if (absorption_FLAG == Absorption_FLAG.Ab1_Ab2)
+                if (absorption_FLAG == Absorption_FLAG.AB1_AB2)
                 {
                     tmpNumeric = Format(Ranges.AbsorptionCoefRanges, data.coefficientAb2Pi);
                     result.Value = tmpNumeric.Value + " " + tmpNumeric.Unit;

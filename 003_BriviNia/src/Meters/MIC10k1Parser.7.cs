@@ -1,14 +1,10 @@
 using System;
 using System.IO.Ports;
 using BriviNia.Structures.Base;
-using BriviNia.Meters.Limits;
-using BriviNia.Meters.Errors;
-using BriviNia.Helpers;
 using System.Windows.Forms;
-using BriviNia.Meters.Settings;
 using BriviNia.Structures;
 using BriviNia.Meters.Parsers;
-using BriviNia.Structures.Base.MemoryStructure;
+using static BriviNia.Structures.Base.MemoryStructure;
 using BriviNia.Meters.MIC.MIC10k1;
 
 namespace BriviNia.Meters

@@ -1,14 +1,8 @@
 using System;
-using Dranelor.DALLENO.DeviceReading;
-using Dranelor.DALLENO.DeviceReading.MIC10k1;
 
-using HelpersFoundation.Exceptions;
-using HelpersFoundation;
 using BriviNia.Meters.MIC;
 using BriviNia.Structures.Base;
-using BriviNia.Structures.Base.MemoryStructure;
-using FormatFoundation = HelpersFoundation.HelperFoundation;
-using BriviNia.Structures.XMLStructures;
+using static BriviNia.Structures.Base.MemoryStructure;
 using BriviNia.Meters.Parsers;
 using BriviNia.Meters.MIC.MIC10k1;
 
@@ -50,7 +44,7 @@ namespace BriviNia.Meters
             ResultIdentificator HILE_IDN,
             ResultIdentificator ACDC_IDN)
         {
-            MIC.MIC10k1.NumericResultFormat pricessed_result;
+            NumericResultFormat pricessed_result;
             string OverflowString = null;
 
             // The resistance table and overflow text depend on the test voltage UN. Riso, RA and
@@ -529,7 +523,7 @@ namespace BriviNia.Meters
         /// </summary>
         private ResultSet Generate_RISO(RISO data, ResultSet resultset)
         {
-            MIC.MIC10k1.NumericResultFormat pricessed_result;
+            NumericResultFormat pricessed_result;
             string OverflowString = null;
 
             // The test voltage Un picks the resistance table and overflow text shared by Riso, RA
@@ -1037,9 +1031,9 @@ namespace BriviNia.Meters
         /// Appends the results of one continuity measurement: header, limit, verdict, four
         /// resistances, noise, temperature and time. All four resistances use RcontRanges.
         /// </summary>
-        private ResultSet Generate_RCONT(RCONT data, ResultSet resultset)
+        private ResultSet Generate_RCONT(MIC.MIC10k1.RCONT data, ResultSet resultset)
         {
-            MIC.MIC10k1.NumericResultFormat pricessed_result;
+            NumericResultFormat pricessed_result;
 
             Result result = new Result();
 

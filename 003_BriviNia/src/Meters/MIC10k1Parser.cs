@@ -2,10 +2,11 @@ using BriviNia.CommunicationHandlers.SDS;
 using BriviNia.Meters.MIC.MIC10k1;
 using BriviNia.Meters.Parsers;
 using BriviNia.Structures.Base;
-using BriviNia.Structures.MIC10k1;
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using BriviNia.Structures;
 
 namespace BriviNia.Meters
@@ -15,6 +16,77 @@ namespace BriviNia.Meters
         private MemoryStructure _structure;
         List<List<uint>> LoggerStruct;
         SDSver2Raw raw;
+
+        /// <summary>
+        /// Byte offsets of the eleven blocks of a measurement record (4208 bytes joined from four
+        /// pages): description, logger registration, RISO, RCONT, DD, SV1 to SV5 and BURN.
+        /// </summary>
+        int[] ClientOffset = { 0, 160, 208, 312, 424, 536, 648, 760, 872, 984, 1096 };
+
+        /// <summary>
+        /// Sizes in bytes of the blocks at ClientOffset.
+        /// </summary>
+        int[] ClientSize = { 160, 48, 104, 112, 112, 112, 112, 112, 112, 112, 112 };
+
+        /// <summary>
+        /// Formats value in the first range where MinValue &lt;= value &lt; MaxValue. Below the
+        /// lowest range it gives "UFL", above or between the ranges "&gt;" and the top limit, and
+        /// "error" for NaN or infinity.
+        /// </summary>
+        private NumericResultFormat Format(NumericResultRangeFormat[] ranges, float value)
+        {
+            if (float.IsInfinity(value) || float.IsNaN(value))
+            {
+                return new NumericResultFormat("error", "unknown", 0f);
+            }
+            float minValue = ranges[0].MinValue;
+            int i;
+            for (i = 0; i < ranges.Length; i++)
+            {
+                if (ranges[i].MinValue <= value && value < ranges[i].MaxValue)
+                {
+                    break;
+                }
+            }
+            CultureInfo cultureInfo = new CultureInfo("en-US");
+            cultureInfo.NumberFormat.NumberDecimalSeparator = ".";
+            cultureInfo.NumberFormat.NumberGroupSeparator = "";
+            if (i == ranges.Length)
+            {
+                if (value < minValue)
+                {
+                    return new NumericResultFormat("UFL", "", 1f);
+                }
+                NumericResultRangeFormat top = ranges[ranges.Length - 1];
+                float halfDigit = 0.5f / (float)Math.Pow(10.0, top.Resolution);
+                return new NumericResultFormat(">" + (top.MaxValue / top.Multiplicity - halfDigit).ToString("N" + top.Resolution, cultureInfo), top.Unit, 1f);
+            }
+            value /= ranges[i].Multiplicity;
+            return new NumericResultFormat(value.ToString("N" + ranges[i].Resolution, cultureInfo), ranges[i].Unit, ranges[i].Multiplicity);
+        }
+
+        /// <summary>
+        /// An SV block has the layout of the RISO block. Its results are generated as for RISO
+        /// (two-wire) or AUTOISO (automatic) and then moved to the section's own identificators,
+        /// e.g. RISO_RISO_t1 to SV2RISO_Rt1ISO or AUTOISO_RL1N_UISO to SV2AUTOISO_RL1N_UISO.
+        /// Results without an SV counterpart are dropped.
+        /// </summary>
+        private ResultSet Generate_SVnISO(RISO data, ResultSet resultset, SV sv)
+        {
+            ResultSet plain = data.Typ_riso == TYPE_RISO.Wire_2 ? Generate_RISO(data, new ResultSet()) : Generate_AUTOISO(data, new ResultSet());
+            foreach (Result res in plain.Results)
+            {
+                string name = Regex.Replace(res.Identificator.ToString(), "_RISO_t([1-3])$", "_Rt$1ISO");
+                MemoryStructure.ResultIdentificator identificator;
+                if ((name.StartsWith("RISO") || name.StartsWith("AUTOISO")) &&
+                    Enum.TryParse(sv.ToString() + name, out identificator))
+                {
+                    res.Identificator = identificator;
+                    resultset.Results.Add(res);
+                }
+            }
+            return resultset;
+        }
 
         public override void ParseBasicInformationAccordingToModel(MeterBasicInformation basicInformation)
         {
@@ -223,7 +295,7 @@ namespace BriviNia.Meters
                             }
 
                             ProgramLog.LogError("Read Data: RCONT");
-                            RCONT RCONT = new RCONT(ListToRead[i]);
+                            MIC.MIC10k1.RCONT RCONT = new MIC.MIC10k1.RCONT(ListToRead[i]);
                             result = Generate_RCONT(RCONT, result);
                             break;
                         case 4:

@@ -100,8 +100,27 @@ namespace BriviNia.Meters
             _model = MeterModel.MRU200;
             _basicInformation.PinCode = "123";
             _builder = new MRU200CommandBuilder();
-            Parser = new MRU200Parser();
+            _parser = new MRU200Parser();
             
+        }
+
+        /// <summary>
+        /// Sends the version request; the reply or an error ends the search through the handlers
+        /// below.
+        /// </summary>
+        internal override void SearchForMeter()
+        {
+            SearchObject.Initialize(_model);
+
+            if (!SearchObject.DataManager.StartCommunication())
+            {
+                RaiseOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.SerialPortError));
+                return;
+            }
+
+            SearchObject.DataManager.DataFrameReceived += OnDataFrameReceivedStep1;
+            SearchObject.DataManager.CommunicationErrorOccured += OnSearchCommunicationError;
+            SearchObject.DataManager.Send(_builder.VersionFrame());
         }
 
         private void OnSearchCommunicationError(object sender, FetcherCommunicationErrorEventArgs e)
@@ -118,7 +137,7 @@ namespace BriviNia.Meters
         {            
             
 
-            _basicInformation = Parser.ParseVersionFrame(e.Data);
+            _basicInformation = _parser.ParseVersionFrame(e.Data);
 
             
             SearchObject.DataManager.DataFrameReceived -= OnDataFrameReceivedStep1;

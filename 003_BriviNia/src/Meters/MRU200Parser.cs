@@ -1,5 +1,5 @@
-using BriviNia.Language;
 using BriviNia.Meters.Parsers;
+using Ranges = BriviNia.Meters.MRU200Ranges;
 using BriviNia.Structures;
 using BriviNia.Structures.Base;
 using System;
@@ -247,12 +247,12 @@ namespace BriviNia.Meters
 					resultSet.Results.Add(result);
 					result = new BriviNia.Structures.Base.Result();
 					result.Identificator = BriviNia.Structures.Base.MemoryStructure.ResultIdentificator.RESISTIVITY_RO;
-					NumericResultFormat numericResultFormat = (rESISTIVITY.ResultUnit == BriviNia.Meters.Unit.m) ? this.Format(list[5], rESISTIVITY.p) : this.Format(list[6], rESISTIVITY.p);
+					NumericResultFormat numericResultFormat = (rESISTIVITY.ResultUnit == RESISTIVITY.Unit.m) ? this.Format(list[5], rESISTIVITY.p) : this.Format(list[6], rESISTIVITY.p);
 					result.Value = numericResultFormat.Value + " " + numericResultFormat.Unit;
 					resultSet.Results.Add(result);
 					result = new BriviNia.Structures.Base.Result();
 					result.Identificator = BriviNia.Structures.Base.MemoryStructure.ResultIdentificator.RESISTIVITY_DISTANCE;
-					numericResultFormat = ((rESISTIVITY.DistanceUnit == BriviNia.Meters.Unit.m) ? this.Format(list[8], rESISTIVITY.L) : this.Format(list[9], rESISTIVITY.L));
+					numericResultFormat = ((rESISTIVITY.DistanceUnit == RESISTIVITY.Unit.m) ? this.Format(list[8], rESISTIVITY.L) : this.Format(list[9], rESISTIVITY.L));
 					result.Value = numericResultFormat.Value + " " + numericResultFormat.Unit;
 					resultSet.Results.Add(result);
 					result = new BriviNia.Structures.Base.Result();
@@ -277,7 +277,7 @@ namespace BriviNia.Meters
 					resultSet.Results.Add(result);
 					result = new BriviNia.Structures.Base.Result();
 					result.Identificator = BriviNia.Structures.Base.MemoryStructure.ResultIdentificator.RE_UP;
-					result.Value = ((rESISTIVITY.up == BriviNia.Meters.V_NOG.V25) ? "25 V" : "50 V");
+					result.Value = ((rESISTIVITY.up == BriviNia.Meters.Up._25V) ? "25 V" : "50 V");
 					resultSet.Results.Add(result);
 					result = new BriviNia.Structures.Base.Result();
 					result.Identificator = BriviNia.Structures.Base.MemoryStructure.ResultIdentificator.RE_FP;
@@ -405,7 +405,7 @@ namespace BriviNia.Meters
 					resultSet.Results.Add(result);
 					result = new BriviNia.Structures.Base.Result();
 					result.Identificator = BriviNia.Structures.Base.MemoryStructure.ResultIdentificator.RE_UP;
-					result.Value = ((r_4p.up == BriviNia.Meters.V_NOG.V25) ? "25 V" : "50 V");
+					result.Value = ((r_4p.up == BriviNia.Meters.Up._25V) ? "25 V" : "50 V");
 					resultSet.Results.Add(result);
 					result = new BriviNia.Structures.Base.Result();
 					result.Identificator = BriviNia.Structures.Base.MemoryStructure.ResultIdentificator.RE_FP;
@@ -482,7 +482,7 @@ namespace BriviNia.Meters
 					resultSet.Results.Add(result);
 					result = new BriviNia.Structures.Base.Result();
 					result.Identificator = BriviNia.Structures.Base.MemoryStructure.ResultIdentificator.RE_UP;
-					result.Value = ((r_4p2.up == BriviNia.Meters.V_NOG.V25) ? "25 V" : "50 V");
+					result.Value = ((r_4p2.up == BriviNia.Meters.Up._25V) ? "25 V" : "50 V");
 					resultSet.Results.Add(result);
 					result = new BriviNia.Structures.Base.Result();
 					result.Identificator = BriviNia.Structures.Base.MemoryStructure.ResultIdentificator.RE_FP;
@@ -643,7 +643,7 @@ namespace BriviNia.Meters
 					}
 					result = new BriviNia.Structures.Base.Result();
 					result.Identificator = BriviNia.Structures.Base.MemoryStructure.ResultIdentificator.RE_UP;
-					result.Value = ((r_3p_Clamps.up == BriviNia.Meters.V_NOG.V25) ? "25 V" : "50 V");
+					result.Value = ((r_3p_Clamps.up == BriviNia.Meters.Up._25V) ? "25 V" : "50 V");
 					resultSet.Results.Add(result);
 					result = new BriviNia.Structures.Base.Result();
 					result.Identificator = BriviNia.Structures.Base.MemoryStructure.ResultIdentificator.RE_FP;

@@ -6,12 +6,8 @@ using System.Text;
 using System.Threading;
 using BriviNia.CommunicationHandlers.FetcherEventArgs;
 using BriviNia.CommunicationHandlers.MessageHandlers;
-using BriviNia.DataManagers;
 using BriviNia.MeterDetection;
-using BriviNia.Meters.MeterParsers;
 using BriviNia.Structures.Base;
-using BriviNia.Structures.ProfitestPV;
-using BriviNia.XmlGeneration;
 
 namespace BriviNia.Meters
 {
@@ -28,7 +24,7 @@ namespace BriviNia.Meters
         {
             this._builder = new ProfitestPVCommandBuilder();
             this._model = MeterModel.ProfitestPV;
-            this.parser = new ProfitestPVParser();
+            this._parser = new ProfitestPVParser();
 
         }
 
@@ -82,11 +78,11 @@ namespace BriviNia.Meters
             // it interfering.
             SearchObject.DataManager.DataFrameReceived -= OnReadStructureDataFrameReceived;
             SearchObject.DataManager.CommunicationErrorOccured -= OnReadStructureCommunicationErrorOccured;
-            if ((parser as ProfitestPVParser).DataWasReaded(e.Data, out line))
+            if ((_parser as ProfitestPVParser).DataWasReaded(e.Data, out line))
             {
                 // Communication stays open here; the worker thread started by CreateStructure
                 // stops it when it finishes or fails.
-                CreateStructure((parser as ProfitestPVParser).ObjectToRead(line), (parser as ProfitestPVParser).DSToRead(line));
+                CreateStructure((_parser as ProfitestPVParser).ObjectToRead(line), (_parser as ProfitestPVParser).DSToRead(line));
             }
             else
             {
@@ -108,7 +104,7 @@ namespace BriviNia.Meters
             {
                 try
                 {
-                    var profitestPVParser = this.parser as ProfitestPVParser;
+                    var profitestPVParser = this._parser as ProfitestPVParser;
                     profitestPVParser.Structure = new MemoryStructure();
                     profitestPVParser.Structure.MemoryNodes = new List<MemoryNode>();
                     profitestPVParser.Structure.MemoryNodes.Add(
@@ -243,7 +239,7 @@ namespace BriviNia.Meters
             // busy until the REINIT reply or an error.
             Thread CalculationThread = new Thread(() =>
             {
-                var linesToWrite = (parser as ProfitestPVParser).ParseStructure(structure);
+                var linesToWrite = (_parser as ProfitestPVParser).ParseStructure(structure);
                 foreach (string line in linesToWrite)
                 {
                     var dataFrame = _builder.GenerateCommandFrame("MW:WRITE" + line); //sending structure
@@ -352,7 +348,7 @@ namespace BriviNia.Meters
         private void SearchForMeterCallbackStep2(object sender, FetcherDataReceivedEventArgs e)
         {
             SearchObject.DataManager.DataFrameReceived -= SearchForMeterCallbackStep2;
-            _basicInformation.SerialNumber = (parser as ProfitestPVParser).ParseSerialNoFrame(e.Data);
+            _basicInformation.SerialNumber = (_parser as ProfitestPVParser).ParseSerialNoFrame(e.Data);
 
             SearchObject.DataManager.DataFrameReceived += SearchForMeterCallbackStep3;
             //build firmware command frame and send
@@ -362,7 +358,7 @@ namespace BriviNia.Meters
 
         private void SearchForMeterCallbackStep3(object sender, FetcherDataReceivedEventArgs e)
         {
-            _basicInformation.SoftwareVersion = (parser as ProfitestPVParser).ParseFirmwareFrame(e.Data);
+            _basicInformation.SoftwareVersion = (_parser as ProfitestPVParser).ParseFirmwareFrame(e.Data);
             SearchObject.DataManager.DataFrameReceived -= SearchForMeterCallbackStep3;
             var dataFrame = _builder.HardwareFrame();
             SearchObject.DataManager.DataFrameReceived += SearchForMeterCallbackStep4;
@@ -373,7 +369,7 @@ namespace BriviNia.Meters
         {
             // Firmware and hardware are joined into one SoftwareVersion string, separated by a
             // space.
-            _basicInformation.SoftwareVersion += " " + (parser as ProfitestPVParser).ParseHardwareFrame(e.Data);
+            _basicInformation.SoftwareVersion += " " + (_parser as ProfitestPVParser).ParseHardwareFrame(e.Data);
             SearchObject.DataManager.DataFrameReceived -= SearchForMeterCallbackStep4;
             //comm stop here
             SearchObject.DataManager.StopCommunication();
