@@ -59,7 +59,7 @@ namespace MiveVo
         {
             if(Fetcher.AvailableMeters.Count != 1)
                 return;
-            if (Fetcher.AvailableMeters[0].Model == Meter.MeterModel.Unsupported)
+            if (Fetcher.AvailableMeters[0].Model == Meter.MeterModel.UNKNOWN)
                 return;
 
             _currentMeter = Fetcher.AvailableMeters[0];

@@ -7,11 +7,8 @@ using Helpers;
 using BelvoVan.MeterParsers;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
-using BriviNia.Fetcher;
 using BelvoVan.MemoryConverter;
-using BriviNia.Structures.JSON;
 using BelvoVan.MemoryConverter.ETCProfileConverters;
-using BelvoVan.MeterParsers.Manufacturers.MinitMeters;
 using Newtonsoft.Json;
 using BelvoVan.Components;
 

@@ -7,13 +7,13 @@ namespace DataTypes.Components
     {
         public static BriviNia.Meters.Meter.MeterModel ConvertFromString(string meterName)
         {
-            BriviNia.Meters.Meter.MeterModel meterModel = BriviNia.Meters.Meter.MeterModel.MavoMaxx;
+            BriviNia.Meters.Meter.MeterModel meterModel = BriviNia.Meters.Meter.MeterModel.UNKNOWN;
             // Enum.TryParse is case-sensitive here and also accepts numeric strings, so "3" yields
             // whatever model has that value. Unknown names, null or empty input fall back to
-            // MavoMaxx.
+            // UNKNOWN.
             if (!Enum.TryParse(meterName, out meterModel))
             {
-                return BriviNia.Meters.Meter.MeterModel.MavoMaxx;
+                return BriviNia.Meters.Meter.MeterModel.UNKNOWN;
             }
             return meterModel;
         }
@@ -24,11 +24,11 @@ namespace DataTypes.Components
             // identifier unchanged.
             switch(meter)
             {
-                case BriviNia.Meters.Meter.MeterModel.GeoHmPro:
+                case BriviNia.Meters.Meter.MeterModel.MRU200:
                     return "GEOHM PRO";
-                case BriviNia.Meters.Meter.MeterModel.MP_10:
+                case BriviNia.Meters.Meter.MeterModel.MIC10k1:
                     return "MP 10";
-                case BriviNia.Meters.Meter.MeterModel.Secutest_PSI:
+                case BriviNia.Meters.Meter.MeterModel.SecutestPSI:
                     return "Secutest (P)SI";
                 default:
                     return meter.ToString();

@@ -194,7 +194,27 @@ namespace BriviNia.Meters
             SeculifeNIBP,
             SeculifeIFPRO,
             SyleTra,
-            Fluke6500
+            Fluke6500,
+            // Models named by the file imports and meter lists of 004/005 that have no member
+            // above; no class of these names exists, so the meter search skips them.
+            ObsalixEP04,
+            eT3000,
+            eT3000P,
+            eT3000LinePartner,
+            ETCLinePartner,
+            ISPS,
+            ImpulsoTFDT6000,
+            ImpulsoTF_T3000Ex,
+            ImpulsoTFDT3320Ex,
+            ISMI32ETC,
+            FlukeT3000FC_EU,
+            MC,
+            ISM,
+            FlukeT3000FC_SAT,
+            EtcV2,
+            UNM610,
+            Starmeter,
+            PRO3PLUS_ETC
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 using BriviNia.Structures.Base;
-using Helpers.LanguageManager;
+using static Helpers.LanguageManager;
 using BelvoVan.XmlDataTypes;
 using System;
 
@@ -70,7 +70,7 @@ namespace BelvoVan.Components
             var building = GetDefaultIdentifiableMemoryNodeNode(MemoryStructure.NodeType.Building);
             // The placeholder name is the localized default id prefix plus the next number;
             // generic_name is not used in the value.
-            building.NodeParameters.Add(MemoryStructure.NodeParameter.Name, _defaultNodeId + GetNextId());
+            building.NodeParameters.Add(MemoryStructure.NodeParameter.Building_Name, _defaultNodeId + GetNextId());
             return building;
         }
 
@@ -78,8 +78,8 @@ namespace BelvoVan.Components
         {
             var genericName = Lang.ReadString("FACILITY");
 
-            var facility = GetDefaultMemoryNodeNode(MemoryStructure.NodeType.Facility);
-            facility.NodeParameters.Add(MemoryStructure.NodeParameter.FacilityName, _defaultNodeId + GetNextId());
+            var facility = GetDefaultMemoryNodeNode(MemoryStructure.NodeType.Installation);
+            facility.NodeParameters.Add(MemoryStructure.NodeParameter.Installation_Name, _defaultNodeId + GetNextId());
             return facility;
         }
 
@@ -88,7 +88,7 @@ namespace BelvoVan.Components
             var genericName = Lang.ReadString("MACHINE");
 
             var machine = GetDefaultMemoryNodeNode(MemoryStructure.NodeType.Machine);
-            machine.NodeParameters.Add(MemoryStructure.NodeParameter.MachineName, _defaultNodeId + GetNextId());
+            machine.NodeParameters.Add(MemoryStructure.NodeParameter.Machine_Name, _defaultNodeId + GetNextId());
             return machine;
         }
 
@@ -97,7 +97,7 @@ namespace BelvoVan.Components
             var genericName = Lang.ReadString("MEASURING_POINT");
 
             var measuringPoint = GetDefaultMemoryNodeNode(MemoryStructure.NodeType.MeasuringPoint);
-            measuringPoint.NodeParameters.Add(MemoryStructure.NodeParameter.MeasuringPointName, _defaultNodeId + GetNextId());
+            measuringPoint.NodeParameters.Add(MemoryStructure.NodeParameter.MeasuringPoint_Name, _defaultNodeId + GetNextId());
             return measuringPoint;
         }
 
@@ -107,8 +107,8 @@ namespace BelvoVan.Components
             // Grounding.
             var genericName = Lang.ReadString("MEASURING_POINT");
 
-            var measuringPoint = GetDefaultMemoryNodeNode(MemoryStructure.NodeType.Grounding);
-            measuringPoint.NodeParameters.Add(MemoryStructure.NodeParameter.GroundingName, _defaultNodeId + GetNextId());
+            var measuringPoint = GetDefaultMemoryNodeNode(MemoryStructure.NodeType.Ground);
+            measuringPoint.NodeParameters.Add(MemoryStructure.NodeParameter.Ground_Name, _defaultNodeId + GetNextId());
             return measuringPoint;
         }
 
@@ -117,7 +117,7 @@ namespace BelvoVan.Components
             var genericName = Lang.ReadString("CIRCUIT");
 
             var circuit = GetDefaultMemoryNodeNode(MemoryStructure.NodeType.Circuit);
-            circuit.NodeParameters.Add(MemoryStructure.NodeParameter.CircuitName, _defaultNodeId + GetNextId());
+            circuit.NodeParameters.Add(MemoryStructure.NodeParameter.Circuit_Name, _defaultNodeId + GetNextId());
             return circuit;
         }
 
@@ -126,8 +126,8 @@ namespace BelvoVan.Components
             var genericName = Lang.ReadString("CUSTOMER");
 
             // A customer is represented by a Location node.
-            var customer = GetDefaultMemoryNodeNode(MemoryStructure.NodeType.Location);
-            customer.NodeParameters.Add(MemoryStructure.NodeParameter.CustomerName, _defaultNodeId + GetNextId());
+            var customer = GetDefaultMemoryNodeNode(MemoryStructure.NodeType.Customer);
+            customer.NodeParameters.Add(MemoryStructure.NodeParameter.Customer_Name, _defaultNodeId + GetNextId());
             return customer;
         }
 
@@ -136,7 +136,7 @@ namespace BelvoVan.Components
             var genericName = Lang.ReadString("MEDICAL_DEVICE");
 
             var medicalDevice = GetDefaultMemoryNodeNode(MemoryStructure.NodeType.MedicalDevice);
-            medicalDevice.NodeParameters.Add(MemoryStructure.NodeParameter.MedicalDeviceName, _defaultNodeId + GetNextId());
+            medicalDevice.NodeParameters.Add(MemoryStructure.NodeParameter.Device_Name, _defaultNodeId + GetNextId());
             return medicalDevice;
         }
     }

@@ -20,7 +20,7 @@ namespace BelvoVan.Interfaces
 
         /// <summary>
         /// For each parent node type, the tags inside its completed element that may hold child
-        /// nodes; Location children may go into either of two containers.
+        /// nodes; Room children may go into a floor's or a building's container.
         /// </summary>
         protected Dictionary<MemoryStructure.NodeType, List<XmlDataTypes.ContainingTagName>> _locationTreeContainingNodeName;
 
@@ -30,10 +30,9 @@ namespace BelvoVan.Interfaces
 
             _locationTreeContainingNodeName = new Dictionary<MemoryStructure.NodeType, List<XmlDataTypes.ContainingTagName>>()
             {
-                { MemoryStructure.NodeType.Building, new List<XmlDataTypes.ContainingTagName>(){ XmlDataTypes.ContainingTagName.Facilities} },
-                { MemoryStructure.NodeType.ElectricalCanal,  new List<XmlDataTypes.ContainingTagName>(){ XmlDataTypes.ContainingTagName.Consumers } },
-                { MemoryStructure.NodeType.ExposedConductivePart,  new List<XmlDataTypes.ContainingTagName>(){ XmlDataTypes.ContainingTagName.ExposedConductiveParts }},
-                { MemoryStructure.NodeType.Location,  new List<XmlDataTypes.ContainingTagName>(){ XmlDataTypes.ContainingTagName.ExposedConductiveParts, XmlDataTypes.ContainingTagName.Load} }
+                { MemoryStructure.NodeType.Building, new List<XmlDataTypes.ContainingTagName>(){ XmlDataTypes.ContainingTagName.Buildings} },
+                { MemoryStructure.NodeType.Plane,  new List<XmlDataTypes.ContainingTagName>(){ XmlDataTypes.ContainingTagName.Items } },
+                { MemoryStructure.NodeType.Room,  new List<XmlDataTypes.ContainingTagName>(){ XmlDataTypes.ContainingTagName.Rooms, XmlDataTypes.ContainingTagName.Items} }
             };
         }
 
@@ -87,9 +86,9 @@ namespace BelvoVan.Interfaces
                 // and the child with its whole subtree is dropped.
                 XElement childNodeContainer = GetContainingTagToAddChildNode(node.ChildNodes[i].NodeType, treeNodeCompleter, _locationTreeContainingNodeName);
 
-                // Children of a measurement point are never added, so a measurement point is
+                // Children of a test sequence are never added, so a test sequence is
                 // always a leaf in the output.
-                if (childNodeContainer != null && MemoryStructure.NodeType.MeasurementPoint != node.NodeType)
+                if (childNodeContainer != null && MemoryStructure.NodeType.TestSequence != node.NodeType)
                 {
                     // The container's null attribute is cleared before the first child goes in, so
                     // it is not marked empty once it has content.
@@ -108,36 +107,34 @@ namespace BelvoVan.Interfaces
         }
 
         /// <summary>
-        /// Building, ElectricalCanal, ExposedConductivePart and Location map to their own location
-        /// models here, unlike the installation parser, which maps them to Part.
+        /// Property, Building, Plane and Room map to their own location models here, unlike the
+        /// installation parser, which maps them to the electrical unit.
         /// </summary>
         protected override Dictionary<MemoryStructure.NodeType, XmlDataTypes.EasyTransferServiceModel> GetEasyTransferModels()
         {
             return new Dictionary<MemoryStructure.NodeType, XmlDataTypes.EasyTransferServiceModel>()
             {
-                { MemoryStructure.NodeType.Facility, XmlDataTypes.EasyTransferServiceModel.Building },
-                { MemoryStructure.NodeType.ElectricalValueCombination, XmlDataTypes.EasyTransferServiceModel.SecondLevelSwitchableGroup },
-                { MemoryStructure.NodeType.SwitchableGroup, XmlDataTypes.EasyTransferServiceModel.LastLevelSwitchableGroup },
-                { MemoryStructure.NodeType.RouteFuse, XmlDataTypes.EasyTransferServiceModel.LineFuse },
-                { MemoryStructure.NodeType.AcCharger, XmlDataTypes.EasyTransferServiceModel.AcCharger },
-                { MemoryStructure.NodeType.DcCharger, XmlDataTypes.EasyTransferServiceModel.DcCharger },
-                { MemoryStructure.NodeType.AcFilestat, XmlDataTypes.EasyTransferServiceModel.AcFilestat },
-                { MemoryStructure.NodeType.DcFilestat, XmlDataTypes.EasyTransferServiceModel.DcFilestat },
-                { MemoryStructure.NodeType.AcFilestatGroup, XmlDataTypes.EasyTransferServiceModel.AcFilestatGroup },
-                { MemoryStructure.NodeType.Resistor, XmlDataTypes.EasyTransferServiceModel.Resistor },
-                { MemoryStructure.NodeType.StripLight, XmlDataTypes.EasyTransferServiceModel.StripLight },
-                { MemoryStructure.NodeType.DottedLight, XmlDataTypes.EasyTransferServiceModel.DottedLight },
-                { MemoryStructure.NodeType.Diode, XmlDataTypes.EasyTransferServiceModel.Diode },
-                { MemoryStructure.NodeType.DiodeGroup, XmlDataTypes.EasyTransferServiceModel.DiodeGroup },
-                { MemoryStructure.NodeType.Transistor, XmlDataTypes.EasyTransferServiceModel.Transistor },
-                { MemoryStructure.NodeType.Part, XmlDataTypes.EasyTransferServiceModel.Part },
-                { MemoryStructure.NodeType.Building, XmlDataTypes.EasyTransferServiceModel.LocationBuilding },
-                { MemoryStructure.NodeType.ElectricalCanal, XmlDataTypes.EasyTransferServiceModel.ElectricalCanal },
-                { MemoryStructure.NodeType.ExposedConductivePart, XmlDataTypes.EasyTransferServiceModel.ExposedConductivePart },
-                { MemoryStructure.NodeType.Craftman, XmlDataTypes.EasyTransferServiceModel.Part },
-                { MemoryStructure.NodeType.Location, XmlDataTypes.EasyTransferServiceModel.Location },
-                { MemoryStructure.NodeType.MeasurementPoint, XmlDataTypes.EasyTransferServiceModel.MeasurementPoint },
-                { MemoryStructure.NodeType.Device, XmlDataTypes.EasyTransferServiceModel.Device },
+                { MemoryStructure.NodeType.Customer, XmlDataTypes.EasyTransferServiceModel.EasyTransferCustomerServiceModel },
+                { MemoryStructure.NodeType.Installation, XmlDataTypes.EasyTransferServiceModel.EasyTransferElectricalUnitServiceModel },
+                { MemoryStructure.NodeType.Machine, XmlDataTypes.EasyTransferServiceModel.EasyTransferMachineServiceModel },
+                { MemoryStructure.NodeType.DistributionCabinet, XmlDataTypes.EasyTransferServiceModel.EasyTransferDistributionCabinetServiceModel },
+                { MemoryStructure.NodeType.RCD, XmlDataTypes.EasyTransferServiceModel.EasyTransferRcdServiceModel },
+                { MemoryStructure.NodeType.RCBO, XmlDataTypes.EasyTransferServiceModel.EasyTransferRcboServiceModel },
+                { MemoryStructure.NodeType.RCM, XmlDataTypes.EasyTransferServiceModel.EasyTransferRcmServiceModel },
+                { MemoryStructure.NodeType.IMD, XmlDataTypes.EasyTransferServiceModel.EasyTransferImdServiceModel },
+                { MemoryStructure.NodeType.Circuit, XmlDataTypes.EasyTransferServiceModel.EasyTransferCircuitServiceModel },
+                { MemoryStructure.NodeType.EpBusBar, XmlDataTypes.EasyTransferServiceModel.EasyTransferEquipotentialBusBarServiceModel },
+                { MemoryStructure.NodeType.EpConductor, XmlDataTypes.EasyTransferServiceModel.EasyTransferEquipotentialConductorServiceModel },
+                { MemoryStructure.NodeType.Ground, XmlDataTypes.EasyTransferServiceModel.EasyTransferGroundingServiceModel },
+                { MemoryStructure.NodeType.ElectricalEquipment, XmlDataTypes.EasyTransferServiceModel.EasyTransferElectricalEquipmentServiceModel },
+                { MemoryStructure.NodeType.MeasuringPoint, XmlDataTypes.EasyTransferServiceModel.EasyTransferMeasuringPointServiceModel },
+                { MemoryStructure.NodeType.Device, XmlDataTypes.EasyTransferServiceModel.EasyTransferDeviceUnderTest },
+                { MemoryStructure.NodeType.MedicalDevice, XmlDataTypes.EasyTransferServiceModel.EasyTransferMedicalDeviceUnderTest },
+                { MemoryStructure.NodeType.TestSequence, XmlDataTypes.EasyTransferServiceModel.EasyTransferComplexMeasurementToReplace },
+                { MemoryStructure.NodeType.Property, XmlDataTypes.EasyTransferServiceModel.EasyTransferPropertyServiceModel },
+                { MemoryStructure.NodeType.Building, XmlDataTypes.EasyTransferServiceModel.EasyTransferBuildingServiceModel },
+                { MemoryStructure.NodeType.Plane, XmlDataTypes.EasyTransferServiceModel.EasyTransferFloorServiceModel },
+                { MemoryStructure.NodeType.Room, XmlDataTypes.EasyTransferServiceModel.EasyTransferRoomServiceModel },
             };
         }
     }

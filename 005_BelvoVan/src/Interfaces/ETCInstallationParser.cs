@@ -25,8 +25,8 @@ namespace BelvoVan.Interfaces
         {
             var xmlIzytronStructure = GetXmlElementsWithBaseNodes();
 
-            // The structure is rebuilt before parsing so that every child of a root is a canal, a
-            // route fuse or a default facility.
+            // The structure is rebuilt before parsing so that every child of a root is a facility, a
+            // building or a default facility.
             CorrectStructureIfNeeded(ref structure);
 
             var customerMainNode = GetMainNodeFormIzytronXml(XmlDataTypes.IzytronXmlMainType.Customers, xmlIzytronStructure);
@@ -59,9 +59,9 @@ namespace BelvoVan.Interfaces
 
                 foreach (var childs_childs in child.ChildNodes)
                 {
-                    // Canals and route fuses stay directly under the root; any other child is
+                    // Facilities and buildings stay directly under the root; any other child is
                     // moved under a newly generated facility.
-                    if (MemoryStructure.NodeType.ElectricalCanal == childs_childs.NodeType || MemoryStructure.NodeType.RouteFuse == childs_childs.NodeType)
+                    if (MemoryStructure.NodeType.Installation == childs_childs.NodeType || MemoryStructure.NodeType.Building == childs_childs.NodeType)
                     {
                         newMemoryNode.ChildNodes.Add(childs_childs);
                     }

@@ -43,29 +43,28 @@ namespace BelvoVan.Interfaces
             // GetContainingTagToAddChildNode, and the child is dropped.
             _electricalTreeContainingNodeNames = new Dictionary<MemoryStructure.NodeType, List<ContainingTagName>>()
             {
-                {MemoryStructure.NodeType.Location, new List<ContainingTagName>(){ContainingTagName.EasyTransferDeviceDataServiceModel}},
+                {MemoryStructure.NodeType.Customer, new List<ContainingTagName>(){ContainingTagName.EasyTransferDeviceDataServiceModel}},
                 {MemoryStructure.NodeType.Device, new List<ContainingTagName>(){ContainingTagName.Devices}},
-                {MemoryStructure.NodeType.Facility, new List<ContainingTagName>(){ContainingTagName.Devices}},
-                {MemoryStructure.NodeType.DeviceTree, new List<ContainingTagName>(){ContainingTagName.Devices}},
+                {MemoryStructure.NodeType.Installation, new List<ContainingTagName>(){ContainingTagName.Devices}},
+                {MemoryStructure.NodeType.DistributionCabinet, new List<ContainingTagName>(){ContainingTagName.Devices}},
+                {MemoryStructure.NodeType.Property, new List<ContainingTagName>(){ContainingTagName.Devices}},
                 {MemoryStructure.NodeType.Building, new List<ContainingTagName>(){ContainingTagName.Devices}},
+                {MemoryStructure.NodeType.Plane, new List<ContainingTagName>(){ContainingTagName.Devices}},
+                {MemoryStructure.NodeType.Room, new List<ContainingTagName>(){ContainingTagName.Devices}},
                 {MemoryStructure.NodeType.MedicalDevice, new List<ContainingTagName>(){ContainingTagName.Devices}},
-                {MemoryStructure.NodeType.SubMedicalDevice, new List<ContainingTagName>(){ContainingTagName.MedicalDevices}},
-                {MemoryStructure.NodeType.Measurement, new List<ContainingTagName>(){ContainingTagName.Measurements}},
-                {MemoryStructure.NodeType.MeasurementStep, new List<ContainingTagName>(){ContainingTagName.MeasurementSteps}},
-                {MemoryStructure.NodeType.City, new List<ContainingTagName>(){ContainingTagName.Devices}},
-                {MemoryStructure.NodeType.Network, new List<ContainingTagName>(){ContainingTagName.Devices}},
+                {MemoryStructure.NodeType.TestSequence, new List<ContainingTagName>(){ContainingTagName.Measurements}},
+                {MemoryStructure.NodeType.Test, new List<ContainingTagName>(){ContainingTagName.MeasurementSteps}},
+                {MemoryStructure.NodeType.RCD, new List<ContainingTagName>(){ContainingTagName.Devices}},
+                {MemoryStructure.NodeType.RCBO, new List<ContainingTagName>(){ContainingTagName.Devices}},
                 {MemoryStructure.NodeType.Circuit, new List<ContainingTagName>(){ContainingTagName.Devices}},
-                {MemoryStructure.NodeType.MainLine, new List<ContainingTagName>(){ContainingTagName.Devices}},
-                {MemoryStructure.NodeType.Line, new List<ContainingTagName>(){ContainingTagName.Devices}},
+                {MemoryStructure.NodeType.RCM, new List<ContainingTagName>(){ContainingTagName.Devices}},
+                {MemoryStructure.NodeType.IMD, new List<ContainingTagName>(){ContainingTagName.Devices}},
                 {MemoryStructure.NodeType.Machine, new List<ContainingTagName>(){ContainingTagName.Devices}},
-                {MemoryStructure.NodeType.Grounding, new List<ContainingTagName>(){ContainingTagName.Devices}},
-                {MemoryStructure.NodeType.SubCircuit, new List<ContainingTagName>(){ContainingTagName.Devices}},
-                {MemoryStructure.NodeType.Cord, new List<ContainingTagName>(){ContainingTagName.Devices}},
-                {MemoryStructure.NodeType.Earthing, new List<ContainingTagName>(){ContainingTagName.Devices}},
+                {MemoryStructure.NodeType.Ground, new List<ContainingTagName>(){ContainingTagName.Devices}},
+                {MemoryStructure.NodeType.EpBusBar, new List<ContainingTagName>(){ContainingTagName.Devices}},
+                {MemoryStructure.NodeType.EpConductor, new List<ContainingTagName>(){ContainingTagName.Devices}},
+                {MemoryStructure.NodeType.ElectricalEquipment, new List<ContainingTagName>(){ContainingTagName.Devices}},
                 {MemoryStructure.NodeType.MeasuringPoint, new List<ContainingTagName>(){ContainingTagName.Devices}},
-                {MemoryStructure.NodeType.DCS, new List<ContainingTagName>(){ContainingTagName.Devices}},
-                {MemoryStructure.NodeType.DCSCore, new List<ContainingTagName>(){ContainingTagName.Devices}},
-                {MemoryStructure.NodeType.MonitoringLine, new List<ContainingTagName>(){ContainingTagName.Devices}},
             };
 
         }
@@ -123,7 +122,7 @@ namespace BelvoVan.Interfaces
         {
             XElement currentNode = null;
 
-            if (node.NodeType == MemoryStructure.NodeType.Measurement)
+            if (node.NodeType == MemoryStructure.NodeType.TestSequence)
                 currentNode = _measurementNodeManager.CompleteTreeNode(_easyTransferModels[node.NodeType], node, deviceInfo);
             else
                 currentNode = _electricalTreeNodeManager.CompleteTreeNode(_easyTransferModels[node.NodeType],node,deviceInfo);
@@ -134,7 +133,7 @@ namespace BelvoVan.Interfaces
 
                 // Children of a Measurement node are never added, although the recursion still
                 // looks up their containing tag.
-                if (nodeChild != null && MemoryStructure.NodeType.Measurement != node.NodeType)
+                if (nodeChild != null && MemoryStructure.NodeType.TestSequence != node.NodeType)
                 {
                     // The containing tag may carry an i:nil marker while it is empty; it is
                     // removed before content is added so the element is not both nil and
@@ -155,7 +154,7 @@ namespace BelvoVan.Interfaces
         {
             XAttribute xmlnsXsd = new XAttribute(XNamespace.Xmlns + IzytronXmlNamespace.i.ToString(), XmlNamespaces.Namespaces[IzytronXmlNamespace.i]);
             var modelName = EasyTransferServiceModel.EasyTransferDeviceDataServiceModel.ToString();
-            XElement data = new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.etds] + modelName , xmlnsXsd);
+            XElement data = new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.DEFAULT] + modelName , xmlnsXsd);
 
             foreach (IzytronXmlMainType mainType in Enum.GetValues(typeof(IzytronXmlMainType)))
             {
@@ -171,9 +170,9 @@ namespace BelvoVan.Interfaces
         protected void AddAccessPoint(XElement element)
         {
             XAttribute type = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.i] + "type", "EasyTransferAccessProfileServiceModel");
-            var accessPorofile = new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.etds] + IzytronXmlMainType.AccessProfile.ToString(), type);
+            var accessPorofile = new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.DEFAULT] + IzytronXmlMainType.AccessProfile.ToString(), type);
             element.Add(accessPorofile);
-            var version = new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.etds] + "Version");
+            var version = new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.DEFAULT] + "Version");
             version.Value = "2.0";
             accessPorofile.Add(version);
         }
@@ -184,7 +183,7 @@ namespace BelvoVan.Interfaces
     protected void AddMainNode(XElement element,IzytronXmlMainType mainType)
     {
         XAttribute xmlnsA = new XAttribute(XNamespace.Xmlns + IzytronXmlNamespace.a.ToString(), XmlNamespaces.Namespaces[IzytronXmlNamespace.a]);
-        element.Add(new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.etds] + mainType.ToString(), xmlnsA));
+        element.Add(new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.DEFAULT] + mainType.ToString(), xmlnsA));
     }
 
 

@@ -57,36 +57,34 @@ namespace BelvoVan.Interfaces
         }
 
         /// <summary>
-        /// Location-side node types (Building, ElectricalCanal, ExposedConductivePart, Location,
-        /// Craftman) all map to Part here, since installations have no separate location tree.
+        /// Location-side node types (Property, Building, Plane, Room) all map to the electrical
+        /// unit here, since installations have no separate location tree.
         /// </summary>
         protected override Dictionary<MemoryStructure.NodeType, XmlDataTypes.EasyTransferServiceModel> GetEasyTransferModels()
         {
             return new Dictionary<MemoryStructure.NodeType, XmlDataTypes.EasyTransferServiceModel>()
             {
-                { MemoryStructure.NodeType.Facility, XmlDataTypes.EasyTransferServiceModel.Building },
-                { MemoryStructure.NodeType.ElectricalValueCombination, XmlDataTypes.EasyTransferServiceModel.SecondLevelSwitchableGroup },
-                { MemoryStructure.NodeType.SwitchableGroup, XmlDataTypes.EasyTransferServiceModel.LastLevelSwitchableGroup },
-                { MemoryStructure.NodeType.RouteFuse, XmlDataTypes.EasyTransferServiceModel.LineFuse },
-                { MemoryStructure.NodeType.Part, XmlDataTypes.EasyTransferServiceModel.Part },
-                { MemoryStructure.NodeType.AcCharger, XmlDataTypes.EasyTransferServiceModel.AcCharger },
-                { MemoryStructure.NodeType.DcCharger, XmlDataTypes.EasyTransferServiceModel.DcCharger },
-                { MemoryStructure.NodeType.AcFilestat, XmlDataTypes.EasyTransferServiceModel.AcFilestat },
-                { MemoryStructure.NodeType.DcFilestat, XmlDataTypes.EasyTransferServiceModel.DcFilestat },
-                { MemoryStructure.NodeType.AcFilestatGroup, XmlDataTypes.EasyTransferServiceModel.AcFilestatGroup },
-                { MemoryStructure.NodeType.Resistor, XmlDataTypes.EasyTransferServiceModel.Resistor },
-                { MemoryStructure.NodeType.StripLight, XmlDataTypes.EasyTransferServiceModel.StripLight },
-                { MemoryStructure.NodeType.DottedLight, XmlDataTypes.EasyTransferServiceModel.DottedLight },
-                { MemoryStructure.NodeType.Diode, XmlDataTypes.EasyTransferServiceModel.Diode },
-                { MemoryStructure.NodeType.DiodeGroup, XmlDataTypes.EasyTransferServiceModel.DiodeGroup },
-                { MemoryStructure.NodeType.Transistor, XmlDataTypes.EasyTransferServiceModel.Transistor },
-                { MemoryStructure.NodeType.Building, XmlDataTypes.EasyTransferServiceModel.Part },
-                { MemoryStructure.NodeType.ElectricalCanal, XmlDataTypes.EasyTransferServiceModel.Part },
-                { MemoryStructure.NodeType.ExposedConductivePart, XmlDataTypes.EasyTransferServiceModel.Part },
-                { MemoryStructure.NodeType.Craftman, XmlDataTypes.EasyTransferServiceModel.Part },
-                { MemoryStructure.NodeType.Location, XmlDataTypes.EasyTransferServiceModel.Part },
-                { MemoryStructure.NodeType.MeasurementPoint, XmlDataTypes.EasyTransferServiceModel.MeasurementPoint },
-                { MemoryStructure.NodeType.Device, XmlDataTypes.EasyTransferServiceModel.Device }
+                { MemoryStructure.NodeType.Customer, XmlDataTypes.EasyTransferServiceModel.EasyTransferCustomerServiceModel },
+                { MemoryStructure.NodeType.Installation, XmlDataTypes.EasyTransferServiceModel.EasyTransferElectricalUnitServiceModel },
+                { MemoryStructure.NodeType.Machine, XmlDataTypes.EasyTransferServiceModel.EasyTransferMachineServiceModel },
+                { MemoryStructure.NodeType.DistributionCabinet, XmlDataTypes.EasyTransferServiceModel.EasyTransferDistributionCabinetServiceModel },
+                { MemoryStructure.NodeType.RCD, XmlDataTypes.EasyTransferServiceModel.EasyTransferRcdServiceModel },
+                { MemoryStructure.NodeType.RCBO, XmlDataTypes.EasyTransferServiceModel.EasyTransferRcboServiceModel },
+                { MemoryStructure.NodeType.RCM, XmlDataTypes.EasyTransferServiceModel.EasyTransferRcmServiceModel },
+                { MemoryStructure.NodeType.IMD, XmlDataTypes.EasyTransferServiceModel.EasyTransferImdServiceModel },
+                { MemoryStructure.NodeType.Circuit, XmlDataTypes.EasyTransferServiceModel.EasyTransferCircuitServiceModel },
+                { MemoryStructure.NodeType.EpBusBar, XmlDataTypes.EasyTransferServiceModel.EasyTransferEquipotentialBusBarServiceModel },
+                { MemoryStructure.NodeType.EpConductor, XmlDataTypes.EasyTransferServiceModel.EasyTransferEquipotentialConductorServiceModel },
+                { MemoryStructure.NodeType.Ground, XmlDataTypes.EasyTransferServiceModel.EasyTransferGroundingServiceModel },
+                { MemoryStructure.NodeType.ElectricalEquipment, XmlDataTypes.EasyTransferServiceModel.EasyTransferElectricalEquipmentServiceModel },
+                { MemoryStructure.NodeType.MeasuringPoint, XmlDataTypes.EasyTransferServiceModel.EasyTransferMeasuringPointServiceModel },
+                { MemoryStructure.NodeType.Device, XmlDataTypes.EasyTransferServiceModel.EasyTransferDeviceUnderTest },
+                { MemoryStructure.NodeType.MedicalDevice, XmlDataTypes.EasyTransferServiceModel.EasyTransferMedicalDeviceUnderTest },
+                { MemoryStructure.NodeType.TestSequence, XmlDataTypes.EasyTransferServiceModel.EasyTransferComplexMeasurementToReplace },
+                { MemoryStructure.NodeType.Property, XmlDataTypes.EasyTransferServiceModel.EasyTransferElectricalUnitServiceModel },
+                { MemoryStructure.NodeType.Building, XmlDataTypes.EasyTransferServiceModel.EasyTransferElectricalUnitServiceModel },
+                { MemoryStructure.NodeType.Plane, XmlDataTypes.EasyTransferServiceModel.EasyTransferElectricalUnitServiceModel },
+                { MemoryStructure.NodeType.Room, XmlDataTypes.EasyTransferServiceModel.EasyTransferElectricalUnitServiceModel },
             };
         }
     }

@@ -10,8 +10,8 @@ using BelvoVan.MeterParsers;
 namespace BelvoVan.Interfaces
 {
     /// <summary>
-    /// Device parser variant whose model map leaves out ElectricalValueCombination; a node of that
-    /// type would make the model lookup throw.
+    /// Device parser variant that completes test sequences through the measurement manager in its
+    /// own tree walk.
     /// </summary>
     class MedicalDevicesMeterParser : DevicesMeterParser
     {
@@ -25,36 +25,35 @@ namespace BelvoVan.Interfaces
         {
             return new Dictionary<MemoryStructure.NodeType, XmlDataTypes.EasyTransferServiceModel>()
             {
-                { MemoryStructure.NodeType.Facility, XmlDataTypes.EasyTransferServiceModel.Building },
-                { MemoryStructure.NodeType.SwitchableGroup, XmlDataTypes.EasyTransferServiceModel.LastLevelSwitchableGroup },
-                { MemoryStructure.NodeType.RouteFuse, XmlDataTypes.EasyTransferServiceModel.LineFuse },
-                { MemoryStructure.NodeType.AcCharger, XmlDataTypes.EasyTransferServiceModel.AcCharger },
-                { MemoryStructure.NodeType.DcCharger, XmlDataTypes.EasyTransferServiceModel.DcCharger },
-                { MemoryStructure.NodeType.AcFilestat, XmlDataTypes.EasyTransferServiceModel.AcFilestat },
-                { MemoryStructure.NodeType.DcFilestat, XmlDataTypes.EasyTransferServiceModel.DcFilestat },
-                { MemoryStructure.NodeType.AcFilestatGroup, XmlDataTypes.EasyTransferServiceModel.AcFilestatGroup },
-                { MemoryStructure.NodeType.Resistor, XmlDataTypes.EasyTransferServiceModel.Resistor },
-                { MemoryStructure.NodeType.StripLight, XmlDataTypes.EasyTransferServiceModel.StripLight },
-                { MemoryStructure.NodeType.DottedLight, XmlDataTypes.EasyTransferServiceModel.DottedLight },
-                { MemoryStructure.NodeType.Diode, XmlDataTypes.EasyTransferServiceModel.Diode },
-                { MemoryStructure.NodeType.DiodeGroup, XmlDataTypes.EasyTransferServiceModel.DiodeGroup },
-                { MemoryStructure.NodeType.Transistor, XmlDataTypes.EasyTransferServiceModel.Transistor },
-                { MemoryStructure.NodeType.Part, XmlDataTypes.EasyTransferServiceModel.Part },
-                { MemoryStructure.NodeType.Building, XmlDataTypes.EasyTransferServiceModel.LocationBuilding },
-                { MemoryStructure.NodeType.ElectricalCanal, XmlDataTypes.EasyTransferServiceModel.ElectricalCanal },
-                { MemoryStructure.NodeType.ExposedConductivePart, XmlDataTypes.EasyTransferServiceModel.ExposedConductivePart },
-                { MemoryStructure.NodeType.Craftman, XmlDataTypes.EasyTransferServiceModel.Part },
-                { MemoryStructure.NodeType.Location, XmlDataTypes.EasyTransferServiceModel.Location },
-                { MemoryStructure.NodeType.MeasurementPoint, XmlDataTypes.EasyTransferServiceModel.MeasurementPoint },
-                { MemoryStructure.NodeType.Device, XmlDataTypes.EasyTransferServiceModel.Device },
+                { MemoryStructure.NodeType.Customer, XmlDataTypes.EasyTransferServiceModel.EasyTransferCustomerServiceModel },
+                { MemoryStructure.NodeType.Installation, XmlDataTypes.EasyTransferServiceModel.EasyTransferElectricalUnitServiceModel },
+                { MemoryStructure.NodeType.Machine, XmlDataTypes.EasyTransferServiceModel.EasyTransferMachineServiceModel },
+                { MemoryStructure.NodeType.DistributionCabinet, XmlDataTypes.EasyTransferServiceModel.EasyTransferDistributionCabinetServiceModel },
+                { MemoryStructure.NodeType.RCD, XmlDataTypes.EasyTransferServiceModel.EasyTransferRcdServiceModel },
+                { MemoryStructure.NodeType.RCBO, XmlDataTypes.EasyTransferServiceModel.EasyTransferRcboServiceModel },
+                { MemoryStructure.NodeType.RCM, XmlDataTypes.EasyTransferServiceModel.EasyTransferRcmServiceModel },
+                { MemoryStructure.NodeType.IMD, XmlDataTypes.EasyTransferServiceModel.EasyTransferImdServiceModel },
+                { MemoryStructure.NodeType.Circuit, XmlDataTypes.EasyTransferServiceModel.EasyTransferCircuitServiceModel },
+                { MemoryStructure.NodeType.EpBusBar, XmlDataTypes.EasyTransferServiceModel.EasyTransferEquipotentialBusBarServiceModel },
+                { MemoryStructure.NodeType.EpConductor, XmlDataTypes.EasyTransferServiceModel.EasyTransferEquipotentialConductorServiceModel },
+                { MemoryStructure.NodeType.Ground, XmlDataTypes.EasyTransferServiceModel.EasyTransferGroundingServiceModel },
+                { MemoryStructure.NodeType.ElectricalEquipment, XmlDataTypes.EasyTransferServiceModel.EasyTransferElectricalEquipmentServiceModel },
+                { MemoryStructure.NodeType.MeasuringPoint, XmlDataTypes.EasyTransferServiceModel.EasyTransferMeasuringPointServiceModel },
+                { MemoryStructure.NodeType.Device, XmlDataTypes.EasyTransferServiceModel.EasyTransferDeviceUnderTest },
+                { MemoryStructure.NodeType.MedicalDevice, XmlDataTypes.EasyTransferServiceModel.EasyTransferMedicalDeviceUnderTest },
+                { MemoryStructure.NodeType.TestSequence, XmlDataTypes.EasyTransferServiceModel.EasyTransferComplexMeasurementToReplace },
+                { MemoryStructure.NodeType.Property, XmlDataTypes.EasyTransferServiceModel.EasyTransferPropertyServiceModel },
+                { MemoryStructure.NodeType.Building, XmlDataTypes.EasyTransferServiceModel.EasyTransferBuildingServiceModel },
+                { MemoryStructure.NodeType.Plane, XmlDataTypes.EasyTransferServiceModel.EasyTransferFloorServiceModel },
+                { MemoryStructure.NodeType.Room, XmlDataTypes.EasyTransferServiceModel.EasyTransferRoomServiceModel },
             };
         }
 
-        protected XElement ParseElectricalNode(MemoryNode node, DataTypes.Components.TestingDeviceInfo deviceInfo)
+        protected override XElement ParseElectricalNode(MemoryNode node, DataTypes.Components.TestingDeviceInfo deviceInfo)
         {
-            // Measurement points are completed by the measurement manager, and all other types by
+            // Test sequences are completed by the measurement manager, and all other types by
             // the electrical manager.
-            var treeNodeCompleter = node.NodeType == MemoryStructure.NodeType.MeasurementPoint ? _measurementNodeManager.CompleteTreeNode(_easyTransferModels[node.NodeType], node, deviceInfo) : _electricalTreeNodeManager.CompleteTreeNode(_easyTransferModels[node.NodeType], node, deviceInfo);
+            var treeNodeCompleter = node.NodeType == MemoryStructure.NodeType.TestSequence ? _measurementNodeManager.CompleteTreeNode(_easyTransferModels[node.NodeType], node, deviceInfo) : _electricalTreeNodeManager.CompleteTreeNode(_easyTransferModels[node.NodeType], node, deviceInfo);
 
             for (int i = 0; i < node.ChildNodes.Count; i++)
             {
@@ -62,8 +61,8 @@ namespace BelvoVan.Interfaces
                 // subtree.
                 XElement childNodeContainer = GetContainingTagToAddChildNode(node.ChildNodes[i].NodeType, treeNodeCompleter, _electricalTreeContainingNodeNames);
 
-                // Measurement points keep no children in the output.
-                if (childNodeContainer != null && MemoryStructure.NodeType.MeasurementPoint != node.NodeType)
+                // Test sequences keep no children in the output.
+                if (childNodeContainer != null && MemoryStructure.NodeType.TestSequence != node.NodeType)
                 {
                     XmlElementsControler.RemoveNullAtribute(childNodeContainer);
                     // The recursion passes deviceInfo down so that every level is completed with

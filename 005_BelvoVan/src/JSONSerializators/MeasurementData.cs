@@ -6,7 +6,6 @@ using System.Reflection;
 using BriviNia.Structures;
 using BriviNia.Structures.Base;
 using Newtonsoft.Json;
-using BelvoVan.Structures;
 using BelvoVan.TreeNodeManagers;
 using Helpers;
 
@@ -120,7 +119,7 @@ namespace BelvoVan.JSONSerializators
             // Throws if the evaluation has no entry in the map, and the whole serialization then
             // returns an empty string.
             Result = (short)MeasurementStepNodeManager.MeasurementResults[_testNode.Evaluation];
-            if (_testNode.TestType == MemoryStructure.TestType.TEST_AUSSENSICHTPRUEFUNG)
+            if (_testNode.TestType == MemoryStructure.TestType.VisualInspection)
             {
                 BuildVisualInspections();
             }
@@ -140,8 +139,8 @@ namespace BelvoVan.JSONSerializators
             
             try
             {
-                string[] questions = _testNode.MeasurementResults[MemoryStructure.ResultIdentificator.SA_FRAGEN].Split(new string[] { sep }, StringSplitOptions.None);
-                string[] questionResults = _testNode.MeasurementResults[MemoryStructure.ResultIdentificator.SA_UMFRAGE1BIS20].Split(new string[] { sep }, StringSplitOptions.None);
+                string[] questions = _testNode.MeasurementResults[MemoryStructure.ResultIdentificator.VisualInspection_Checked].Split(new string[] { sep }, StringSplitOptions.None);
+                string[] questionResults = _testNode.MeasurementResults[MemoryStructure.ResultIdentificator.VisualInspection_Results].Split(new string[] { sep }, StringSplitOptions.None);
 
                 for (int i = 0; i < questions.Length - 1; i++)
                 {
@@ -165,15 +164,15 @@ namespace BelvoVan.JSONSerializators
 
         private void BuildMeasurementResults(MainMeasurement mainMeasurement)
         {
-            if (_testNode.TestType == MemoryStructure.TestType.TEST_SCHALTSIMULATION)
+            if (_testNode.TestType == MemoryStructure.TestType.ChargingStation)
             {
                 mainMeasurement.BesideMeasurements = new List<BesideMeasurement>();
 
-                if (_testNode.Evaluation == MemoryStructure.Evaluate.MEAS_OK)
+                if (_testNode.Evaluation == MemoryStructure.Evaluate.PASS)
                 {
                     mainMeasurement.VerificationValue = "OK";
                 }
-                else if (_testNode.Evaluation == MemoryStructure.Evaluate.MEAS_NOT_OK)
+                else if (_testNode.Evaluation == MemoryStructure.Evaluate.FAIL)
                 {
                     mainMeasurement.VerificationValue = "NOT OK";
                 }
@@ -460,7 +459,7 @@ namespace BelvoVan.JSONSerializators
                 string main = _testNode.TestType.ToString();
                 string mainMeasurement = main + "_" + main;
                 // By Profitest measurement blocks are named as e.g.: "LPE_ZLN", "LPE_Min", "LPE_Max"
-                if (_testNode.TestType == MemoryStructure.TestType.TEST_Z_L_PE || _testNode.TestType == MemoryStructure.TestType.TEST_Z_L_N) 
+                if (_testNode.TestType == MemoryStructure.TestType.ZLPE || _testNode.TestType == MemoryStructure.TestType.ZLN_IK) 
                 {
                     mainMeasurement = main + "_ZLN";
                 }

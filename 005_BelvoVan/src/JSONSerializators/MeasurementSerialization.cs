@@ -1,4 +1,3 @@
-using BriviNia.Structures.TestInfo;
 using System.Collections.Generic;
 
 namespace BelvoVan.JSONSerializators

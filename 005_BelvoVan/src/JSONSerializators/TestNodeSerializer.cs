@@ -15,7 +15,7 @@ namespace BelvoVan.JSONSerializators
         /// </summary>
         public static string GetJSONMeasurementData(TestMemoryNode testNode)
         {
-            if ((MemoryStructure.NodeType.MEMORY_NODE_TYPE_TEST != testNode.NodeType))
+            if ((MemoryStructure.NodeType.Test != testNode.NodeType))
             {
                 Helpers.Logger.LogError(new Exception("JSON serialization failed!" +
                     "TestMemoryNode is not type of NodeType.Test!"));

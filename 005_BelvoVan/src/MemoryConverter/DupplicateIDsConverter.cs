@@ -1,4 +1,3 @@
-using BriviNia.Extensions;
 using BriviNia.Structures.Base;
 using Helpers;
 using System;
@@ -51,7 +50,7 @@ namespace BelvoVan.MemoryConverter
         private void ReplaceDuppliatesInTree(MemoryNode oldNode, ref MemoryNode newNode)
         {
             // Report files are kept as the original objects with all their children, not copied.
-            if (oldNode.NodeType == MemoryStructure.NodeType.ReportFile) { newNode = oldNode; return; }
+            if (oldNode.NodeType == MemoryStructure.NodeType.Test) { newNode = oldNode; return; }
             newNode.NodeParameters = oldNode.NodeParameters;
             newNode.NodeType = oldNode.NodeType;
             CheckAndReplaceDupplicates(ref newNode);

@@ -1,4 +1,3 @@
-using BriviNia.Extensions;
 using BriviNia.Structures.Base;
 using Helpers;
 using BelvoVan.XmlDataTypes;
@@ -33,7 +32,7 @@ namespace BelvoVan.MemoryConverter
         {
             // Wiring systems and report files stay under their direct parent and are not moved up
             // to the customer.
-            if (currentNode.NodeType == MemoryStructure.NodeType.WiringSystem || currentNode.NodeType == MemoryStructure.NodeType.ReportFile)
+            if (currentNode.NodeType == MemoryStructure.NodeType.TestSequence || currentNode.NodeType == MemoryStructure.NodeType.Test)
             {
                 parent.ChildNodes.Add(currentNode);
                 return;

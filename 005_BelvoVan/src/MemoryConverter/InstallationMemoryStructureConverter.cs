@@ -73,7 +73,7 @@ namespace BelvoVan.MemoryConverter
         {
             var newNode = CopyMemoryNodeWithoutChildren(nodeToExtract);
 
-            if(nodeToExtract.NodeType == MemoryStructure.NodeType.Device)
+            if(nodeToExtract.NodeType == MemoryStructure.NodeType.Customer)
             {
                 // A Device node opens a new customer, so facility and machine parents are reset to
                 // that customer's fresh defaults.
@@ -102,7 +102,7 @@ namespace BelvoVan.MemoryConverter
 
         private void AddNonCustomerNodeToExtractedStructure(ref MemoryNode currentNode, ref MemoryNode parent, ref MemoryNode facilityParent, ref MemoryNode machineParent, ref MemoryNode customerParent, CustomerMainRootType defaultCustomerChildType)
         {
-            if(parent.NodeType == MemoryStructure.NodeType.Device)
+            if(parent.NodeType == MemoryStructure.NodeType.Customer)
             {
                 AddNodeToCustomer(ref currentNode, ref parent, ref facilityParent, ref machineParent, defaultCustomerChildType);
             }

@@ -60,7 +60,7 @@ namespace BelvoVan.MemoryConverter
                     RoomParent = node;
                     break;
                 case MemoryStructure.NodeType.Customer:
-                case MemoryStructure.NodeType.SignalLamp:
+                case MemoryStructure.NodeType.Group:
                     break;
 
 

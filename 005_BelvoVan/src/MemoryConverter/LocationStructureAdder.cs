@@ -76,7 +76,7 @@ namespace BelvoVan.MemoryConverter
         {
             switch (currentNode.NodeType)
             {
-                case MemoryStructure.NodeType.District:
+                case MemoryStructure.NodeType.Property:
                     CorrectPropertyMissingParentsAndAddNode(ref currentNode, locationParents, ref locationStructureAfterExtract);
                     break;
                 case MemoryStructure.NodeType.Building:
@@ -136,7 +136,7 @@ namespace BelvoVan.MemoryConverter
         {
             switch (nodeType)
             {
-                case MemoryStructure.NodeType.District:
+                case MemoryStructure.NodeType.Property:
                     return parents.DirectLocationParent == null;
                 case MemoryStructure.NodeType.Building:
                     // A building is valid at the root or when a district is known; otherwise it

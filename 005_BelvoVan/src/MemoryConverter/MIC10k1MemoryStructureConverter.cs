@@ -116,7 +116,7 @@ namespace BelvoVan.MemoryConverter
                 // and all other parameters are discarded.
                 var buildingName = node.NodeParameters[MemoryStructure.NodeParameter.System_Name];
                 node.NodeParameters.Clear();
-                node.NodeParameters.Add(MemoryStructure.NodeParameter.Customer_CustomerNo, buildingName);
+                node.NodeParameters.Add(MemoryStructure.NodeParameter.Customer_Id, buildingName);
                 newCustomerList.Add(node);
             }
             foreach (var childNode in node.ChildNodes)
@@ -144,13 +144,13 @@ namespace BelvoVan.MemoryConverter
         {         
             if (MemoryStructure.NodeType.Connection == node.NodeType || node.NodeType == MemoryStructure.NodeType.Device)
             {
-                node.NodeType = MemoryStructure.NodeType.Facility;
+                node.NodeType = MemoryStructure.NodeType.Installation;
                 var value = node.NodeParameters[MemoryStructure.NodeParameter.Connection_ConnDsc];
                 node.NodeParameters.Clear();
                 // Facility numbers come from the generator in walk order, depth first in child
                 // order.
-                node.NodeParameters.Add(NodeParameter.Facility_No, _facilityNodeGenerator.GetNextId());
-                node.NodeParameters.Add(NodeParameter.Facility_Name, value);            
+                node.NodeParameters.Add(NodeParameter.Installation_Id, _facilityNodeGenerator.GetNextId());
+                node.NodeParameters.Add(NodeParameter.Installation_Name, value);            
             }
 
             List<MemoryNode> newList = new List<MemoryNode>();
@@ -246,7 +246,7 @@ namespace BelvoVan.MemoryConverter
                 TestMemoryNode testNode = new TestMemoryNode();
                 testNode.NodeType = NodeType.Test;
                 testNode.MeasurementResults = new Dictionary<ResultIdentificator, string>();
-                testNode.Evaluation = Evaluate.NotSet;
+                testNode.Evaluation = Evaluate.SKIP;
                 testNode.TestType = GetTestType(count, measuringPointsList);
                 var value = string.Empty;
                 DateTime tempDateTime = DateTime.MinValue;
@@ -302,7 +302,7 @@ namespace BelvoVan.MemoryConverter
                 TestMemoryNode testNode = new TestMemoryNode();
                 testNode.NodeType = NodeType.Test;
                 testNode.MeasurementResults = new Dictionary<ResultIdentificator, string>();
-                testNode.Evaluation = Evaluate.NotSet;
+                testNode.Evaluation = Evaluate.SKIP;
 
                 resultNode.ChildNodes.Add(testNode);
                 measuringPoint.ChildNodes.Add(resultNode);
@@ -377,11 +377,11 @@ namespace BelvoVan.MemoryConverter
             switch(verdict)
             {
                 case "GOOD":
-                    return Evaluate.Good;
+                    return Evaluate.PASS;
                 case "BAD":
-                    return Evaluate.Bad;
+                    return Evaluate.FAIL;
                 case "---": default:
-                    return Evaluate.NotSet;
+                    return Evaluate.SKIP;
             }
         }
 

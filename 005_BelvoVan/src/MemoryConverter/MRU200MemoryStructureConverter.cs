@@ -65,7 +65,7 @@ namespace BelvoVan.MemoryConverter
         {
             for (int i = 0; i < node.ChildNodes.Count; i++)
             {
-                if (MemoryStructure.NodeType.Grounding == node.ChildNodes[i].NodeType)
+                if (MemoryStructure.NodeType.Ground == node.ChildNodes[i].NodeType)
                 {
                     MemoryNode newFacility = _facilityNodeGenerator.GetDefaultFacility();
                     newFacility.ChildNodes = new List<MemoryNode>();

@@ -19,9 +19,9 @@ namespace BelvoVan.MemoryConverter
         {
             _locationElementsTypes = new HashSet<MemoryStructure.NodeType>()
             {
-                MemoryStructure.NodeType.District,
+                MemoryStructure.NodeType.Property,
                 MemoryStructure.NodeType.Building,
-                MemoryStructure.NodeType.Facility,
+                MemoryStructure.NodeType.Installation,
                 MemoryStructure.NodeType.Room,
                 MemoryStructure.NodeType.Plane
             };
@@ -85,12 +85,12 @@ namespace BelvoVan.MemoryConverter
             }
 
             // For Facility, the first location-type child is taken, which may be a real location
-            // node rather than the default district.
+            // node rather than the default facility.
             var defaultNode = type == CustomerMainRootType.Machine ?
-                    customer.ChildNodes.Where(x => x.NodeType == MemoryStructure.NodeType.MachineDefault).FirstOrDefault() :
-                    customer.ChildNodes.Where(x => x.NodeType == MemoryStructure.NodeType.District ||
+                    customer.ChildNodes.Where(x => x.NodeType == MemoryStructure.NodeType.Machine).FirstOrDefault() :
+                    customer.ChildNodes.Where(x => x.NodeType == MemoryStructure.NodeType.Property ||
                         x.NodeType == MemoryStructure.NodeType.Building ||
-                        x.NodeType == MemoryStructure.NodeType.Facility ||
+                        x.NodeType == MemoryStructure.NodeType.Installation ||
                         x.NodeType == MemoryStructure.NodeType.Plane ||
                         x.NodeType == MemoryStructure.NodeType.Room).FirstOrDefault();
 
@@ -123,18 +123,18 @@ namespace BelvoVan.MemoryConverter
         }
 
         /// <summary>
-        /// Facility maps to District, the type of the default facility node checked by the lookups;
-        /// Machine maps to MachineDefault; anything else maps to MinorDefault.
+        /// Facility maps to Installation and Machine to Machine, the types of the default nodes
+        /// DefaultMemoryNodeGenerator builds; anything else maps to MinorDefault.
         /// </summary>
         protected MemoryStructure.NodeType ConvertToNodeType(CustomerMainRootType type)
         {
             if (type == CustomerMainRootType.Facility)
             {
-                return MemoryStructure.NodeType.District;
+                return MemoryStructure.NodeType.Installation;
             }
             else if (type == CustomerMainRootType.Machine)
             {
-                return MemoryStructure.NodeType.MachineDefault;
+                return MemoryStructure.NodeType.Machine;
             }
 
             return MemoryStructure.NodeType.MinorDefault;

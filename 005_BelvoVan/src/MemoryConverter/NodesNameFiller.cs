@@ -119,10 +119,10 @@ namespace BelvoVan.MemoryConverter
             for (int i = 0; i < node.ChildNodes.Count; i++)
             {
                 MemoryNode child = node.ChildNodes[i];
-                if (child.NodeType == NodeType.Measurement && child.NodeParameters.ContainsKey(NodeParameter.MeasDate))
+                if (child.NodeType == NodeType.TestSequence && child.NodeParameters.ContainsKey(NodeParameter.TestSequence_Time))
                 {
                     DateTime date = DateTime.MinValue;
-                    DateTime.TryParse(child.NodeParameters[NodeParameter.MeasDate], out date);
+                    DateTime.TryParse(child.NodeParameters[NodeParameter.TestSequence_Time], out date);
                     dates.Add(date);
                 }
             }
@@ -150,22 +150,22 @@ namespace BelvoVan.MemoryConverter
             for (int i = 0; i < node.ChildNodes.Count; i++)
             {
                 MemoryNode child = node.ChildNodes[i];
-                if (child.NodeType == NodeType.Measurement && child.NodeParameters.ContainsKey(NodeParameter.MeasDate) && child.NodeParameters.ContainsKey(NodeParameter.MeasResult))
+                if (child.NodeType == NodeType.TestSequence && child.NodeParameters.ContainsKey(NodeParameter.TestSequence_Time) && child.NodeParameters.ContainsKey(NodeParameter.TestSequence_Evaluation))
                 {
                     DateTime date = DateTime.MinValue;
-                    DateTime.TryParse(child.NodeParameters[NodeParameter.MeasDate], out date);
+                    DateTime.TryParse(child.NodeParameters[NodeParameter.TestSequence_Time], out date);
                     tests.Add(new KeyValuePair<DateTime, MemoryNode>(date, child));
                 }
             }
             if (tests.Count <= 0)
             {
-                return Evaluate.Unknown;
+                return Evaluate.SKIP;
             }
             tests.Sort((x, y) =>
             {
                 return DateTime.Compare(y.Key, x.Key);
             });
-            result = tests.First().Value.NodeParameters[NodeParameter.MeasResult];
+            result = tests.First().Value.NodeParameters[NodeParameter.TestSequence_Evaluation];
             return (Evaluate)Enum.Parse(typeof(Evaluate), result);
         }
     }

@@ -65,7 +65,7 @@ namespace BelvoVan.MemoryConverter
                 property.ChildNodes = new List<MemoryNode>();
                 // Throws KeyNotFoundException when a building has no BuildingName. The caller then
                 // logs it and aborts the whole conversion.
-                property.NodeParameters[NodeParameter.FacilityName] = building.NodeParameters[NodeParameter.BuildingName];
+                property.NodeParameters[NodeParameter.Installation_Name] = building.NodeParameters[NodeParameter.Building_Name];
                 for (int j = 0; j < building.ChildNodes.Count; j++)
                 {
                     MemoryNode eq = building.ChildNodes[j];
@@ -74,7 +74,7 @@ namespace BelvoVan.MemoryConverter
                     if (DoesEqContainsMeasurement(eq))
                     {
                         MemoryNode circuit = _circuitNodeGen.GetDefaultCircuit();
-                        circuit.NodeParameters[NodeParameter.CircuitBlock] = eq.NodeParameters[NodeParameter.EqName];
+                        circuit.NodeParameters[NodeParameter.CircuitBlock] = eq.NodeParameters[NodeParameter.ElectricalEquipment_Name];
                         // The measurement list is shared with the equipment node, not copied.
                         circuit.ChildNodes = eq.ChildNodes;
                         property.ChildNodes.Add(circuit);
@@ -92,7 +92,7 @@ namespace BelvoVan.MemoryConverter
         /// </summary>
         private bool DoesEqContainsMeasurement(MemoryNode eq)
         {
-            if (NodeType.ElBsuEquipment != eq.NodeType)
+            if (NodeType.ElectricalEquipment != eq.NodeType)
             { return false; }
             if (eq.ChildNodes != null)
             {

@@ -92,17 +92,17 @@ namespace BelvoVan.MeterParsers
         /// </summary>
         public static HashSet<MemoryStructure.NodeType> _InstallationElementTypes = new HashSet<MemoryStructure.NodeType>()
         {
-            MemoryStructure.NodeType.LocationAttachment,
-            MemoryStructure.NodeType.Boardsposition,
-            MemoryStructure.NodeType.PoleMountedTransformer,
-            MemoryStructure.NodeType.SubStation,
-            MemoryStructure.NodeType.IndoorSubStation,
-            MemoryStructure.NodeType.Cabinet,
-            MemoryStructure.NodeType.SmartHome,
-            MemoryStructure.NodeType.FinalDistributionBoard,
-            MemoryStructure.NodeType.CircuitDistributionBoard,
-            MemoryStructure.NodeType.EnergyDistributionBoard,
-            MemoryStructure.NodeType.CustomArea
+            MemoryStructure.NodeType.Installation,
+            MemoryStructure.NodeType.DistributionCabinet,
+            MemoryStructure.NodeType.RCD,
+            MemoryStructure.NodeType.RCBO,
+            MemoryStructure.NodeType.RCM,
+            MemoryStructure.NodeType.IMD,
+            MemoryStructure.NodeType.Circuit,
+            MemoryStructure.NodeType.Machine,
+            MemoryStructure.NodeType.EpBusBar,
+            MemoryStructure.NodeType.EpConductor,
+            MemoryStructure.NodeType.Ground
         };
     }
 }

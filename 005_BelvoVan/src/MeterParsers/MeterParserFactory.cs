@@ -1,5 +1,5 @@
 using DataTypes.Components;
-using BriviNia.Meters;
+using Meter = BriviNia.Meters.Meter;
 using BriviNia.Structures.Base;
 using BelvoVan.Interfaces;
 using BelvoVan.XmlDataTypes;
@@ -26,11 +26,11 @@ namespace BelvoVan.MeterParsers
         {
             switch (meter)
             {
-                case Meter.MeterModel.MPITracer10:
+                case Meter.MeterModel.Profitest:
                     return new ProfitestParser();
-                case Meter.MeterModel.MPI10_BT_USB:
+                case Meter.MeterModel.Profitest204:
                     return new Profitest204Parser();
-                case Meter.MeterModel.MPITracerPV:
+                case Meter.MeterModel.ProfitestPV:
                     return new ProfitestPVParser();
                 case Meter.MeterModel.SecutestS3:
                     return new SecutestS3Parser();
@@ -38,7 +38,7 @@ namespace BelvoVan.MeterParsers
                     return new SecutestS2Parser();
                 case Meter.MeterModel.SecutestPSI:
                     return new SecutestPSIParser();
-                case Meter.MeterModel.SecuLifeST:
+                case Meter.MeterModel.SeculifeST:
                     return new SeculifeSTParser();
                 case Meter.MeterModel.SecutestS4:
                     return new SecutestS4Parser();
@@ -62,9 +62,9 @@ namespace BelvoVan.MeterParsers
             switch (_typeDetector.DetectStructureType(data))
             {
                 case MemoryStructureType.Devices:
-                    // SecuLifeST device memories go to the medical parser; every other model's
+                    // SeculifeST device memories go to the medical parser; every other model's
                     // device memories use the general one.
-                    if (deviceInfo.Type == Meter.MeterModel.SecuLifeST) { return new MedicalDevicesMeterParser(); }
+                    if (deviceInfo.Type == Meter.MeterModel.SeculifeST) { return new MedicalDevicesMeterParser(); }
                     return new DevicesMeterParser();
                 case MemoryStructureType.Installation:
                 case MemoryStructureType.NotDetected:

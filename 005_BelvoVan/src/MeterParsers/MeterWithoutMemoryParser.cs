@@ -33,10 +33,10 @@ namespace BelvoVan.MeterParsers
         {
             return new Dictionary<MemoryStructure.NodeType, EasyTransferServiceModel>()
             {
-                {MemoryStructure.NodeType.Customer, EasyTransferServiceModel.TestCustomer },
-                {MemoryStructure.NodeType.Device, EasyTransferServiceModel.TestDevice },
-                {MemoryStructure.NodeType.ReportFile, EasyTransferServiceModel.TestFile},
-                {MemoryStructure.NodeType.WiringSystem, EasyTransferServiceModel.WiringSystem },
+                {MemoryStructure.NodeType.Customer, EasyTransferServiceModel.EasyTransferCustomerServiceModel },
+                {MemoryStructure.NodeType.Device, EasyTransferServiceModel.EasyTransferDeviceUnderTest },
+                {MemoryStructure.NodeType.Test, EasyTransferServiceModel.EasyTransferMeasurementStepToReplace},
+                {MemoryStructure.NodeType.TestSequence, EasyTransferServiceModel.EasyTransferComplexMeasurementToReplace },
             };
         }
 

@@ -1,4 +1,3 @@
-using DataTypes.SpecialTestsResult.SpecialTestResults;
 using BelvoVan.Interfaces;
 using BelvoVan.XmlDataTypes;
 

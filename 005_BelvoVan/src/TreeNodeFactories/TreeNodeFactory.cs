@@ -17,25 +17,25 @@ namespace BelvoVan.TreeNodeFactories
 
         protected static XElement CreateMainNode(IzytronXmlMainType mainType)
         {
-            // Declares the SecBase namespace under the xsd prefix on the root, so descendants
-            // using SecBase serialize with that prefix rather than a generated one.
-            XAttribute shemaAttr= new XAttribute(XNamespace.Xmlns + IzytronXmlNamespace.xsd.ToString(), XmlNamespaces.Namespaces[IzytronXmlNamespace.SecBase]);
+            // Declares the arrays namespace under the a prefix on the root, so descendants using
+            // it serialize with that prefix rather than a generated one.
+            XAttribute shemaAttr= new XAttribute(XNamespace.Xmlns + IzytronXmlNamespace.a.ToString(), XmlNamespaces.Namespaces[IzytronXmlNamespace.a]);
 
-            return new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.Izytron] + mainType.ToString(),shemaAttr);
+            return new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.DEFAULT] + mainType.ToString(),shemaAttr);
         }
 
         protected static XElement CreateAnyTypeNode(EasyTransferServiceModel type)
         {
             // The xsi:type value is the enum member name of the service model, since XAttribute
             // formats the enum with its ToString.
-            XAttribute typeAttr = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.xsi] + "type", type);
-            return new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.SecBase] + "anyType", typeAttr);
+            XAttribute typeAttr = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.i] + "type", type);
+            return new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.a] + "anyType", typeAttr);
         }
         /// <summary>
         /// Marks an element as xsi:nil="true", so the importer reads an empty property as null
         /// rather than as an empty string.
         /// </summary>
-        protected static void AddNullAtribute(XElement node)=>node.SetAttributeValue(XmlNamespaces.Namespaces[IzytronXmlNamespace.xsi] + "nil", "true");
+        protected static void AddNullAtribute(XElement node)=>node.SetAttributeValue(XmlNamespaces.Namespaces[IzytronXmlNamespace.i] + "nil", "true");
       
         public static XElement CreateTreeNodeWithAnytypeRoot(EasyTransferServiceModel nodeType, Type propertiesEnum, IzytronXmlNamespace nameSpace)
         {
@@ -74,7 +74,7 @@ namespace BelvoVan.TreeNodeFactories
                     {
                         // Children always go into the Izytron namespace, unlike
                         // CreateTreeNodeWithAnytypeRoot, which takes the namespace as an argument.
-                        XElement node = new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.Izytron] + member);
+                        XElement node = new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.DEFAULT] + member);
                         AddNullAtribute(node);
                         nodes.Add(node);
                     }

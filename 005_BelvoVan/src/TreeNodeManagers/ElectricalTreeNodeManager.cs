@@ -1,5 +1,6 @@
 using DataTypes.Components;
-using BriviNia.Structures.Base.MemoryStructure;
+using static BriviNia.Structures.Base.MemoryStructure;
+using BriviNia.Structures.Base;
 using Helpers;
 using BelvoVan.Components;
 using BelvoVan.MemoryConverter;
@@ -43,18 +44,18 @@ namespace BelvoVan.TreeNodeManagers
             _customerProperties = new List<XmlNodeProperty<CustomerProperties>>
             {
                 // Customer Properties
-                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerId, CustomerProperties.Id, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerName, CustomerProperties.Name, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerIdentification, CustomerProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerStreet, CustomerProperties.Street, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerZip, CustomerProperties.Zip, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerCity, CustomerProperties.City, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerPhoneNumber, CustomerProperties.PhoneNumber, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerEmail, CustomerProperties.EmailAddress, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerRemark, CustomerProperties.Remark, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerCountry, CustomerProperties.Country, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerFaxNumber, CustomerProperties.FaxNumber, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<CustomerProperties>(NodeParameter.CustomerUrl, CustomerProperties.Url, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.Customer_Guid, CustomerProperties.Id, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.Customer_Name, CustomerProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.Customer_Id, CustomerProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.Customer_Street, CustomerProperties.Street, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.Customer_Zip, CustomerProperties.Zip, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.Customer_City, CustomerProperties.City, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.Customer_Phone, CustomerProperties.PhoneNumber, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.Customer_Mail, CustomerProperties.EmailAddress, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.Customer_Comment, CustomerProperties.Remark, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.Customer_Country, CustomerProperties.Country, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.Customer_Fax, CustomerProperties.FaxNumber, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CustomerProperties>(NodeParameter.Customer_HomePage, CustomerProperties.Url, XmlNodeContainingMethod.SimpleValue),
             };
 
             // Several node parameters share FacilityProperties.Name and Identification, so the
@@ -76,7 +77,7 @@ namespace BelvoVan.TreeNodeManagers
                 // Facility Properties
                 new XmlNodeProperty<FacilityProperties>(NodeParameter.FacilityVoltage, FacilityProperties.NetVoltage, XmlNodeContainingMethod.SimpleValue),
                 new XmlNodeProperty<FacilityProperties>(NodeParameter.FacilityFrequency, FacilityProperties.NetFrequency, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<FacilityProperties>(NodeParameter.FacilityRemark, FacilityProperties.Remark, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.Installation_Comment, FacilityProperties.Remark, XmlNodeContainingMethod.SimpleValue),
 
                 // Facility Instances Properties
                 new XmlNodeProperty<FacilityProperties>(NodeParameter.ProviderPcName, FacilityProperties.Name, XmlNodeContainingMethod.SimpleValue),
@@ -91,142 +92,142 @@ namespace BelvoVan.TreeNodeManagers
             // while SelectionString entries become a selection with only a representation.
             _machineProperties = new List<XmlNodeProperty<MachineProperties>>()
             {
-                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineIdentification, MachineProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineName, MachineProperties.Name, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineNominalCurrent, MachineProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineCharacteristic, MachineProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
-                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineCableType, MachineProperties.CableType, XmlNodeContainingMethod.SelectionString),
-                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineNumbersOfWires, MachineProperties.NumbersOfWires, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineCrossSection, MachineProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<MachineProperties>(NodeParameter.MachineRemark, MachineProperties.Remark, XmlNodeContainingMethod.SimpleValue)
+                new XmlNodeProperty<MachineProperties>(NodeParameter.Machine_Id, MachineProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.Machine_Name, MachineProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.Machine_NominalCurrent, MachineProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.Machine_Characteristic, MachineProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.Machine_WireType, MachineProperties.CableType, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.Machine_WireCount, MachineProperties.NumbersOfWires, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.Machine_Crosssection, MachineProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<MachineProperties>(NodeParameter.Machine_Remark, MachineProperties.Remark, XmlNodeContainingMethod.SimpleValue)
             };
 
             _distributionCabinetProperties = new List<XmlNodeProperty<DistributionCabinetProperties>>()
             {
-                new XmlNodeProperty<DistributionCabinetProperties>(NodeParameter.DistributionCabinetIdentification, DistributionCabinetProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<DistributionCabinetProperties>(NodeParameter.DistributionCabinetName, DistributionCabinetProperties.Name, XmlNodeContainingMethod.SimpleValue)
+                new XmlNodeProperty<DistributionCabinetProperties>(NodeParameter.DistributionCabinet_Id, DistributionCabinetProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DistributionCabinetProperties>(NodeParameter.DistributionCabinet_Name, DistributionCabinetProperties.Name, XmlNodeContainingMethod.SimpleValue)
             };
 
             _rcdProperties = new List<XmlNodeProperty<RcdProperties>>()
             {
-                new XmlNodeProperty<RcdProperties>(NodeParameter.ResidualCurrentDeviceIdentification, RcdProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<RcdProperties>(NodeParameter.ResidualCurrentDeviceName, RcdProperties.Name, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<RcdProperties>(NodeParameter.ResidualCurrentDeviceCharacteristic, RcdProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
-                new XmlNodeProperty<RcdProperties>(NodeParameter.ResidualCurrentDeviceNominalCurrent, RcdProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<RcdProperties>(NodeParameter.ResidualCurrentDeviceNominalFaultCurrent, RcdProperties.NominalFaultCurrent, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<RcdProperties>(NodeParameter.ResidualCurrentDeviceType, RcdProperties.Type, XmlNodeContainingMethod.SelectionString)
+                new XmlNodeProperty<RcdProperties>(NodeParameter.RCD_Id, RcdProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<RcdProperties>(NodeParameter.RCD_Name, RcdProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<RcdProperties>(NodeParameter.RCD_Characteristic, RcdProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<RcdProperties>(NodeParameter.RCD_NominalCurrent, RcdProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcdProperties>(NodeParameter.RCD_NominalFaultCurrent, RcdProperties.NominalFaultCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcdProperties>(NodeParameter.RCD_Type, RcdProperties.Type, XmlNodeContainingMethod.SelectionString)
             };
 
             // Rcbo reuses the residual current device parameters and adds the circuit cross
             // section, characteristic, wires and cable type.
             _rcboProperties = new List<XmlNodeProperty<RcboProperties>>()
             {
-                new XmlNodeProperty<RcboProperties>(NodeParameter.ResidualCurrentDeviceIdentification, RcboProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<RcboProperties>(NodeParameter.ResidualCurrentDeviceName, RcboProperties.Name, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<RcboProperties>(NodeParameter.ResidualCurrentDeviceCharacteristic, RcboProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
-                new XmlNodeProperty<RcboProperties>(NodeParameter.ResidualCurrentDeviceNominalCurrent, RcboProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<RcboProperties>(NodeParameter.ResidualCurrentDeviceNominalFaultCurrent, RcboProperties.NominalFaultCurrent, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<RcboProperties>(NodeParameter.ResidualCurrentDeviceType, RcboProperties.Type, XmlNodeContainingMethod.SelectionString),
-                new XmlNodeProperty<RcboProperties>(NodeParameter.CircuitCrossSection, RcboProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<RcboProperties>(NodeParameter.CircuitCharacteristic, RcboProperties.CircuitCharacteristic, XmlNodeContainingMethod.SelectionString),
-                new XmlNodeProperty<RcboProperties>(NodeParameter.CircuitNumbersOfWires, RcboProperties.NumbersOfWires, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<RcboProperties>(NodeParameter.CircuitCableType, RcboProperties.CableType, XmlNodeContainingMethod.SelectionString)
+                new XmlNodeProperty<RcboProperties>(NodeParameter.RCD_Id, RcboProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.RCD_Name, RcboProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.RCD_Characteristic, RcboProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.RCD_NominalCurrent, RcboProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.RCD_NominalFaultCurrent, RcboProperties.NominalFaultCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.RCD_Type, RcboProperties.Type, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.Circuit_CrossSection, RcboProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.Circuit_Characteristic, RcboProperties.CircuitCharacteristic, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.Circuit_NumberOfConduction, RcboProperties.NumbersOfWires, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcboProperties>(NodeParameter.Circuit_TypeOfConduction, RcboProperties.CableType, XmlNodeContainingMethod.SelectionString)
             };
 
             _rcmProperties = new List<XmlNodeProperty<RcmProperties>>()
             {
-                new XmlNodeProperty<RcmProperties>(NodeParameter.ResidualCurrentMonitorIdentification, RcmProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<RcmProperties>(NodeParameter.ResidualCurrentMonitorName, RcmProperties.Name, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<RcmProperties>(NodeParameter.ResidualCurrentMonitorNominalCurrent, RcmProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<RcmProperties>(NodeParameter.ResidualCurrentMonitorCharacteristic, RcmProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
-                new XmlNodeProperty<RcmProperties>(NodeParameter.ResidualCurrentMonitorNominalFaultCurrent, RcmProperties.NominalFaultCurrent, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<RcmProperties>(NodeParameter.ResidualCurrentMonitorType, RcmProperties.RcmType, XmlNodeContainingMethod.SelectionString)
+                new XmlNodeProperty<RcmProperties>(NodeParameter.RCM_Id, RcmProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<RcmProperties>(NodeParameter.RCM_Name, RcmProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<RcmProperties>(NodeParameter.RCM_NominalCurrent, RcmProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcmProperties>(NodeParameter.RCM_Characteristic, RcmProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<RcmProperties>(NodeParameter.RCM_NominalFaultCurrent, RcmProperties.NominalFaultCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<RcmProperties>(NodeParameter.RCM_Type, RcmProperties.RcmType, XmlNodeContainingMethod.SelectionString)
             };
 
             _imdProperties = new List<XmlNodeProperty<ImdProperties>>()
             {
-                new XmlNodeProperty<ImdProperties>(NodeParameter.InsultationMonitoringDeviceIdentification, ImdProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<ImdProperties>(NodeParameter.InsultationMonitoringDeviceName, ImdProperties.Name, XmlNodeContainingMethod.SimpleValue)
+                new XmlNodeProperty<ImdProperties>(NodeParameter.IMD_Id, ImdProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<ImdProperties>(NodeParameter.IMD_Name, ImdProperties.Name, XmlNodeContainingMethod.SimpleValue)
             };
 
             _circuitProperties = new List<XmlNodeProperty<CircuitProperties>>()
             {
-                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitIdentification, CircuitProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitName, CircuitProperties.Name, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitNominalCurrent, CircuitProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitCrossSection, CircuitProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitCharacteristic, CircuitProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
-                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitNumbersOfWires, CircuitProperties.NumbersOfWires, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<CircuitProperties>(NodeParameter.CircuitCableType, CircuitProperties.CableType, XmlNodeContainingMethod.SelectionString)
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.Circuit_Id, CircuitProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.Circuit_Name, CircuitProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.Circuit_NominalCurrent, CircuitProperties.NominalCurrent, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.Circuit_CrossSection, CircuitProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.Circuit_Characteristic, CircuitProperties.Characteristic, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.Circuit_NumberOfConduction, CircuitProperties.NumbersOfWires, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<CircuitProperties>(NodeParameter.Circuit_TypeOfConduction, CircuitProperties.CableType, XmlNodeContainingMethod.SelectionString)
             };
 
             _equipotentialBusBarProperties = new List<XmlNodeProperty<EquipotentialBusBarProperties>>()
             {
-                new XmlNodeProperty<EquipotentialBusBarProperties>(NodeParameter.EquipotentialBusBarIdentification, EquipotentialBusBarProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<EquipotentialBusBarProperties>(NodeParameter.EquipotentialBusBarName, EquipotentialBusBarProperties.Name, XmlNodeContainingMethod.SimpleValue)
+                new XmlNodeProperty<EquipotentialBusBarProperties>(NodeParameter.EpBusBar_Id, EquipotentialBusBarProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<EquipotentialBusBarProperties>(NodeParameter.EpBusBar_Name, EquipotentialBusBarProperties.Name, XmlNodeContainingMethod.SimpleValue)
             };
 
             _equipotentialConductorProperties = new List<XmlNodeProperty<EquipotentialConductorProperties>>()
             {
-                new XmlNodeProperty<EquipotentialConductorProperties>(NodeParameter.EquipotentialConductorIdentification, EquipotentialConductorProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<EquipotentialConductorProperties>(NodeParameter.EquipotentialConductorName, EquipotentialConductorProperties.Name, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<EquipotentialConductorProperties>(NodeParameter.EquipotentialConductorCrossSection, EquipotentialConductorProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<EquipotentialConductorProperties>(NodeParameter.EquipotentialConductorCableType, EquipotentialConductorProperties.CableType, XmlNodeContainingMethod.SelectionString)
+                new XmlNodeProperty<EquipotentialConductorProperties>(NodeParameter.EpConductor_Id, EquipotentialConductorProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<EquipotentialConductorProperties>(NodeParameter.EpConductor_Name, EquipotentialConductorProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<EquipotentialConductorProperties>(NodeParameter.EpConductor_CrossSection, EquipotentialConductorProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<EquipotentialConductorProperties>(NodeParameter.EpConductor_TypeOfConduction, EquipotentialConductorProperties.CableType, XmlNodeContainingMethod.SelectionString)
             };
 
             _groundingProperties = new List<XmlNodeProperty<GroundingProperties>>()
             {
-                new XmlNodeProperty<GroundingProperties>(NodeParameter.GroundingIdentification, GroundingProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<GroundingProperties>(NodeParameter.GroundingName, GroundingProperties.Name, XmlNodeContainingMethod.SimpleValue)
+                new XmlNodeProperty<GroundingProperties>(NodeParameter.Ground_Id, GroundingProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<GroundingProperties>(NodeParameter.Ground_Name, GroundingProperties.Name, XmlNodeContainingMethod.SimpleValue)
             };
 
             _electricalEquipmentProperties = new List<XmlNodeProperty<ElectricalEquipmentProperties>>()
             {
-                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipmentIdentification, ElectricalEquipmentProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipmentName, ElectricalEquipmentProperties.Name, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipmentType, ElectricalEquipmentProperties.Type, XmlNodeContainingMethod.SelectionString),
-                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipmentNumberofWires, ElectricalEquipmentProperties.NumbersOfWires, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipmentCrossSection, ElectricalEquipmentProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
-                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipmentCableType, ElectricalEquipmentProperties.CableType, XmlNodeContainingMethod.SelectionString)
+                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipment_Id, ElectricalEquipmentProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipment_Name, ElectricalEquipmentProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipment_Type, ElectricalEquipmentProperties.Type, XmlNodeContainingMethod.SelectionString),
+                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipment_WireCount, ElectricalEquipmentProperties.NumbersOfWires, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipment_CrossSection, ElectricalEquipmentProperties.CrossSection, XmlNodeContainingMethod.RangedValue),
+                new XmlNodeProperty<ElectricalEquipmentProperties>(NodeParameter.ElectricalEquipment_ConductionType, ElectricalEquipmentProperties.CableType, XmlNodeContainingMethod.SelectionString)
             };
 
             _measuringPointProperties = new List<XmlNodeProperty<MeasuringPointProperties>>()
             {
-                new XmlNodeProperty<MeasuringPointProperties>(NodeParameter.MeasuringPointIdentification, MeasuringPointProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<MeasuringPointProperties>(NodeParameter.MeasuringPointName, MeasuringPointProperties.Name, XmlNodeContainingMethod.SimpleValue)
+                new XmlNodeProperty<MeasuringPointProperties>(NodeParameter.MeasuringPoint_Id, MeasuringPointProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MeasuringPointProperties>(NodeParameter.MeasuringPoint_Name, MeasuringPointProperties.Name, XmlNodeContainingMethod.SimpleValue)
             };
 
             // Device Under Test Properties
             _deviceUnderTest = new List<XmlNodeProperty<DeviceUnderTestProperties>>
             {
                 // Device Identified by ID
-                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutIdentification, DeviceUnderTestProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutName, DeviceUnderTestProperties.Name, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutType, DeviceUnderTestProperties.DeviceType, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutType, DeviceUnderTestProperties.DutType, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutManufacturer, DeviceUnderTestProperties.Manufacturer, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutSerialNumber, DeviceUnderTestProperties.SerialNumber, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutCostCentre, DeviceUnderTestProperties.CostCentre, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutDepartment, DeviceUnderTestProperties.Department, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutRemark, DeviceUnderTestProperties.Remark, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutDescription, DeviceUnderTestProperties.Remark, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.DutTestingInterval, DeviceUnderTestProperties.TestingInterval, XmlNodeContainingMethod.SimpleValue)
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.Device_Id, DeviceUnderTestProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.Device_Name, DeviceUnderTestProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.Device_Type, DeviceUnderTestProperties.DeviceType, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.Device_Type, DeviceUnderTestProperties.DutType, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.Device_Manufacturer, DeviceUnderTestProperties.Manufacturer, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.Device_SerialNumber, DeviceUnderTestProperties.SerialNumber, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.Device_CostCentre, DeviceUnderTestProperties.CostCentre, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.Device_Department, DeviceUnderTestProperties.Department, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.Device_Comment, DeviceUnderTestProperties.Remark, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.Device_Description, DeviceUnderTestProperties.Remark, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<DeviceUnderTestProperties>(NodeParameter.Device_TestingInterval, DeviceUnderTestProperties.TestingInterval, XmlNodeContainingMethod.SimpleValue)
             };
 
             // This list has no DutDescription entry, unlike the device under test list.
             _medicalDeviceUnderTest = new List<XmlNodeProperty<MedicalDeviceUnderTestProperties>>
             {
                 // Device Identified by ID
-                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutIdentification, MedicalDeviceUnderTestProperties.Identification, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutName, MedicalDeviceUnderTestProperties.Name, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutType, MedicalDeviceUnderTestProperties.DeviceType, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutType, MedicalDeviceUnderTestProperties.DutType, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutManufacturer, MedicalDeviceUnderTestProperties.Manufacturer, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutSerialNumber, MedicalDeviceUnderTestProperties.SerialNumber, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutCostCentre, MedicalDeviceUnderTestProperties.CostCentre, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutDepartment, MedicalDeviceUnderTestProperties.Department, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutRemark, MedicalDeviceUnderTestProperties.Remark, XmlNodeContainingMethod.SimpleValue),
-                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.DutTestingInterval, MedicalDeviceUnderTestProperties.TestingInterval, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.Device_Id, MedicalDeviceUnderTestProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.Device_Name, MedicalDeviceUnderTestProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.Device_Type, MedicalDeviceUnderTestProperties.DeviceType, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.Device_Type, MedicalDeviceUnderTestProperties.DutType, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.Device_Manufacturer, MedicalDeviceUnderTestProperties.Manufacturer, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.Device_SerialNumber, MedicalDeviceUnderTestProperties.SerialNumber, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.Device_CostCentre, MedicalDeviceUnderTestProperties.CostCentre, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.Device_Department, MedicalDeviceUnderTestProperties.Department, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.Device_Comment, MedicalDeviceUnderTestProperties.Remark, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<MedicalDeviceUnderTestProperties>(NodeParameter.Device_TestingInterval, MedicalDeviceUnderTestProperties.TestingInterval, XmlNodeContainingMethod.SimpleValue),
             };
         }
 
@@ -470,7 +471,7 @@ namespace BelvoVan.TreeNodeManagers
         {
             // The xsi:type attribute marks the element as a selection string, so the reader
             // expects the SelectionRepresentation child that follows.
-            XAttribute newAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.Xsi] + "type", EasyTransferServiceModel.EasyTransferSelectionStringServiceModel.ToString());
+            XAttribute newAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.i] + "type", EasyTransferServiceModel.EasyTransferSelectionStringServiceModel.ToString());
             nodeToAddValue.Add(newAtt);
 
             var childNodes = this._nodeFactory.CreateEmptyTreeNodeChilds(EasyTransferServiceModel.EasyTransferSelectionStringServiceModel);
@@ -504,7 +505,7 @@ namespace BelvoVan.TreeNodeManagers
         {
             // The xsi:type attribute marks the element as a selection ranged value, whose
             // ValueRanged child then gets a ranged value type of its own.
-            XAttribute newAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.Xsi] + "type", EasyTransferServiceModel.EasyTransferSelectionRangedServiceModel.ToString());
+            XAttribute newAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.i] + "type", EasyTransferServiceModel.EasyTransferSelectionRangedServiceModel.ToString());
             nodeToAddValue.Add(newAtt);
 
             var childNodes = this._nodeFactory.CreateEmptyTreeNodeChilds(EasyTransferServiceModel.EasyTransferSelectionRangedServiceModel);
@@ -534,7 +535,7 @@ namespace BelvoVan.TreeNodeManagers
         {
             // ValueRanged gets its own xsi:type, so a ranged value sits inside the selection
             // ranged wrapper.
-            XAttribute newAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.Xsi] + "type", EasyTransferServiceModel.EasyTransferRangedValueServiceModel.ToString());
+            XAttribute newAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.i] + "type", EasyTransferServiceModel.EasyTransferRangedValueServiceModel.ToString());
             
             valueRangedNode.Add(newAtt);
 
@@ -582,7 +583,7 @@ namespace BelvoVan.TreeNodeManagers
                 var siPrefixChildNodes = this._nodeFactory.CreateEmptyTreeNodeChilds(EasyTransferServiceModel.EasyTransferSIPrefixServiceModel);
 
                 // Prefix is typed as an SI prefix before its children are added.
-                XAttribute siPrefixAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.Xsi] + "type", EasyTransferServiceModel.EasyTransferSIPrefixServiceModel.ToString());
+                XAttribute siPrefixAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.i] + "type", EasyTransferServiceModel.EasyTransferSIPrefixServiceModel.ToString());
                 rangedValuePrefixNode.Add(siPrefixAtt);
                 XmlElementsControler.RemoveNullAtribute(rangedValuePrefixNode);
 
@@ -648,7 +649,7 @@ namespace BelvoVan.TreeNodeManagers
                 
 
                 // Unit is typed as an SI unit before its empty children are attached.
-                XAttribute siPrefixAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.Xsi] + "type", EasyTransferServiceModel.EasyTransferSIUnitServiceModel.ToString());
+                XAttribute siPrefixAtt = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.i] + "type", EasyTransferServiceModel.EasyTransferSIUnitServiceModel.ToString());
                 unitNode.Add(siPrefixAtt);
                 XmlElementsControler.RemoveNullAtribute(unitNode);
 

@@ -1,5 +1,5 @@
 using BriviNia.Structures.Base;
-using BriviNia.Structures.Base.MemoryStructure;
+using static BriviNia.Structures.Base.MemoryStructure;
 using BelvoVan.TreeNodeFactories;
 using BelvoVan.XmlDataTypes;
 using System;
@@ -26,35 +26,35 @@ namespace BelvoVan.TreeNodeManagers
         public LocationsTreeNodeManager() : base()
         {
             _locationProperties = new List<XmlNodeProperty<MeterParsers.PropertyProperties>>{
-                new XmlNodeProperty<MeterParsers.PropertyProperties>(NodeParameter.PropertyName, MeterParsers.PropertyProperties.Name ),
-                new XmlNodeProperty<MeterParsers.PropertyProperties>(NodeParameter.PropertyNumber, MeterParsers.PropertyProperties.Identification ),
-                new XmlNodeProperty<MeterParsers.PropertyProperties>(NodeParameter.PropertyAddress, MeterParsers.PropertyProperties.Street ),
-                new XmlNodeProperty<MeterParsers.PropertyProperties>(NodeParameter.PropertyZip, MeterParsers.PropertyProperties.Zip ),
-                new XmlNodeProperty<MeterParsers.PropertyProperties>(NodeParameter.PropertyCity, MeterParsers.PropertyProperties.City ),
+                new XmlNodeProperty<MeterParsers.PropertyProperties>(NodeParameter.Property_Name, MeterParsers.PropertyProperties.Name ),
+                new XmlNodeProperty<MeterParsers.PropertyProperties>(NodeParameter.Property_Id, MeterParsers.PropertyProperties.Identification ),
+                new XmlNodeProperty<MeterParsers.PropertyProperties>(NodeParameter.Property_Address, MeterParsers.PropertyProperties.Street ),
+                new XmlNodeProperty<MeterParsers.PropertyProperties>(NodeParameter.Property_Zip, MeterParsers.PropertyProperties.Zip ),
+                new XmlNodeProperty<MeterParsers.PropertyProperties>(NodeParameter.Property_City, MeterParsers.PropertyProperties.City ),
             };
             _buildingProperties = new List<XmlNodeProperty<MeterParsers.BuildingProperties>>
             {
-                new XmlNodeProperty<MeterParsers.BuildingProperties>(NodeParameter.BuildingName, MeterParsers.BuildingProperties.Name ),
-                new XmlNodeProperty<MeterParsers.BuildingProperties>(NodeParameter.BuildingNumber, MeterParsers.BuildingProperties.Identification ),
-                new XmlNodeProperty<MeterParsers.BuildingProperties>(NodeParameter.BuildingAddress, MeterParsers.BuildingProperties.Street ),
-                new XmlNodeProperty<MeterParsers.BuildingProperties>(NodeParameter.BuildingZip, MeterParsers.BuildingProperties.Zip ),
-                new XmlNodeProperty<MeterParsers.BuildingProperties>(NodeParameter.BuildingCity, MeterParsers.BuildingProperties.City ),
-                new XmlNodeProperty<MeterParsers.BuildingProperties>(NodeParameter.Comment, MeterParsers.BuildingProperties.Remark ),
+                new XmlNodeProperty<MeterParsers.BuildingProperties>(NodeParameter.Building_Name, MeterParsers.BuildingProperties.Name ),
+                new XmlNodeProperty<MeterParsers.BuildingProperties>(NodeParameter.Building_Id, MeterParsers.BuildingProperties.Identification ),
+                new XmlNodeProperty<MeterParsers.BuildingProperties>(NodeParameter.Building_Street, MeterParsers.BuildingProperties.Street ),
+                new XmlNodeProperty<MeterParsers.BuildingProperties>(NodeParameter.Building_Zip, MeterParsers.BuildingProperties.Zip ),
+                new XmlNodeProperty<MeterParsers.BuildingProperties>(NodeParameter.Building_City, MeterParsers.BuildingProperties.City ),
+                new XmlNodeProperty<MeterParsers.BuildingProperties>(NodeParameter.Building_Remark, MeterParsers.BuildingProperties.Remark ),
             };
             // Floor nodes fill both the floor name and number and the property name and number
             // from the same parameters, so a floor's name and identification appear under both the
             // Floor and Property elements.
             _itemProperties = new List<XmlNodeProperty<MeterParsers.ItemProperties>>
             {
-                new XmlNodeProperty<MeterParsers.ItemProperties>(NodeParameter.FloorName, MeterParsers.ItemProperties.Name ),
-                new XmlNodeProperty<MeterParsers.ItemProperties>(NodeParameter.FloorNumber, MeterParsers.ItemProperties.Identification ),
-                new XmlNodeProperty<MeterParsers.ItemProperties>(NodeParameter.PropertyName, MeterParsers.ItemProperties.Name ),
-                new XmlNodeProperty<MeterParsers.ItemProperties>(NodeParameter.PropertyNumber, MeterParsers.ItemProperties.Identification ),
+                new XmlNodeProperty<MeterParsers.ItemProperties>(NodeParameter.Plane_Name, MeterParsers.ItemProperties.Name ),
+                new XmlNodeProperty<MeterParsers.ItemProperties>(NodeParameter.Plane_Id, MeterParsers.ItemProperties.Identification ),
+                new XmlNodeProperty<MeterParsers.ItemProperties>(NodeParameter.Property_Name, MeterParsers.ItemProperties.Name ),
+                new XmlNodeProperty<MeterParsers.ItemProperties>(NodeParameter.Property_Id, MeterParsers.ItemProperties.Identification ),
             };
             _roomProperties = new List<XmlNodeProperty<MeterParsers.RoomProperties>>
             {
-                new XmlNodeProperty<MeterParsers.RoomProperties>(NodeParameter.RoomName, MeterParsers.RoomProperties.Name ),
-                new XmlNodeProperty<MeterParsers.RoomProperties>(NodeParameter.RoomNumber, MeterParsers.RoomProperties.Identification ),
+                new XmlNodeProperty<MeterParsers.RoomProperties>(NodeParameter.Room_Name, MeterParsers.RoomProperties.Name ),
+                new XmlNodeProperty<MeterParsers.RoomProperties>(NodeParameter.Room_Id, MeterParsers.RoomProperties.Identification ),
             };
         }
 

@@ -1,5 +1,5 @@
 using BriviNia.Structures.Base;
-using BriviNia.Structures.Base.MemoryStructure;
+using static BriviNia.Structures.Base.MemoryStructure;
 using Helpers;
 using BelvoVan.Components;
 using BelvoVan.MeterParsers;
@@ -19,9 +19,9 @@ namespace BelvoVan.TreeNodeManagers
         private MeasurementStepNodeManager _measurementStepManager;
         private List<XmlNodeProperty<ComplexMeasurement>> _measurementProperties = new List<XmlNodeProperty<ComplexMeasurement>>
         {
-            new XmlNodeProperty<ComplexMeasurement>(NodeParameter.SequenceName, ComplexMeasurement.Name, XmlNodeContainingMethod.SimpleValue),
-            new XmlNodeProperty<ComplexMeasurement>(NodeParameter.UserName, ComplexMeasurement.Tester, XmlNodeContainingMethod.SimpleValue),
-            new XmlNodeProperty<ComplexMeasurement>(NodeParameter.SequenceComment, ComplexMeasurement.Comment, XmlNodeContainingMethod.SimpleValue),
+            new XmlNodeProperty<ComplexMeasurement>(NodeParameter.TestSequence_SequenceName, ComplexMeasurement.Name, XmlNodeContainingMethod.SimpleValue),
+            new XmlNodeProperty<ComplexMeasurement>(NodeParameter.TestSequence_Tester, ComplexMeasurement.Tester, XmlNodeContainingMethod.SimpleValue),
+            new XmlNodeProperty<ComplexMeasurement>(NodeParameter.TestSequence_Comment, ComplexMeasurement.Comment, XmlNodeContainingMethod.SimpleValue),
         };
 
         public MeasurementNodeManager() : base()
@@ -70,7 +70,7 @@ namespace BelvoVan.TreeNodeManagers
         {
             var nodeType = EasyTransferServiceModel.EasyTransferComplexMeasurementDefServiceModel.ToString();
             var xmlnsAttribute = new XAttribute(XNamespace.Xmlns + IzytronXmlNamespace.b.ToString(), XmlNamespaces.Namespaces[IzytronXmlNamespace.b]);
-            var typeAttribute = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.d] + "type", IzytronXmlNamespace.b.ToString() + ":" + nodeType);
+            var typeAttribute = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.i] + "type", IzytronXmlNamespace.b.ToString() + ":" + nodeType);
             measurementXmlNode.ReplaceAttributes(xmlnsAttribute, typeAttribute);
 
         }
@@ -114,15 +114,15 @@ namespace BelvoVan.TreeNodeManagers
             // Each sequence gets a fresh random id, unlike locations, which reuse the source id.
             FindNilAndInitialize(measurementXmlNode, ComplexMeasurement.Id.ToString(), Guid.NewGuid().ToString());
             FindNilAndInitialize(measurementXmlNode, ComplexMeasurement.IsContainer.ToString(), "false");
-            // A missing Evaluate parameter counts as Evaluate.None; a value that is not an
+            // A missing Evaluate parameter counts as Evaluate.SKIP; a value that is not an
             // Evaluate name makes Enum.Parse throw out of this method, uncaught here.
-            String EvaluateString = testSequenceNode.NodeParameters.ContainsKey(NodeParameter.Evaluate) ? testSequenceNode.NodeParameters[NodeParameter.Evaluate] : Evaluate.None.ToString();
+            String EvaluateString = testSequenceNode.NodeParameters.ContainsKey(NodeParameter.TestSequence_Evaluation) ? testSequenceNode.NodeParameters[NodeParameter.TestSequence_Evaluation] : Evaluate.SKIP.ToString();
             var evaluateResult = (Evaluate)Enum.Parse(typeof(Evaluate), EvaluateString);
             FindNilAndInitialize(measurementXmlNode, ComplexMeasurement.Result.ToString(), MeasurementStepNodeManager.MeasurementResults[evaluateResult].ToString());
             // A missing date becomes DateTime.MinValue, written as 0001-01-01T00:00:00.000000.
             FindNilAndInitialize(measurementXmlNode, ComplexMeasurement.TestTime.ToString(), GetProperDateTimeFormat(
-                testSequenceNode.NodeParameters.ContainsKey(NodeParameter.MeasurementDateTime) ?
-                testSequenceNode.NodeParameters[NodeParameter.MeasurementDateTime] :
+                testSequenceNode.NodeParameters.ContainsKey(NodeParameter.TestSequence_Time) ?
+                testSequenceNode.NodeParameters[NodeParameter.TestSequence_Time] :
                 new DateTime().ToString()));
             string generatedName = generateName(testSequenceNode);
             // An empty generated name leaves Name as it is, so the Name parameter in the property

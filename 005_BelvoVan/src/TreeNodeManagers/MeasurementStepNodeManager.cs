@@ -28,10 +28,10 @@ namespace BelvoVan.TreeNodeManagers
         /// </summary>
         public static Dictionary<MemoryStructure.Evaluate, MeasurementResult> MeasurementResults = new()
         {
-            { MemoryStructure.Evaluate.FAILED, MeasurementResult.Failed},
-            { MemoryStructure.Evaluate.SKIPPED, MeasurementResult.Skipped},
-            { MemoryStructure.Evaluate.PASSED, MeasurementResult.Passed},
-            { MemoryStructure.Evaluate.CALLOS, MeasurementResult.Unrated},
+            { MemoryStructure.Evaluate.FAIL, MeasurementResult.Failed},
+            { MemoryStructure.Evaluate.SKIP, MeasurementResult.Skipped},
+            { MemoryStructure.Evaluate.PASS, MeasurementResult.Passed},
+            { MemoryStructure.Evaluate.OTHER, MeasurementResult.Unrated},
         };
 
         /// <summary>
@@ -63,10 +63,10 @@ namespace BelvoVan.TreeNodeManagers
         /// Collapses every outcome except PASSED into NotPassed.
         /// </summary>
         public static Dictionary<MemoryStructure.Evaluate, LastTestResult> LastTestResults = new() {
-            { MemoryStructure.Evaluate.FAILED, LastTestResult.NotPassed},
-            { MemoryStructure.Evaluate.SKIPPED, LastTestResult.NotPassed},
-            { MemoryStructure.Evaluate.PASSED, LastTestResult.Passed},
-            { MemoryStructure.Evaluate.CALLOS, LastTestResult.NotPassed},
+            { MemoryStructure.Evaluate.FAIL, LastTestResult.NotPassed},
+            { MemoryStructure.Evaluate.SKIP, LastTestResult.NotPassed},
+            { MemoryStructure.Evaluate.PASS, LastTestResult.Passed},
+            { MemoryStructure.Evaluate.OTHER, LastTestResult.NotPassed},
         };
 
         public enum LastTestResult : short
@@ -96,9 +96,9 @@ namespace BelvoVan.TreeNodeManagers
             var testNode = (TestMemoryNode)node;
 
             var measurementStepNode = TreeNodeFactories.TreeNodeFactory.CreateTreeNodeWithAnytypeRoot(
-                model: EasyTransferServiceModel.EasyTransferMeasurementStepToReplace,
-                type: typeof(MeasurementStep),
-                namespaceFormat: IzytronXmlNamespace.b);
+                nodeType: EasyTransferServiceModel.EasyTransferMeasurementStepToReplace,
+                propertiesEnum: typeof(MeasurementStep),
+                nameSpace: IzytronXmlNamespace.b);
 
             measurementStepsXmlNode.Add(measurementStepNode);
 
@@ -106,7 +106,7 @@ namespace BelvoVan.TreeNodeManagers
 
             // The xsi:type prefix is the namespace object's string form joined to the service
             // model name chosen from the evaluation.
-            var izytronXsiType = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.xsi] + "type",
+            var izytronXsiType = new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.i] + "type",
                     IzytronXmlNamespace.b + ":" + stepType);
 
             // ReplaceAttributes removes every attribute the factory put on the root, leaving
@@ -129,7 +129,7 @@ namespace BelvoVan.TreeNodeManagers
             {
                 TreeNodeManager.FindNilAndInitialize(measurementStepNode, MeasurementStep.Name.ToString(), testNode.MeasurementDescription);
             }
-            else if (testNode.TestType == MemoryStructure.TestType.COMPLETE_VISUAL_INSPECTION)
+            else if (testNode.TestType == MemoryStructure.TestType.VisualInspection)
             {
                 TreeNodeManager.FindNilAndInitialize(measurementStepNode, MeasurementStep.Name.ToString(), LanguageManager.Lang.ReadString("TS1001"));
             }
@@ -152,7 +152,7 @@ namespace BelvoVan.TreeNodeManagers
         private void CompleteTestingDeviceInfoNode(XElement measurementStepsNode, MemoryNode testSequence, DataTypes.Components.TestingDeviceInfo deviceInfo)
         {
             var testingDeviceInfo = TreeNodeManager.FindSimpleNode(measurementStepsNode, MeasurementStep.TestingDeviceInfo.ToString());
-            testingDeviceInfo.Add(new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.xsi] + "type", EasyTransferServiceModel.EasyTransferTestingDeviceInfoServiceModel.ToString()));
+            testingDeviceInfo.Add(new XAttribute(XmlNamespaces.Namespaces[IzytronXmlNamespace.i] + "type", EasyTransferServiceModel.EasyTransferTestingDeviceInfoServiceModel.ToString()));
             // The nil marker comes off before the children are added, so the node is written as
             // present even if every child stays nil.
             XmlElementsControler.RemoveNullAtribute(testingDeviceInfo);
@@ -161,7 +161,7 @@ namespace BelvoVan.TreeNodeManagers
             foreach (TestingDeviceInfoProperties property in Enum.GetValues(typeof(TestingDeviceInfoProperties)).Cast<TestingDeviceInfoProperties>())
             {
                 var simpleNode = new XElement(XmlNamespaces.Namespaces[IzytronXmlNamespace.DEFAULT] + property.ToString());
-                simpleNode.SetAttributeValue(XmlNamespaces.Namespaces[IzytronXmlNamespace.xsi] + "nil", "true");
+                simpleNode.SetAttributeValue(XmlNamespaces.Namespaces[IzytronXmlNamespace.i] + "nil", "true");
                 testingDeviceInfo.Add(simpleNode);
             }
             DateTime date = new();
@@ -195,11 +195,11 @@ namespace BelvoVan.TreeNodeManagers
             {
                 string GEOHMType = string.Empty;
                 // Two GEOHM models get fixed display names. Every other model uses its enum name.
-                if (BriviNia.Meters.Meter.MeterModel.GEOHM_METRISO == deviceInfo.Type)
+                if (BriviNia.Meters.Meter.MeterModel.MIC10k1 == deviceInfo.Type)
                 {
                     GEOHMType = "Metriso Prime 10";
                 }
-                else if (BriviNia.Meters.Meter.MeterModel.GEOHM == deviceInfo.Type)
+                else if (BriviNia.Meters.Meter.MeterModel.MRU200 == deviceInfo.Type)
                 {
                     GEOHMType = "GEOHM";
                 }
@@ -227,7 +227,7 @@ namespace BelvoVan.TreeNodeManagers
         /// </summary>
         private string GetStepType(TestMemoryNode testNode)
         {
-            if (testNode.TestType == MemoryStructure.TestType.COMPLETE_VISUAL_INSPECTION)
+            if (testNode.TestType == MemoryStructure.TestType.VisualInspection)
             {
                 return StepType.VisualInspectionActivity.ToString();
             }
@@ -242,12 +242,12 @@ namespace BelvoVan.TreeNodeManagers
         {
             switch (testNode.Evaluation)
             {
-                case MemoryStructure.Evaluate.SKIPPED:
+                case MemoryStructure.Evaluate.SKIP:
                     return EasyTransferServiceModel.EasyTransferMeasurementStepRatedSightcheckServiceModel;
-                case MemoryStructure.Evaluate.PASSED:
-                case MemoryStructure.Evaluate.FAILED:
+                case MemoryStructure.Evaluate.PASS:
+                case MemoryStructure.Evaluate.FAIL:
                     return EasyTransferServiceModel.EasyTransferMeasurementStepRatedMeasurementServiceModel;
-                case MemoryStructure.Evaluate.CALLOS:
+                case MemoryStructure.Evaluate.OTHER:
                 default:
                     return EasyTransferServiceModel.EasyTransferMeasurementStepUnratedMeasurementServiceModel;
             }

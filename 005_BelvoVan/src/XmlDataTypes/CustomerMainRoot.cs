@@ -13,11 +13,11 @@ namespace BelvoVan.XmlDataTypes
         /// </summary>
         public static HashSet<NodeType> _locationElementsTypes = new HashSet<NodeType>()
         {
-            NodeType.AssetManagement,
-            NodeType.Company,
-            NodeType.WorkCenter,
-            NodeType.Department,
-            NodeType.Site,
+            NodeType.Property,
+            NodeType.Building,
+            NodeType.Plane,
+            NodeType.Room,
+            NodeType.Group,
         };
 
         public static bool IsLocationType(NodeType nodeType)
@@ -37,7 +37,7 @@ namespace BelvoVan.XmlDataTypes
         public static CustomerMainRootType ConvertToMeterMeasurementType(NodeType type)
         {
             if (type == NodeType.MedicalDevice) return CustomerMainRootType.Machine;
-            if (type == NodeType.Sequence) return CustomerMainRootType.Device;
+            if (type == NodeType.Device) return CustomerMainRootType.Device;
             if (IsLocationType(type)) return CustomerMainRootType.Facility;
             return CustomerMainRootType.Minor;
         }            

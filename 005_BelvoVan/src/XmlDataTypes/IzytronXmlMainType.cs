@@ -11,5 +11,6 @@ namespace BelvoVan.XmlDataTypes
         Locations = 2,
         SelectionLists = 3,
         Sequences = 4,
+        Undefined = -1,
     }
 }

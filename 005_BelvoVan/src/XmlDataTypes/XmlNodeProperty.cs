@@ -16,6 +16,11 @@ namespace BelvoVan.XmlDataTypes
             IzytronParameter = izytronParameter;
         }
 
+        public XmlNodeProperty(NodeParameter fetcherParameter, T izytronParameter)
+            : this(fetcherParameter, izytronParameter, XmlNodeContainingMethod.SimpleValue)
+        {
+        }
+
         public XmlNodeContainingMethod ContainingMethod { get; private set; }
         public NodeParameter FetcherParameter { get; private set; }
         public T IzytronParameter { get; private set; }

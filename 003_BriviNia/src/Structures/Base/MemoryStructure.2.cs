@@ -4458,7 +4458,11 @@ namespace BriviNia.Structures.Base{
             /// takes 4056 and leaves every existing value unchanged.
             /// </summary>
             IT_IT,
-            IT_IT_Max
+            IT_IT_Max,
+            /// <summary>
+            /// Contact number of a switching simulation, read by the 005 export; 4056.
+            /// </summary>
+            SCHALTS_KONTAKT_NUMMER
         }
     }
 }

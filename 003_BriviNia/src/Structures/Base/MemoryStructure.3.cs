@@ -101,7 +101,10 @@ namespace BriviNia.Structures.Base
             /// of each test type.
             /// </summary>
             Configuration = 81,
-            TestVoltage = 82
+            TestVoltage = 82,
+            // Replacement current trip and terminal load tests, named by the 005 export.
+            TEST_STROM_ERSATZAUSLOESUNG = 83,
+            TEST_KLEMMENBELASTUNG = 84
 
         }
     }

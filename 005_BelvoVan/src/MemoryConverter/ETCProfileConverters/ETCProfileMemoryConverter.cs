@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using DataTypes.Components;
-using BriviNia.Meters;
+using Meter = BriviNia.Meters.Meter;
 using BriviNia.Structures.Base;
 
 namespace BelvoVan.MemoryConverter.ETCProfileConverters
@@ -16,7 +16,7 @@ namespace BelvoVan.MemoryConverter.ETCProfileConverters
         /// Maps profiles to display names. PCdoc, vFM and Variable have names here but get the null
         /// converter.
         /// </summary>
-        public static Dictionary<Profile, string> ProfileNames = new Dictionary<Profile, string>() { { Profile.ETC, "ETC" }, { Profile.PCdoc, "PC.doc" }, { Profile.vFM, "PS3/vFM" }, { Profile.EManager, "EManager" }, { Profile.CAD, "CAD" }, { Profile.Variable, "Variable" } };
+        public static Dictionary<Profile, string> ProfileNames = new Dictionary<Profile, string>() { { Profile.ETC, "ETC" }, { Profile.PC_doc, "PC.doc" }, { Profile.PS3_vFM, "PS3/vFM" }, { Profile.EManager, "EManager" }, { Profile.CAD, "CAD" }, { Profile.Variable, "Variable" } };
         public ETCProfileMemoryConverter()
         {
         }
@@ -30,7 +30,7 @@ namespace BelvoVan.MemoryConverter.ETCProfileConverters
             try
             {
                 var deviceType = deviceInfo.Type;
-                bool condition = deviceType == Meter.MeterModel.PRO3PLUS_ETC || deviceType == Meter.MeterModel.PROFITEST_MAIN_ETC;
+                bool condition = deviceType == Meter.MeterModel.PRO3PLUS_ETC || deviceType == Meter.MeterModel.Profitest;
                 if (condition)
                 {
                     ProfileConverterFactory(etcProfile).Convert(structure);

@@ -16,9 +16,9 @@ namespace BelvoVan.MemoryConverter.ETCProfileConverters
 
         protected void TransformMachinesIntoDistributors(MemoryNode node)
         {
-            if (NodeType.PowerUnit == node.NodeType)
+            if (NodeType.Machine == node.NodeType)
             {
-                node.NodeType = NodeType.Distributor;
+                node.NodeType = NodeType.DistributionCabinet;
                 ParametersMachineToDistributor(node);
             }
 
@@ -40,8 +40,8 @@ namespace BelvoVan.MemoryConverter.ETCProfileConverters
                 switch (param.Key)
                 {
 
-                    case NodeParameter.MachName:
-                        newParameters.Add(NodeParameter.DistrName, param.Value);
+                    case NodeParameter.Machine_Name:
+                        newParameters.Add(NodeParameter.DistributionCabinet_Name, param.Value);
                         break;
                     case NodeParameter.MachBlock:
                         newParameters.Add(NodeParameter.DistrBlock, param.Value);
@@ -73,7 +73,7 @@ namespace BelvoVan.MemoryConverter.ETCProfileConverters
         /// </summary>
         protected void TransformMachinesIntoCircuits(MemoryNode node)
         {
-            if (NodeType.PowerUnit == node.NodeType)
+            if (NodeType.Machine == node.NodeType)
             {
                 node.NodeType = NodeType.Circuit;
                 ParametersMachineToCircuit(node);
@@ -98,8 +98,8 @@ namespace BelvoVan.MemoryConverter.ETCProfileConverters
                 switch (param.Key)
                 {
 
-                    case NodeParameter.MachName:
-                        newParameters.Add(NodeParameter.CircuitName, param.Value);
+                    case NodeParameter.Machine_Name:
+                        newParameters.Add(NodeParameter.Circuit_Name, param.Value);
                         break;
                     case NodeParameter.MachBlock:
                         newParameters.Add(NodeParameter.CircuitBlock, param.Value);
