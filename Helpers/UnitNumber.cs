@@ -14,10 +14,9 @@ namespace Helpers
     {
         public enum SIPrefix
         {
-            /// <summary>No number could be read.</summary>
+            /// <summary>No prefix (also for a text that is no number).</summary>
             none,
-            /// <summary>A number without a prefix.</summary>
-            NOSCALE,
+            NOSCALE = none,
             PICO,
             NANO,
             MICRO,
@@ -51,7 +50,6 @@ namespace Helpers
         public static Dictionary<SIPrefix, string> PrefixSymbols { get; } = new Dictionary<SIPrefix, string>
         {
             { SIPrefix.none, "" },
-            { SIPrefix.NOSCALE, "" },
             { SIPrefix.PICO, "p" },
             { SIPrefix.NANO, "n" },
             { SIPrefix.MICRO, "µ" },
@@ -65,7 +63,6 @@ namespace Helpers
         private static readonly Dictionary<SIPrefix, short> _powers = new Dictionary<SIPrefix, short>
         {
             { SIPrefix.none, 0 },
-            { SIPrefix.NOSCALE, 0 },
             { SIPrefix.PICO, -12 },
             { SIPrefix.NANO, -9 },
             { SIPrefix.MICRO, -6 },
@@ -201,10 +198,6 @@ namespace Helpers
 
         private static SIPrefix FindPrefix(int power)
         {
-            if (power == 0)
-            {
-                return SIPrefix.NOSCALE;
-            }
             foreach (KeyValuePair<SIPrefix, short> pair in _powers)
             {
                 if (pair.Value == power)
