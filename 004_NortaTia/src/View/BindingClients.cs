@@ -3,11 +3,17 @@ using System.Collections.Generic;
 namespace NortaTia.View
 {
     /// <summary>
-    /// Deserialized from the saved mapping file; keys are BindProperty names and values are
+    /// Deserialized from the config JSON (config=), read both by the XLS column mapping and by the
+    /// customer binding. In the mapping dictionaries keys are BindProperty names and values are
     /// spreadsheet column headers.
     /// </summary>
     class BindingClients
     {
+        /// <summary>
+        /// Customer binding: key = a customer's Customer_Id (or "Unknown"), value = the text written to
+        /// its Customer_Id.
+        /// </summary>
+        public Dictionary<string, string> ClientBinding { get; set; }
         public Dictionary<string, string> Client { get; set; }
         public Dictionary<string, string> Installation { get; set; }
         public Dictionary<string, string> Machine { get; set; }

@@ -78,8 +78,11 @@ namespace NortaTia.Factories.BindingClientFromIzytron
     {
         private string ConnectionString(string fileName)
         {
-            // Opened read-only, so this reader never modifies the database.
-            return "Data Source=" + fileName + ";Version=3;UseUTF16Encoding=True;Read Only=True;";
+            // Opened read-only, so this reader never modifies the database. Off Windows the UTF-16
+            // calls are left out: the package's Linux SQLite.Interop measures UTF-16 text with a
+            // 4-byte wchar_t and garbles the column names; UTF-8 reads the same data.
+            string utf16 = Environment.OSVersion.Platform == PlatformID.Win32NT ? "UseUTF16Encoding=True;" : "";
+            return "Data Source=" + fileName + ";Version=3;" + utf16 + "Read Only=True;";
         }
 
         private string GenerateFilePath()
@@ -160,11 +163,6 @@ namespace NortaTia.Factories.BindingClientFromIzytron
     }
 
 
-    class BindingClients
-    {
-        public Dictionary<string, string> ClientBinding { get; set; }
-    }
-
     public partial class windowBindingClients : Window
     {
         public string BackgroundPath { get; private set; } = AppDomain.CurrentDomain.BaseDirectory + "//Images//MyScreenBackground.png";
@@ -193,7 +191,7 @@ namespace NortaTia.Factories.BindingClientFromIzytron
         /// </summary>
         public static int ShowBindgingClientDialog(ref MemoryStructure strusture, bool silentMode = false)
         {
-            BindingClients clientBindingFromFile = new BindingClients();
+            NortaTia.View.BindingClients clientBindingFromFile = new NortaTia.View.BindingClients();
             try
             {
                 if (silentMode)
@@ -206,7 +204,7 @@ namespace NortaTia.Factories.BindingClientFromIzytron
                         }
                         using (StreamReader r = new StreamReader(NortaTia.App.autoTaskToRun.JsonFilePath))
                         {
-                            clientBindingFromFile = JsonConvert.DeserializeObject<BindingClients>(r.ReadToEnd());
+                            clientBindingFromFile = JsonConvert.DeserializeObject<NortaTia.View.BindingClients>(r.ReadToEnd());
                         }
                     }
                 }
@@ -240,20 +238,20 @@ namespace NortaTia.Factories.BindingClientFromIzytron
         {
             for (int i = 0; i < strusture.MemoryNodes.Count; i++)
             {
-                if (strusture.MemoryNodes[i].NodeType == BriviNia.Structures.Base.MemoryStructure.NodeType.LOGS_CLIENT)
+                if (strusture.MemoryNodes[i].NodeType == BriviNia.Structures.Base.MemoryStructure.NodeType.Customer)
                 {
                     NortaTia.Factories.BindingClientFromIzytron.clientBindingPair objectToAdd = new NortaTia.Factories.BindingClientFromIzytron.clientBindingPair();
                     objectToAdd.index = i;
-                    if (strusture.MemoryNodes[i].NodeParameters.ContainsKey(BriviNia.Structures.Base.MemoryStructure.NodeParameter.LOGS_CLIENT_DESIGNATION))
+                    if (strusture.MemoryNodes[i].NodeParameters.ContainsKey(BriviNia.Structures.Base.MemoryStructure.NodeParameter.Customer_Name))
                     {
-                        objectToAdd.Name = strusture.MemoryNodes[i].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.LOGS_CLIENT_DESIGNATION];
-                        // When only the designation exists, it is copied into DESIGNATION2 so the
+                        objectToAdd.Name = strusture.MemoryNodes[i].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.Customer_Name];
+                        // When only the designation exists, it is copied into Customer_Id so the
                         // node always carries both and ID shows the same text as Name.
-                        if (!strusture.MemoryNodes[i].NodeParameters.ContainsKey(BriviNia.Structures.Base.MemoryStructure.NodeParameter.LOGS_CLIENT_DESIGNATION2))
+                        if (!strusture.MemoryNodes[i].NodeParameters.ContainsKey(BriviNia.Structures.Base.MemoryStructure.NodeParameter.Customer_Id))
                         {
-                            strusture.MemoryNodes[i].NodeParameters.Add(BriviNia.Structures.Base.MemoryStructure.NodeParameter.LOGS_CLIENT_DESIGNATION2, strusture.MemoryNodes[i].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.LOGS_CLIENT_DESIGNATION]);
+                            strusture.MemoryNodes[i].NodeParameters.Add(BriviNia.Structures.Base.MemoryStructure.NodeParameter.Customer_Id, strusture.MemoryNodes[i].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.Customer_Name]);
                         }
-                        objectToAdd.ID = strusture.MemoryNodes[i].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.LOGS_CLIENT_DESIGNATION2];
+                        objectToAdd.ID = strusture.MemoryNodes[i].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.Customer_Id];
                     }
                     else
                     {
@@ -266,7 +264,7 @@ namespace NortaTia.Factories.BindingClientFromIzytron
             }
         }
 
-        private static void BindClients(List<NortaTia.Factories.BindingClientFromIzytron.clientBindingPair> list, bool silentMode, BriviNia.Structures.Base.MemoryStructure strusture, string customerName, BindingClients dataToBind)
+        private static void BindClients(List<NortaTia.Factories.BindingClientFromIzytron.clientBindingPair> list, bool silentMode, BriviNia.Structures.Base.MemoryStructure strusture, string customerName, NortaTia.View.BindingClients dataToBind)
         {
             System.Windows.Application.Current.Dispatcher.Invoke((Action)delegate
             {
@@ -291,12 +289,12 @@ namespace NortaTia.Factories.BindingClientFromIzytron
                         foreach (var item in bindingClientView.ClientsList)
                         {
                             // With no database customer chosen, free text typed into the combo box
-                            // becomes DESIGNATION2; an empty text leaves the node unchanged.
+                            // becomes Customer_Id; an empty text leaves the node unchanged.
                             if (item.bindToClient == null)
                             {
                                 if (!string.IsNullOrEmpty(item.IndetificatorCombotText))
                                 {
-                                    strusture.MemoryNodes[item.index].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.LOGS_CLIENT_DESIGNATION2] = item.IndetificatorCombotText;
+                                    strusture.MemoryNodes[item.index].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.Customer_Id] = item.IndetificatorCombotText;
                                 }
                             }
                             else
@@ -305,13 +303,13 @@ namespace NortaTia.Factories.BindingClientFromIzytron
                                 // ID nor Name and is skipped.
                                 if (!string.IsNullOrEmpty(item.bindToClient.ID) || !string.IsNullOrEmpty(item.bindToClient.Name))
                                 {
-                                    strusture.MemoryNodes[item.index].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.LOGS_CLIENT_IDENTIFICATION] = item.bindToClient.Guid;
+                                    strusture.MemoryNodes[item.index].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.Customer_Guid] = item.bindToClient.Guid;
                                     // Picking the unassigned label itself sets only the
                                     // identification and keeps the original designations.
                                     if (item.bindToClient.Name != customerName)
                                     {
-                                        strusture.MemoryNodes[item.index].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.LOGS_CLIENT_DESIGNATION2] = item.bindToClient.ID;
-                                        strusture.MemoryNodes[item.index].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.LOGS_CLIENT_DESIGNATION] = item.bindToClient.Name;
+                                        strusture.MemoryNodes[item.index].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.Customer_Id] = item.bindToClient.ID;
+                                        strusture.MemoryNodes[item.index].NodeParameters[BriviNia.Structures.Base.MemoryStructure.NodeParameter.Customer_Name] = item.bindToClient.Name;
                                     }
                                 }
                             }
@@ -322,10 +320,10 @@ namespace NortaTia.Factories.BindingClientFromIzytron
         }
 
         /// <summary>
-        /// Silent mode only fills the combo text, so the values become DESIGNATION2 text, never a
+        /// Silent mode only fills the combo text, so the values become Customer_Id text, never a
         /// database binding.
         /// </summary>
-        private static void FillComboWithJsonData(windowBindingClients bindingClientView, BindingClients dataToBind, string unknown)
+        private static void FillComboWithJsonData(windowBindingClients bindingClientView, NortaTia.View.BindingClients dataToBind, string unknown)
         {
             if (dataToBind.ClientBinding == null)
             {
