@@ -743,8 +743,8 @@ namespace BriviNia.MeterDetection
             ShareMeter.avaibleMeters = _foundMeters;
 
             // A handler must be attached to MetersDetected, because it is invoked without a null
-            // check. The event carries only this batch, not the accumulated list.
-            MetersDetected(this, new DetectedMetersEventArgs(e.DetectedMeters));
+            // check. The event carries every meter found so far, as Fetcher expects.
+            MetersDetected(this, new DetectedMetersEventArgs(_foundMeters));
         }
 
         private void FindPorts(string registryKeyPath)

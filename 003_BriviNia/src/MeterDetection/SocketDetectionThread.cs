@@ -80,9 +80,9 @@ namespace BriviNia.MeterDetection
 
                     if (this.DetectedMeters != null)
                     {
-                        // Each new reply raises DetectedMeters with the whole list gathered so
-                        // far, not just the new meter.
-                        this.DetectedMeters(this, new DetectedMetersEventArgs(_listOfDetectedMeters));
+                        // Each new reply raises DetectedMeters with just the new meter, as the
+                        // other detection threads do; MeterDetector gathers them.
+                        this.DetectedMeters(this, new DetectedMetersEventArgs(new List<Meter> { tmpMeter }));
                     }
                 }
             }

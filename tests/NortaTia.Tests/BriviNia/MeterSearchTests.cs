@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -12,18 +13,22 @@ namespace NortaTia.Tests.BriviNia
 {
     /// <summary>
     /// The meter search as the program starts it (Fetcher.SearchMeters() without a filter), run in a network
-    /// namespace of its own with the GMSTsmart stand-in (stubs/GmstSmart) on the other end of a virtual cable.
+    /// namespace of its own: two GMSTsmart stand-ins (stubs/GmstSmart) share a virtual network with the PC.
     /// </summary>
     public class MeterSearchTests
     {
         private sealed class Listener : IFetcherMeterDetector
         {
-            public int Updates;
+            public Fetcher Fetcher;
+            public readonly List<int> ListedMeters = new List<int>();
             public int Finalized;
 
             public void UpdateMeterList()
             {
-                Interlocked.Increment(ref Updates);
+                lock (ListedMeters)
+                {
+                    ListedMeters.Add(Fetcher.AvailableMeters.Count);
+                }
             }
 
             public void FinalizeMeterSearch()
@@ -33,7 +38,7 @@ namespace NortaTia.Tests.BriviNia
         }
 
         [Fact]
-        public void SearchFindsTheNetworkMeterThatAnswersTheBroadcast()
+        public void SearchListsEachNetworkMeterThatAnswersTheBroadcastOnce()
         {
             string folder = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "GmstSmart");
             var settings = new XmlDocument();
@@ -41,19 +46,24 @@ namespace NortaTia.Tests.BriviNia
             string udpPort = settings.SelectSingleNode("//DefaultSocketSettings/UdpPort/@value").Value;
             string tcpPort = settings.SelectSingleNode("//DefaultSocketSettings/TcpPort/@value").Value;
 
-            using (NetNamespace pc = NetNamespace.Create("pc"), lan = NetNamespace.Create("lan"))
+            using (NetNamespace pc = NetNamespace.Create("pc"), lab = NetNamespace.Create("lab"), shop = NetNamespace.Create("shop"))
             {
-                NetNamespace.Link(pc, "10.77.0.1/24", lan, "10.77.0.2/24");
-                using (Process device = lan.Start("python3", Path.Combine(folder, "gmstsmart_standin.py") + " --version 2.1.0 --data "
-                    + Path.Combine(folder, "Data", "meter.xml") + " --udp-port " + udpPort + " --tcp-port " + tcpPort))
+                pc.AddLan("10.77.0.1/24");
+                pc.Plug(lab, "10.77.0.2/24");
+                pc.Plug(shop, "10.77.0.3/24");
+                string standIn = Path.Combine(folder, "gmstsmart_standin.py") + " --data " + Path.Combine(folder, "Data", "meter.xml")
+                    + " --udp-port " + udpPort + " --tcp-port " + tcpPort;
+                using (Process labMeter = lab.Start("python3", standIn + " --version 2.1.0"), shopMeter = shop.Start("python3", standIn + " --version 3.0.1"))
                 {
                     try
                     {
-                        Assert.Equal("ready", device.StandardOutput.ReadLine());
+                        Assert.Equal("ready", labMeter.StandardOutput.ReadLine());
+                        Assert.Equal("ready", shopMeter.StandardOutput.ReadLine());
                         var listener = new Listener();
                         List<Meter> found = pc.Run(() =>
                         {
                             var fetcher = new Fetcher(listener);
+                            listener.Fetcher = fetcher;
                             bool finished = false;
                             fetcher.MeterSearchFinished += (s, e) => finished = true;
 
@@ -69,18 +79,20 @@ namespace NortaTia.Tests.BriviNia
                             return fetcher.AvailableMeters;
                         });
 
-                        Meter meter = Assert.Single(found);
-                        Assert.Equal(Meter.MeterModel.GMSTsmart, meter.Model);
-                        Assert.Equal("10.77.0.2", meter.BasicInformation.IpAddress);
-                        Assert.Equal("2.1.0", meter.BasicInformation.SoftwareVersion);
-                        Assert.True(listener.Updates >= 1);
+                        Assert.Equal(new[] { "10.77.0.2 GMSTsmart 2.1.0", "10.77.0.3 GMSTsmart 3.0.1" }, found
+                            .Select(m => m.BasicInformation.IpAddress + " " + m.Model + " " + m.BasicInformation.SoftwareVersion).OrderBy(x => x).ToArray());
+                        // While the search runs, the list shown grows with each meter found.
+                        Assert.Equal(new[] { 1, 2 }, listener.ListedMeters.ToArray());
                         Assert.Equal(1, listener.Finalized);
                     }
                     finally
                     {
-                        if (!device.HasExited)
+                        foreach (Process meter in new[] { labMeter, shopMeter })
                         {
-                            device.Kill();
+                            if (!meter.HasExited)
+                            {
+                                meter.Kill();
+                            }
                         }
                     }
                 }

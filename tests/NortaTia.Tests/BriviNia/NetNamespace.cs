@@ -37,17 +37,28 @@ namespace NortaTia.Tests.BriviNia
             return ns;
         }
 
+        private int _plugs;
+
         /// <summary>
-        /// Joins two namespaces by a veth pair, giving each end its address (CIDR form).
+        /// Makes a local network in this namespace: a bridge holding this host's address (CIDR form).
         /// </summary>
-        public static void Link(NetNamespace a, string addressA, NetNamespace b, string addressB)
+        public void AddLan(string address)
         {
-            string endA = "va" + Process.GetCurrentProcess().Id % 100000, endB = "vb" + Process.GetCurrentProcess().Id % 100000;
-            Ip("-n " + a.Name + " link add " + endA + " type veth peer name " + endB + " netns " + b.Name);
-            Ip("-n " + a.Name + " addr add " + addressA + " dev " + endA);
-            Ip("-n " + b.Name + " addr add " + addressB + " dev " + endB);
-            Ip("-n " + a.Name + " link set " + endA + " up");
-            Ip("-n " + b.Name + " link set " + endB + " up");
+            Ip("-n " + Name + " link add lan0 type bridge");
+            Ip("-n " + Name + " addr add " + address + " brd + dev lan0");
+            Ip("-n " + Name + " link set lan0 up");
+        }
+
+        /// <summary>
+        /// Plugs another namespace into this one's local network by a veth pair; its end gets the address.
+        /// </summary>
+        public void Plug(NetNamespace host, string address)
+        {
+            string port = "lanp" + ++_plugs;
+            Ip("-n " + Name + " link add " + port + " type veth peer name eth0 netns " + host.Name);
+            Ip("-n " + Name + " link set " + port + " master lan0 up");
+            Ip("-n " + host.Name + " addr add " + address + " brd + dev eth0");
+            Ip("-n " + host.Name + " link set eth0 up");
         }
 
         /// <summary>
