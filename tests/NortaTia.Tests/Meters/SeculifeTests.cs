@@ -144,5 +144,22 @@ namespace NortaTia.Tests.Meters
             Assert.Equal("DHIGH", current.MeasurementResults[MemoryStructure.ResultIdentificator.DefibrillatorTest_RangeMode]);
             Assert.Equal("1.0", current.MeasurementResults[MemoryStructure.ResultIdentificator.DefibrillatorTest_NSR_Amplitude]);
         }
+
+        [Theory]
+        [InlineData("GMN;SECULIFE SR;M693A;SN0815;2.01;B;x;y\r\n", true)]
+        // Serial, firmware and hardware need eight fields; a shorter reply names no meter.
+        [InlineData("GMN;SECULIFE SR;M693A;SN0815;2.01\r\n", false)]
+        public void SeculifeSrIsFoundOnlyFromAFullIdentityLine(string reply, bool found)
+        {
+            var run = new MeterRun(new SeculifeSR(), request => request == "IDN?\r" ? Latin.GetBytes(reply) : null);
+
+            MeterBasicInformation info = run.Search();
+            Assert.Equal(found, run.Found);
+            if (found)
+            {
+                Assert.Equal("SN0815", info.SerialNumber);
+                Assert.Equal(Meter.MeterModel.SeculifeSR, info.RetrieveMeterModel());
+            }
+        }
     }
 }

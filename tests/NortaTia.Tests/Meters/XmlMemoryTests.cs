@@ -119,5 +119,35 @@ namespace NortaTia.Tests.Meters
             Assert.Equal("0.12 Ohm", test.MeasurementResults[MemoryStructure.ResultIdentificator.RPE_RPE]);
             Assert.Equal("PASS", sequence.NodeParameters[MemoryStructure.NodeParameter.TestSequence_Evaluation]);
         }
+
+        [Fact]
+        public void ProfitestPrimeIsFoundByNameAndItsDatabaseLoadsWithoutTheClosingZeroLine()
+        {
+            string database = ProfitestDatabase.Replace("<CUSTOMER id=\"C1\" txt=\"ACME\">", "<CUSTOMER id=\"C1\" txt=\"ACME\" comment=\"\">");
+            var run = new MeterRun(new ProfitestPrime(), request =>
+            {
+                switch (request)
+                {
+                    case "</PROFITEST_M>\n</PROFITEST_M>\n": return Latin.GetBytes("0;\n");
+                    case "IDN:GET:TYPE\n": return Latin.GetBytes("0;PROFITEST PRIME\n");
+                    case "IDN:GET:SERIALNO\n": return Latin.GetBytes("0;SN777\n");
+                    case "IDN:GET:FIRMWARE\n": return Latin.GetBytes("0;2.0.1\n");
+                    // The meter closes its database with a line "0".
+                    case "DATABASE:GET:DATA\n": return Encoding.UTF8.GetBytes(database + "0\n");
+                    default: return null;
+                }
+            });
+
+            MeterBasicInformation info = run.Search();
+            Assert.True(run.Found);
+            Assert.Equal("SN777", info.SerialNumber);
+            Assert.Equal(Meter.MeterModel.ProfitestPrime, info.RetrieveMeterModel());
+
+            MemoryStructure structure = run.Read();
+            Assert.Null(run.Error);
+            var test = (TestMemoryNode)structure.MemoryNodes.Single().ChildNodes.Single().ChildNodes.Single();
+            Assert.Equal(MemoryStructure.TestType.RISO, test.TestType);
+            Assert.Equal("400000Ω", test.MeasurementResults[MemoryStructure.ResultIdentificator.RISO_RISO]);
+        }
     }
 }
