@@ -84,9 +84,11 @@ namespace NortaTia.Tests.Meters
     }
 
     /// <summary>
-    /// Runs a meter's search and memory read against a scripted device and keeps what the meter reports.
+    /// Runs a meter's search and memory read against a scripted device. The read goes through the program's
+    /// MeterHandler, with this run in the place of the program's meter manager; language keys come back as
+    /// "lang:" + key.
     /// </summary>
-    internal class MeterRun
+    internal class MeterRun : IMeterManager
     {
         public readonly Meter Meter;
         public bool? Found;
@@ -98,8 +100,6 @@ namespace NortaTia.Tests.Meters
             Meter = meter;
             Meter.SearchObject = new ScriptedSearchObject(new ScriptedDevice(script));
             Meter.SearchFinished += (s, e) => Found = e.WasMeterFound;
-            Meter.StructureReadingFinished += (s, e) => Structure = e.Structure;
-            Meter.OperationError += (s, e) => Error = e.ErrorType;
         }
 
         public ScriptedDevice Device
@@ -123,8 +123,39 @@ namespace NortaTia.Tests.Meters
 
         public MemoryStructure Read()
         {
-            Meter.ReadStructure();
+            new MeterHandler(this, Meter).ReadStructure();
             return Structure;
+        }
+
+        public void FinalizeMemoryStructureReading(MemoryStructure structure)
+        {
+            Structure = structure;
+        }
+
+        public void HandleStructureReadingError(OperationErrorEventArgs.OperationErrorType errorType)
+        {
+            Error = errorType;
+        }
+
+        public string ProvideLanguageData(string identificator)
+        {
+            return "lang:" + identificator;
+        }
+
+        public void UpdateStructureReadingProgress(int progress)
+        {
+        }
+
+        public void UpdateStructureSendingProgress(int progress)
+        {
+        }
+
+        public void FinalizeMemoryStructureSending()
+        {
+        }
+
+        public void HandleStructureSendingError(OperationErrorEventArgs.OperationErrorType errorType)
+        {
         }
     }
 }

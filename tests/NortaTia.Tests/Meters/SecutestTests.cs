@@ -23,8 +23,8 @@ namespace NortaTia.Tests.Meters
         {
             var fields = Enumerable.Repeat(string.Empty, 64).ToArray();
             fields[0] = "AA";
-            // 40 characters: characters 2-3 hold the protection class, 12-13 the norm code.
-            fields[1] = "0001000000000000000000000000000000000000";
+            // 40 characters: characters 2-3 hold the protection class, 12-13 the norm code (0x30: norm N3).
+            fields[1] = "0001000000003000000000000000000000000000";
             fields[4] = "01.02.2025";
             fields[5] = "10:30";
             fields[6] = rpe;
@@ -61,6 +61,8 @@ namespace NortaTia.Tests.Meters
             }
             MemoryNode sequence = Single(device.ChildNodes, MemoryStructure.NodeType.TestSequence);
             Assert.Equal("01.02.2025 10:30", sequence.NodeParameters[MemoryStructure.NodeParameter.TestSequence_Time]);
+            // The sequence is named after the norm, in the words the program's meter manager gives for it.
+            Assert.Equal("lang:N3", sequence.NodeParameters[MemoryStructure.NodeParameter.TestSequence_SequenceName]);
             var test = (TestMemoryNode)sequence.ChildNodes.Single(n => ((TestMemoryNode)n).TestType == MemoryStructure.TestType.RPE);
             Assert.Equal(rpe.Replace(Ohm, "Ω"), test.MeasurementResults[MemoryStructure.ResultIdentificator.RPE_RPE]);
             Assert.Equal(evaluation, test.Evaluation);
