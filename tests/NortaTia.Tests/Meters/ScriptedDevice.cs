@@ -98,7 +98,11 @@ namespace NortaTia.Tests.Meters
         public MeterRun(Meter meter, Func<string, byte[]> script)
         {
             Meter = meter;
-            Meter.SearchObject = new ScriptedSearchObject(new ScriptedDevice(script));
+            // Without a script the meter keeps the port it was found on.
+            if (script != null)
+            {
+                Meter.SearchObject = new ScriptedSearchObject(new ScriptedDevice(script));
+            }
             Meter.SearchFinished += (s, e) => Found = e.WasMeterFound;
         }
 

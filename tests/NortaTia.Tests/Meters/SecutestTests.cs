@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Threading;
+using BriviNia.MeterDetection;
 using BriviNia.Meters;
 using BriviNia.Structures.Base;
 using Xunit;
@@ -156,6 +158,28 @@ namespace NortaTia.Tests.Meters
             var run = new MeterRun(new SecutestS2(), request => Latin.GetBytes("?;?\r"));
             run.Search();
             Assert.False(run.Found);
+        }
+
+        [Fact]
+        public void DetectionOnAPortRetypesTheFoundMeterByItsReplyAndTheNewMeterReadsItsRecords()
+        {
+            var device = new ScriptedDevice(request =>
+                request == "IDN?\r" ? Latin.GetBytes("ID;GMN;SECUTEST S3;y;SN4711;5;6;7;8;01.30$R3\r") : S2Part(request, "0,12" + Ohm));
+            var searchObject = new ScriptedSearchObject(device);
+            var candidate = new SecutestS2();
+            candidate.SearchObject = searchObject;
+            var detection = new SerialPortDetectionThread(searchObject, new List<Meter> { candidate });
+            var finished = new ManualResetEvent(false);
+            List<Meter> detected = null;
+            detection.DetectedMeters += (s, e) => detected = e.DetectedMeters;
+            detection.SearchFinished += (s, e) => finished.Set();
+            detection.StartThread();
+            Assert.True(finished.WaitOne(10000));
+
+            Meter meter = Assert.Single(detected);
+            Assert.IsType<SecutestS3>(meter);
+            Assert.Equal("SN4711", meter.BasicInformation.SerialNumber);
+            AssertOneRpeRecord(new MeterRun(meter, null).Read(), "0,12" + Ohm, MemoryStructure.Evaluate.PASS, false);
         }
     }
 }
