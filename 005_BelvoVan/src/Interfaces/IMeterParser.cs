@@ -114,7 +114,7 @@ namespace BelvoVan.Interfaces
     }
 
         /// <summary>
-        /// Builds one node's XML, then recurses into its children. Measurement nodes use the
+        /// Builds one node's XML, then recurses into its children. TestSequence nodes use the
         /// measurement manager; every other type uses the electrical tree manager. A node type with
         /// no entry in _easyTransferModels throws KeyNotFoundException.
         /// </summary>
@@ -131,7 +131,7 @@ namespace BelvoVan.Interfaces
             {
                 var nodeChild = GetContainingTagToAddChildNode(node.ChildNodes[i].NodeType, currentNode, _electricalTreeContainingNodeNames);
 
-                // Children of a Measurement node are never added, although the recursion still
+                // Children of a TestSequence node are never added, although the recursion still
                 // looks up their containing tag.
                 if (nodeChild != null && MemoryStructure.NodeType.TestSequence != node.NodeType)
                 {

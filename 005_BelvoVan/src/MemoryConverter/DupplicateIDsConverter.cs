@@ -49,7 +49,7 @@ namespace BelvoVan.MemoryConverter
 
         private void ReplaceDuppliatesInTree(MemoryNode oldNode, ref MemoryNode newNode)
         {
-            // Report files are kept as the original objects with all their children, not copied.
+            // Tests are kept as the original objects (with their results) and children, not copied.
             if (oldNode.NodeType == MemoryStructure.NodeType.Test) { newNode = oldNode; return; }
             newNode.NodeParameters = oldNode.NodeParameters;
             newNode.NodeType = oldNode.NodeType;

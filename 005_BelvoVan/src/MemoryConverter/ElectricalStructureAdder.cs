@@ -30,7 +30,7 @@ namespace BelvoVan.MemoryConverter
         }
         private void AddNonCustomerNodeToElectricalStructure(ref MemoryNode currentNode, ref MemoryNode  parent, ref LocationNodeParents locationParents, ref MemoryNode customerParent)
         {
-            // Wiring systems and report files stay under their direct parent and are not moved up
+            // Test sequences and tests stay under their direct parent and are not moved up
             // to the customer.
             if (currentNode.NodeType == MemoryStructure.NodeType.TestSequence || currentNode.NodeType == MemoryStructure.NodeType.Test)
             {

@@ -109,7 +109,7 @@ namespace BelvoVan.MemoryConverter
         }
 
         /// <summary>
-        /// Returns the newest date among the direct Measurement children that carry a MeasDate. A
+        /// Returns the newest date among the direct TestSequence children that carry a TestSequence_Time. A
         /// date that fails to parse counts as DateTime.MinValue, and with no such children the
         /// result is MinValue.
         /// </summary>

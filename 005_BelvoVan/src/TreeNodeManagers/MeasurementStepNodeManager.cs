@@ -60,7 +60,7 @@ namespace BelvoVan.TreeNodeManagers
         }
 
         /// <summary>
-        /// Collapses every outcome except PASSED into NotPassed.
+        /// Collapses every outcome except PASS into NotPassed.
         /// </summary>
         public static Dictionary<MemoryStructure.Evaluate, LastTestResult> LastTestResults = new() {
             { MemoryStructure.Evaluate.FAIL, LastTestResult.NotPassed},
@@ -194,7 +194,7 @@ namespace BelvoVan.TreeNodeManagers
             if (deviceInfo != null)
             {
                 string GEOHMType = string.Empty;
-                // Two GEOHM models get fixed display names. Every other model uses its enum name.
+                // The two GEOHM models (MIC10k1, MRU200) get fixed display names. Every other model uses its enum name.
                 if (BriviNia.Meters.Meter.MeterModel.MIC10k1 == deviceInfo.Type)
                 {
                     GEOHMType = "Metriso Prime 10";
@@ -235,8 +235,8 @@ namespace BelvoVan.TreeNodeManagers
         }
 
         /// <summary>
-        /// Picks the xsi:type from the evaluation. SKIPPED is written as a rated sight check, and
-        /// CALLOS or anything unknown as unrated.
+        /// Picks the xsi:type from the evaluation. SKIP is written as a rated sight check, and
+        /// OTHER or anything unknown as unrated.
         /// </summary>
         private static EasyTransferServiceModel GetMeasurementStepType(TestMemoryNode testNode)
         {
