@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Reflection;
 using BriviNia.Meters;
 using BriviNia.Structures;
@@ -25,11 +27,34 @@ namespace NortaTia.Tests.EtcImport
         public void VersionReplyTellsTheModelApart(string reply, Meter.MeterModel model)
         {
             MeterBasicInformation information = new MeterBasicInformation();
-            typeof(MeterBasicInformation).GetProperty("RawData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(information, reply);
+            information.RawData = reply;
 
-            object found = typeof(MeterBasicInformation).GetMethod("RetrieveMeterModel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(information, null);
+            Assert.Equal(model, information.RetrieveMeterModel());
+        }
 
-            Assert.Equal(model, found);
+        [Fact]
+        public void EveryModelListedForSerialPortsCanBeSearchedThere()
+        {
+            // SerialPortDetectionThread has no catch: a model whose class neither overrides
+            // SearchForMeter nor has a command builder with VersionFrame ends the process.
+            Assembly assembly = typeof(Meter).Assembly;
+            List<Meter.MeterModel> models = new MetersXmlHandler().ListOfMeterModelsForInterface(Meter.InterfaceType.SerialPort);
+
+            Assert.NotEmpty(models);
+            foreach (Meter.MeterModel model in models)
+            {
+                Type meterType = assembly.GetType("BriviNia.Meters." + model);
+                if (meterType == null)
+                {
+                    // CreateMetersList skips a model without a class.
+                    continue;
+                }
+                MethodInfo search = meterType.GetMethod("SearchForMeter", BindingFlags.Instance | BindingFlags.NonPublic);
+                Type builderType = assembly.GetType("BriviNia.Meters." + model + "CommandBuilder");
+                bool hasVersionFrame = builderType != null && builderType.GetMethod("VersionFrame", BindingFlags.Instance | BindingFlags.Public) != null;
+                Assert.True(search.DeclaringType != typeof(Meter) || hasVersionFrame, model + " cannot be searched on a serial port");
+                Assert.NotNull(new MetersXmlHandler().RetrieveSerialPortSettings(model));
+            }
         }
 
         [Fact]
