@@ -171,7 +171,7 @@ namespace BriviNia.MeterDetection
                         SerialPortSearchObject port = (SerialPortSearchObject) searchObject;
                         // The models listed here are added only when the port description matches.
                         // Any other model is tried on every serial port.
-                        if (model == Meter.MeterModel.Profitest || model == Meter.MeterModel.ProfitestPrime|| model == Meter.MeterModel.MRU200 || model == Meter.MeterModel.SecutestS4 || model == Meter.MeterModel.SeculifeSR || model == Meter.MeterModel.HTZ)
+                        if (model == Meter.MeterModel.Profitest || model == Meter.MeterModel.ProfitestPrime|| model == Meter.MeterModel.MRU200 || model == Meter.MeterModel.SecutestS4 || model == Meter.MeterModel.SeculifeSR)
                         {
                             if (AllowForSearch(model, port))
                             {
@@ -474,9 +474,9 @@ namespace BriviNia.MeterDetection
 
                 foreach (SearchObject searchObject in _listOfSearchObjects)
                 {
-                    // This overload creates threads only for serial and SDS objects. The filtered
-                    // overloads create them for every search object type.
-                    if (searchObject.Type == Meter.InterfaceType.SerialPort || searchObject.Type == Meter.InterfaceType.SDS)
+                    // Threads are created for serial, socket and SDS objects, as in the filtered
+                    // overloads.
+                    if (searchObject.Type == Meter.InterfaceType.SerialPort || searchObject.Type == Meter.InterfaceType.Socket || searchObject.Type == Meter.InterfaceType.SDS)
                     {
                         Meter.MeterModel model = MeterSearchPriority(searchObject);
                         List<Meter.MeterModel> tempModelList = new List<Meter.MeterModel>();
