@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using BriviNia.MeterDetection;
+using BriviNia.Meters;
+using BriviNia.Structures.Base;
+using Xunit;
+
+namespace NortaTia.Tests.MicMru
+{
+    /// <summary>
+    /// A MIC-10k1 served by the SDS driver stand-in (stubs/SDSDriver) from a folder written here:
+    /// the search lists it and ReadStructure reads its tree and measurement from the raw pages.
+    /// </summary>
+    public class MIC10k1SdsTests : IDisposable
+    {
+        private const int PageSize = 1056;
+
+        private readonly string _root;
+        private readonly string _meter;
+
+        public MIC10k1SdsTests()
+        {
+            _root = Path.Combine(Path.GetTempPath(), "sds-" + Guid.NewGuid().ToString("N"));
+            _meter = Path.Combine(_root, "meter1");
+            Directory.CreateDirectory(Path.Combine(_meter, "B0.raw"));
+            File.WriteAllText(Path.Combine(_meter, "meter.txt"),
+                "name=MIC-10k1\nproduct=MIC-10k1\nversion=1.60b\nserial=MC0001123456\ndiscs=AB\ndriver=2.1\n");
+            Environment.SetEnvironmentVariable("SDS_STANDIN_ROOT", _root);
+
+            // The runner may run a shadow copy of the assemblies; the driver must sit beside
+            // BriviNia.dll, where the program looks for it.
+            string driver = Path.Combine(Path.GetDirectoryName(typeof(Meter).Assembly.Location), "libSDSDriver.so");
+            if (!File.Exists(driver))
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libSDSDriver.so"), driver);
+            }
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_root, true);
+        }
+
+        [Fact]
+        public void SearchListsTheMeterAndReadStructureGivesItsMeasurements()
+        {
+            WriteDisc();
+
+            Meter meter = Search();
+            Assert.Equal("123456", meter.BasicInformation.SerialNumber);
+            Assert.Equal("1.60", meter.BasicInformation.SoftwareVersion);
+
+            MemoryStructure structure = null;
+            meter.StructureReadingFinished += (sender, e) => structure = e.Structure;
+            meter.OperationError += (sender, e) => throw new Exception("read failed: " + e.ErrorType);
+            meter.ReadStructure();
+
+            Assert.NotNull(structure);
+            MemoryNode building = Assert.Single(Assert.Single(structure.MemoryNodes).ChildNodes);
+            Assert.Equal("ACME", building.NodeParameters[MemoryStructure.NodeParameter.Building_Name]);
+            MemoryNode device = Assert.Single(building.ChildNodes);
+            Assert.Equal(MemoryStructure.NodeType.Device, device.NodeType);
+            Assert.Equal("Socket 1", device.NodeParameters[MemoryStructure.NodeParameter.Room_Name]);
+            Dictionary<string, string> points = Assert.Single(device.ChildNodes).ChildNodes.ToDictionary(
+                p => p.NodeParameters[MemoryStructure.NodeParameter.MeasuringPoint_Name],
+                p => p.NodeParameters[MemoryStructure.NodeParameter.Test_Name]);
+
+            Assert.Equal("Kitchen", points["DESCRIPTION"]);
+            Assert.Equal("1.23 Ω", points["RCONT_R"]);
+            // Above the top continuity range the reading is shown as over the limit.
+            Assert.Equal(">999 Ω", points["RCONT_RA"]);
+            Assert.Equal("GOOD", points["RCONT_VERDICT"]);
+            // The SV2 block comes out under the SV2 section's names, not as a plain RISO test.
+            Assert.StartsWith("250", points["SV2RISO_RISO"]);
+            Assert.DoesNotContain("RISO_RISO", points.Keys);
+        }
+
+        /// <summary>
+        /// Runs the SDS search thread over the stand-in and returns the one meter it lists.
+        /// </summary>
+        private static Meter Search()
+        {
+            var found = new List<Meter>();
+            var finished = new ManualResetEvent(false);
+            var thread = new SDSDetectionThread(new SDSSearchObject(), new List<Meter> { new MIC10k1() });
+            thread.DetectedMeters += (sender, e) => found.AddRange(e.DetectedMeters);
+            thread.SearchFinished += (sender, e) => finished.Set();
+            thread.StartThread();
+            Assert.True(finished.WaitOne(10000));
+            return Assert.Single(found);
+        }
+
+        /// <summary>
+        /// Disc B: root page 0 with the entries customer (page 0x101, has a child), four
+        /// measurement pages 0x110..0x113 and the object 0x102 (last child) that they belong to.
+        /// </summary>
+        private void WriteDisc()
+        {
+            byte[] root = Erased();
+            ushort[] entries = { 0x0100, 0x4101, 0x8110, 0x8111, 0x8112, 0x8113, 0x2102 };
+            for (int i = 0; i < entries.Length; i++)
+            {
+                Put(root, 2 * i, BitConverter.GetBytes(entries[i]));
+            }
+            Put(root, 904, new byte[] { 0, 0, (byte)entries.Length, 0, 0, 0, 0xFF, 0xFF, 0, 0 });
+            Put(root, 920, BitConverter.GetBytes(1u));
+            Put(root, 924, new byte[64]);
+            Put(root, 1052, new byte[4]);
+            WritePage(0, root);
+
+            byte[] customer = Erased();
+            Put(customer, 0, new byte[] { 0x13, 0x01, 0x01, 0x01 });
+            Put(customer, 4, Text("ACME", 74));
+            Put(customer, 78, Text("Krakow", 38));
+            WritePage(0x101, customer);
+
+            byte[] socket = Erased();
+            Put(socket, 0, new byte[] { 0x4A, 0x00, 0x02, 0x01 });
+            Put(socket, 4, Text("Socket 1", 74));
+            WritePage(0x102, socket);
+
+            byte[] record = Enumerable.Repeat((byte)0xFF, 4 * 1052).ToArray();
+            Put(record, 0, Text("Kitchen", 160));
+            // RCONT block: time, flags (temperature, limit, verdict OK), RA, R, RF, RR, TEMP.
+            Put(record, 312, BitConverter.GetBytes(1600000000u));
+            record[316] = 0x0E;
+            Put(record, 317, Floats(5000f, 1.234f, 0.5f, 0.75f, 21.5f));
+            // SV2 block: a two-wire insulation test at 500 V with Riso 250 MΩ.
+            Put(record, 648, BitConverter.GetBytes(1600000100u));
+            Put(record, 652, BitConverter.GetBytes((ushort)500));
+            record[660] = 0x06;
+            Put(record, 692, Floats(250e6f));
+            for (int part = 0; part < 4; part++)
+            {
+                byte[] page = Erased();
+                Array.Copy(record, part * 1052, page, 0, 1052);
+                Put(page, 1052, BitConverter.GetBytes((ushort)(0xA000 + part)));
+                WritePage(0x110 + part, page);
+            }
+        }
+
+        private void WritePage(int page, byte[] data)
+        {
+            File.WriteAllBytes(Path.Combine(_meter, "B0.raw", page.ToString()), data);
+        }
+
+        private static byte[] Erased()
+        {
+            return Enumerable.Repeat((byte)0xFF, PageSize).ToArray();
+        }
+
+        private static void Put(byte[] target, int offset, byte[] data)
+        {
+            Array.Copy(data, 0, target, offset, data.Length);
+        }
+
+        private static byte[] Text(string text, int width)
+        {
+            byte[] field = new byte[width];
+            Put(field, 0, Encoding.ASCII.GetBytes(text));
+            return field;
+        }
+
+        private static byte[] Floats(params float[] values)
+        {
+            return values.SelectMany(BitConverter.GetBytes).ToArray();
+        }
+    }
+}
