@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using BriviNia.CommunicationHandlers;
+using BriviNia.CommunicationHandlers.FetcherEventArgs;
+using BriviNia.CommunicationHandlers.MessageHandlers;
+using BriviNia.MeterDetection;
+using BriviNia.Meters;
+using BriviNia.Structures.Base;
+using Xunit;
+
+namespace NortaTia.Tests.MicMru
+{
+    /// <summary>
+    /// MRU200.ReadStructure against an MRU-200 memory answered frame by frame in the meter's file
+    /// protocol ('K''B' used cells of a bank, 'K''H''s' open part of a file, 'K''H''T' fetch it).
+    /// </summary>
+    public class MRU200Tests
+    {
+        private const int HeaderSize = 16;
+        private const int RecordSize = 32;
+
+        [Fact]
+        public void ReadStructureGivesATestPerStoredCell()
+        {
+            var results = new byte[HeaderSize + 99 * 10 * RecordSize];
+            var dates = new byte[HeaderSize + 99 * 10 * 4];
+            // Bank 1, cell 1: continuity, R 0.42 Ω.
+            byte[] rcont = Record(7, 0.42f, 4.5f, 50f);
+            Array.Copy(rcont, 0, results, HeaderSize, RecordSize);
+            // Bank 2, cell 1: impulse earth resistance 12.3 Ω.
+            byte[] impact = Record(4, 12.3f, 1f, 50f);
+            Array.Copy(impact, 0, results, HeaderSize + 99 * RecordSize, RecordSize);
+            uint date = 2020u | 3u << 12 | 15u << 16 | 10u << 21 | 30u << 26;
+            Array.Copy(BitConverter.GetBytes(date), 0, dates, HeaderSize, 4);
+            Array.Copy(BitConverter.GetBytes(date), 0, dates, HeaderSize + 99 * 4, 4);
+            var files = new Dictionary<string, byte[]>
+            {
+                { "A2:/Measures/measures.arch", results },
+                { "A2:/Measures/measdate.arch", dates },
+            };
+            var meter = new MRU200 { SearchObject = new MruSearchObject(new MruManager(files, new byte[] { 1, 1 })) };
+            meter.BasicInformation.SerialNumber = "700300";
+            meter.BasicInformation.SoftwareVersion = "2.10";
+            MemoryStructure structure = null;
+            var finished = new ManualResetEvent(false);
+            meter.StructureReadingFinished += (sender, e) => { structure = e.Structure; finished.Set(); };
+
+            meter.ReadStructure();
+
+            Assert.True(finished.WaitOne(20000));
+            List<TestMemoryNode> tests = Assert.Single(structure.MemoryNodes).ChildNodes
+                .Select(ground => (TestMemoryNode)Assert.Single(Assert.Single(ground.ChildNodes).ChildNodes)).ToList();
+            Assert.Equal(2, tests.Count);
+            Assert.Equal(MemoryStructure.TestType.RCONT, tests[0].TestType);
+            Assert.Equal("0.42 Ω", tests[0].MeasurementResults[MemoryStructure.ResultIdentificator.RCONT_R]);
+            Assert.Equal(MemoryStructure.TestType.RE, tests[1].TestType);
+            Assert.Equal("12.3 Ω", tests[1].MeasurementResults[MemoryStructure.ResultIdentificator.RE_IMPATC_RE]);
+        }
+
+        /// <summary>
+        /// A record: type in byte 0, no flags, then three floats from byte 8.
+        /// </summary>
+        private static byte[] Record(byte type, float first, float second, float third)
+        {
+            var record = new byte[RecordSize];
+            record[0] = type;
+            Array.Copy(BitConverter.GetBytes(first), 0, record, 8, 4);
+            Array.Copy(BitConverter.GetBytes(second), 0, record, 12, 4);
+            Array.Copy(BitConverter.GetBytes(third), 0, record, 16, 4);
+            return record;
+        }
+
+        private class MruSearchObject : SearchObject
+        {
+            private readonly MruManager _manager;
+
+            public MruSearchObject(MruManager manager) : base(Meter.InterfaceType.SerialPort)
+            {
+                _manager = manager;
+            }
+
+            public override CommunicationManager DataManager
+            {
+                get { return _manager; }
+            }
+        }
+
+        /// <summary>
+        /// The meter's side of the link: the used cells per bank, and the files it serves.
+        /// </summary>
+        private class MruManager : CommunicationManager
+        {
+            private readonly Dictionary<string, byte[]> _files;
+            private readonly byte[] _usedCells;
+            private byte[] _opened;
+
+            public MruManager(Dictionary<string, byte[]> files, byte[] usedCells)
+            {
+                _files = files;
+                _usedCells = usedCells;
+            }
+
+            public override event EventHandler<FetcherCommunicationErrorEventArgs> CommunicationErrorOccured;
+            public override event EventHandler<FetcherDataReceivedEventArgs> DataFrameReceived;
+
+            public override bool StartCommunication()
+            {
+                return true;
+            }
+
+            public override void StopCommunication()
+            {
+            }
+
+            public override void Timeout(int time)
+            {
+            }
+
+            public override void Send(DataFrame frame)
+            {
+                Assert.True(Crc.Check(frame.Data));
+                var reader = new BinaryReader(new MemoryStream(frame.Data, 1, frame.Data.Length - 3));
+                Assert.Equal((byte)'K', reader.ReadByte());
+                byte[] reply;
+                switch ((char)reader.ReadByte())
+                {
+                    case 'B':
+                        int bank = reader.ReadByte();
+                        reply = new[] { bank <= _usedCells.Length ? _usedCells[bank - 1] : (byte)0 };
+                        break;
+                    case 'H':
+                        if (reader.ReadChar() == 'T')
+                        {
+                            reply = new byte[5 + (_opened.Length + 131) / 132 * 132 + 5];
+                            Array.Copy(_opened, 0, reply, 5, _opened.Length);
+                        }
+                        else
+                        {
+                            uint offset = reader.ReadUInt32();
+                            uint count = reader.ReadUInt32();
+                            _opened = new byte[count];
+                            Array.Copy(_files[reader.ReadString()], offset, _opened, 0, count);
+                            reply = new byte[10];
+                            reply[0] = 0x53;
+                            Array.Copy(BitConverter.GetBytes(count), 0, reply, 2, 4);
+                            Array.Copy(BitConverter.GetBytes((ushort)((count + 131) / 132)), 0, reply, 6, 2);
+                        }
+                        break;
+                    default:
+                        throw new InvalidOperationException();
+                }
+                var received = new ReceivedFrameHandler();
+                received.AddBytes(reply);
+                ThreadPool.QueueUserWorkItem(_ => DataFrameReceived?.Invoke(this, new FetcherDataReceivedEventArgs(received)));
+            }
+        }
+    }
+}
