@@ -30,14 +30,6 @@ namespace NortaTia.Tests.MicMru
             File.WriteAllText(Path.Combine(_meter, "meter.txt"),
                 "name=MIC-10k1\nproduct=MIC-10k1\nversion=1.60b\nserial=MC0001123456\ndiscs=AB\ndriver=2.1\n");
             Environment.SetEnvironmentVariable("SDS_STANDIN_ROOT", _root);
-
-            // The runner may run a shadow copy of the assemblies; the driver must sit beside
-            // BriviNia.dll, where the program looks for it.
-            string driver = Path.Combine(Path.GetDirectoryName(typeof(Meter).Assembly.Location), "libSDSDriver.so");
-            if (!File.Exists(driver))
-            {
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libSDSDriver.so"), driver);
-            }
         }
 
         public void Dispose()
