@@ -59,6 +59,22 @@ namespace NortaTia.Tests.MicMru
         }
 
         [Fact]
+        public void AMemoryWithoutHeaderEndsInNoResults()
+        {
+            var meter = new ProfitestPV { SearchObject = new AnsweringSearchObject(new Dictionary<string, string>()) };
+            OperationErrorEventArgs.OperationErrorType? error = null;
+            meter.OperationError += (sender, e) => error = e.ErrorType;
+            var finished = new ManualResetEvent(false);
+            meter.OperationError += (sender, e) => finished.Set();
+
+            meter.ReadStructure();
+
+            Assert.True(finished.WaitOne(10000));
+            Assert.Equal(OperationErrorEventArgs.OperationErrorType.NoResultsAvailable, error);
+            Assert.False(meter.IsOperationInProgress);
+        }
+
+        [Fact]
         public void SentStructureIsReadBackAsTheSameTree()
         {
             var structure = new MemoryStructure();
