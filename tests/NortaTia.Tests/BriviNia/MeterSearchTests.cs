@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -27,7 +28,7 @@ namespace NortaTia.Tests.BriviNia
             {
                 lock (ListedMeters)
                 {
-                    ListedMeters.Add(Fetcher.AvailableMeters.Count);
+                    ListedMeters.Add(Fetcher.AvailableMeters.Count(m => m.Model == Meter.MeterModel.GMSTsmart));
                 }
             }
 
@@ -46,6 +47,10 @@ namespace NortaTia.Tests.BriviNia
             string udpPort = settings.SelectSingleNode("//DefaultSocketSettings/UdpPort/@value").Value;
             string tcpPort = settings.SelectSingleNode("//DefaultSocketSettings/TcpPort/@value").Value;
 
+            // Every Fetcher replaces the one control that meters made afterwards marshal their events to; this one's thread
+            // ends with the test, so the control in place before is put back.
+            FieldInfo parentControl = typeof(Fetcher).GetField("_parentControl", BindingFlags.NonPublic | BindingFlags.Static);
+            object controlBefore = parentControl.GetValue(null);
             using (NetNamespace pc = NetNamespace.Create("pc"), lab = NetNamespace.Create("lab"), shop = NetNamespace.Create("shop"))
             {
                 pc.AddLan("10.77.0.1/24");
@@ -79,14 +84,18 @@ namespace NortaTia.Tests.BriviNia
                             return fetcher.AvailableMeters;
                         });
 
+                        // Only the network meters count here: tests run side by side, and one may have an SDS meter out.
                         Assert.Equal(new[] { "10.77.0.2 GMSTsmart 2.1.0", "10.77.0.3 GMSTsmart 3.0.1" }, found
-                            .Select(m => m.BasicInformation.IpAddress + " " + m.Model + " " + m.BasicInformation.SoftwareVersion).OrderBy(x => x).ToArray());
+                            .Where(m => m.Model == Meter.MeterModel.GMSTsmart)
+                            .Select(m => m.BasicInformation.IpAddress + " " + m.Model + " " + m.BasicInformation.SoftwareVersion)
+                            .OrderBy(x => x).ToArray());
                         // While the search runs, the list shown grows with each meter found.
-                        Assert.Equal(new[] { 1, 2 }, listener.ListedMeters.ToArray());
+                        Assert.Equal(new[] { 1, 2 }, listener.ListedMeters.Distinct().ToArray());
                         Assert.Equal(1, listener.Finalized);
                     }
                     finally
                     {
+                        parentControl.SetValue(null, controlBefore);
                         foreach (Process meter in new[] { labMeter, shopMeter })
                         {
                             if (!meter.HasExited)
