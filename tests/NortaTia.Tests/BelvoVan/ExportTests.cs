@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using BriviNia.Structures.Base;
+using DataTypes.Components;
+using Xunit;
+using static BriviNia.Structures.Base.MemoryStructure;
+using Meter = BriviNia.Meters.Meter;
+
+namespace NortaTia.Tests.BelvoVan
+{
+    /// <summary>
+    /// The three entry points of BelvoVan, each fed a tree shaped as 003's meters build it.
+    /// </summary>
+    public class ExportTests
+    {
+        private static MemoryNode Node(NodeType type, params (NodeParameter, string)[] parameters)
+        {
+            var node = new MemoryNode { NodeType = type };
+            foreach (var (key, value) in parameters)
+            {
+                node.NodeParameters.Add(key, value);
+            }
+            return node;
+        }
+
+        private static MemoryNode Sequence(string name, string evaluation, string value)
+        {
+            var sequence = Node(NodeType.TestSequence,
+                (NodeParameter.TestSequence_SequenceName, name),
+                (NodeParameter.TestSequence_Time, "2020-03-05 14:07:09"),
+                (NodeParameter.TestSequence_Tester, "Ann"),
+                (NodeParameter.TestSequence_Evaluation, evaluation));
+            var test = new TestMemoryNode
+            {
+                NodeType = NodeType.Test,
+                TestType = TestType.RPE,
+                Evaluation = Evaluate.PASS,
+                MeasurementResults = new Dictionary<ResultIdentificator, string>
+                {
+                    { ResultIdentificator.RPE_RPE, value },
+                    { ResultIdentificator.RPE_RPE_Max, "0.300 Ohm" }
+                }
+            };
+            sequence.ChildNodes.Add(test);
+            return sequence;
+        }
+
+        private static MemoryNode With(MemoryNode parent, params MemoryNode[] children)
+        {
+            parent.ChildNodes.AddRange(children);
+            return parent;
+        }
+
+        private static IEnumerable<XElement> Typed(XDocument doc, string type) =>
+            doc.Descendants().Where(e => (string)e.Attribute(XName.Get("type", "http://www.w3.org/2001/XMLSchema-instance")) is string t && t.EndsWith(type));
+
+        private static string Child(XElement element, string name) =>
+            element.Elements().First(e => e.Name.LocalName == name).Value;
+
+        private static XElement Section(XDocument doc, string name) =>
+            doc.Root.Elements().First(e => e.Name.LocalName == name);
+
+        private static void AssertMeasurement(XElement customers, string sequenceName, string result, string value)
+        {
+            var measurement = Typed(new XDocument(customers), "EasyTransferComplexMeasurementDefServiceModel").Single(m => Child(m, "Name") == sequenceName);
+            Assert.Equal(result, Child(measurement, "Result"));
+            Assert.Equal("2020-03-05T14:07:09.000000", Child(measurement, "TestTime"));
+            Assert.Equal("Ann", Child(measurement, "Tester"));
+            var step = Typed(new XDocument(measurement), "EasyTransferMeasurementStepRatedMeasurementServiceModel").Single();
+            Assert.Equal("Passed", Child(step, "Result"));
+            Assert.Contains("\"Value\":\"" + value + "\"", Child(step, "MeasurementData"));
+        }
+
+        [Fact]
+        public void DeviceMeterMemoryGivesCustomersDevicesLocationsAndMeasurements()
+        {
+            var data = new MemoryStructure();
+            data.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "ACME")),
+                With(Node(NodeType.Building, (NodeParameter.Building_Name, "Hall")),
+                    With(Node(NodeType.Device, (NodeParameter.Device_Name, "Drill"), (NodeParameter.Device_Id, "D-1")),
+                        Sequence("Seq1", "PASS", "0.25"),
+                        Sequence("Seq2", "FAIL", "0.5")))));
+            var info = new TestingDeviceInfo { Type = Meter.MeterModel.SecutestS4, SerialNumber = "S-9" };
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(info, data);
+
+            var customer = Typed(doc, "EasyTransferCustomerServiceModel").Single();
+            Assert.Equal("ACME", Child(customer, "Name"));
+            var device = Typed(doc, "EasyTransferDeviceUnderTest").Single();
+            Assert.Equal("Drill", Child(device, "Name"));
+            Assert.Equal("D-1", Child(device, "Identification"));
+            var building = Typed(new XDocument(Section(doc, "Locations")), "EasyTransferBuildingServiceModel").Single();
+            Assert.Equal("Hall", Child(building, "Name"));
+            Assert.Equal(Child(building, "Id"), Child(device, "LocationId"));
+            AssertMeasurement(Section(doc, "Customers"), "Seq1", "Passed", "0.25");
+            AssertMeasurement(Section(doc, "Customers"), "Seq2", "Failed", "0.5");
+        }
+
+        [Fact]
+        public void InstallationMeterMemoryKeepsCustomerCircuitAndMeasurements()
+        {
+            var data = new MemoryStructure();
+            data.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "Plant")),
+                With(Node(NodeType.Building, (NodeParameter.Building_Name, "Hall")),
+                    With(Node(NodeType.Circuit, (NodeParameter.Circuit_Name, "C1")),
+                        Sequence("Loop", "PASS", "0.12")))));
+            var info = new TestingDeviceInfo { Type = Meter.MeterModel.Profitest };
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(info, data);
+
+            Assert.Equal("Plant", Child(Typed(doc, "EasyTransferCustomerServiceModel").Single(), "Name"));
+            Assert.Single(Typed(doc, "EasyTransferElectricalUnitServiceModel"));
+            Assert.Equal("C1", Child(Typed(doc, "EasyTransferCircuitServiceModel").Single(), "Name"));
+            AssertMeasurement(Section(doc, "Customers"), "Loop", "Passed", "0.12");
+        }
+
+        [Fact]
+        public void SequencesFromAMeterWithoutMemoryGoUnderADefaultCustomerAndMedicalDevice()
+        {
+            var info = new TestingDeviceInfo { Type = Meter.MeterModel.SeculifeST };
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithoutMemory(info,
+                new List<MemoryNode> { Sequence("Live", "PASS", "0.07") });
+
+            Assert.Single(Typed(doc, "EasyTransferCustomerServiceModel"));
+            Assert.Single(Typed(doc, "EasyTransferMedicalDeviceUnderTest"));
+            AssertMeasurement(Section(doc, "Customers"), "Live", "Passed", "0.07");
+        }
+
+        [Fact]
+        public void FileDataIsExportedAsDevicesOrAsInstallationByContent()
+        {
+            var devices = new MemoryStructure();
+            devices.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "Shop")),
+                With(Node(NodeType.Device, (NodeParameter.Device_Name, "Kettle")), Sequence("Check", "PASS", "0.3"))));
+            var installation = new MemoryStructure();
+            installation.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "Mill")),
+                With(Node(NodeType.DistributionCabinet, (NodeParameter.DistributionCabinet_Name, "Board")),
+                    With(Node(NodeType.Circuit, (NodeParameter.Circuit_Name, "C2")), Sequence("Trip", "PASS", "0.9")))));
+            var profile = global::BelvoVan.MemoryConverter.ETCProfileConverters.Profile.Unknown;
+
+            XDocument deviceDoc = new global::BelvoVan.BelvoVan().TryParseDataFromFile(
+                new TestingDeviceInfo { Type = Meter.MeterModel.SecutestS2 }, devices, profile);
+            XDocument installationDoc = new global::BelvoVan.BelvoVan().TryParseDataFromFile(
+                new TestingDeviceInfo { Type = Meter.MeterModel.Profitest }, installation, profile);
+
+            Assert.Equal("Shop", Child(Typed(deviceDoc, "EasyTransferCustomerServiceModel").Single(), "Name"));
+            Assert.Equal("Kettle", Child(Typed(deviceDoc, "EasyTransferDeviceUnderTest").Single(), "Name"));
+            AssertMeasurement(Section(deviceDoc, "Customers"), "Check", "Passed", "0.3");
+            Assert.Equal("Mill", Child(Typed(installationDoc, "EasyTransferCustomerServiceModel").Single(), "Name"));
+            // The cabinet is not a facility, so it is wrapped in a default one.
+            Assert.Single(Typed(installationDoc, "EasyTransferElectricalUnitServiceModel"));
+            Assert.Equal("Board", Child(Typed(installationDoc, "EasyTransferDistributionCabinetServiceModel").Single(), "Name"));
+            AssertMeasurement(Section(installationDoc, "Customers"), "Trip", "Passed", "0.9");
+        }
+    }
+}
