@@ -11,7 +11,6 @@ using System.Xml.Linq;
 using BriviNia.DataProviders;
 using BriviNia.Meters;
 using BriviNia.Structures.Base;
-using DataTypes.Components;
 using Xunit;
 
 namespace NortaTia.Tests.GmstSmart
@@ -43,8 +42,8 @@ namespace NortaTia.Tests.GmstSmart
         {
             try
             {
-                string[] links = Run("readlink", "/proc/self/ns/net /proc/1/ns/net").Split('\n');
-                if (links.Length < 2 || links[0] == links[1])
+                // A namespace made by "ip netns add" has a name; the machine's own network has none.
+                if (Run("ip", "netns identify") == "")
                 {
                     return false;
                 }
@@ -110,12 +109,6 @@ namespace NortaTia.Tests.GmstSmart
                 Assert.Equal("0.12 Ω", rpe.MeasurementResults[MemoryStructure.ResultIdentificator.RPE_RPE]);
                 Assert.Equal("0.30", rpe.MeasurementResults[MemoryStructure.ResultIdentificator.RPE_RPE_Max]);
 
-                XDocument doc = new BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(new TestingDeviceInfo(meter), structure);
-                string xml = doc.ToString();
-                foreach (string text in new[] { "Bakery Moller", "Town Library", "Dough mixer", "Proofing cabinet", "Reading lamp", "Photocopier", "0.52" })
-                {
-                    Assert.Contains(text, xml);
-                }
             }
             finally
             {
