@@ -10,7 +10,8 @@ namespace NortaTia.Tests.EtcImport
     /// <summary>
     /// The embedded Meters.xml as the meter search reads it (new MetersXmlHandler()): a serial meter
     /// that answered its version request is typed by the first model, in enum order, whose RegexGroup
-    /// matches the reply, and the MRU-200 reads its bank and cell layout from it.
+    /// matches the reply; only models that can be searched on a serial port are listed there; the
+    /// MRU-200 reads its bank and cell layout from it.
     /// </summary>
     public class MetersXmlTests
     {
