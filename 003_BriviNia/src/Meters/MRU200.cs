@@ -360,10 +360,10 @@ namespace BriviNia.Meters
                             foreach (var result in measurementResult.Results)
                             {
                                 // A result whose identifier name contains "TIME" sets the sequence
-                                // time. The value "function" marks the test type. Everything else
-                                // is a measured value, and a repeated identifier in one set would
-                                // make Add throw.
-                                if (result.Identificator.ToString().Contains("TIME"))
+                                // time, except the impulse pulse time, which is measured. The value
+                                // "function" marks the test type. Everything else is a measured
+                                // value, and a repeated identifier in one set would make Add throw.
+                                if (result.Identificator.ToString().Contains("TIME") && result.Identificator != MemoryStructure.ResultIdentificator.RE_IMPACT_PULSE_TIME)
                                 {
                                     testSequenceNode.NodeParameters = new Dictionary<MemoryStructure.NodeParameter, string>
                                         {

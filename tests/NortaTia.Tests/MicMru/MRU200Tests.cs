@@ -31,7 +31,7 @@ namespace NortaTia.Tests.MicMru
             // Bank 1, cell 1: continuity, R 0.42 Ω.
             byte[] rcont = Record(7, 0.42f, 4.5f, 50f);
             Array.Copy(rcont, 0, results, HeaderSize, RecordSize);
-            // Bank 2, cell 1: impulse earth resistance 12.3 Ω.
+            // Bank 2, cell 1: impulse earth resistance 12.3 Ω with a 4 µs pulse.
             byte[] impact = Record(4, 12.3f, 1f, 50f);
             Array.Copy(impact, 0, results, HeaderSize + 99 * RecordSize, RecordSize);
             uint date = 2020u | 3u << 12 | 15u << 16 | 10u << 21 | 30u << 26;
@@ -59,6 +59,8 @@ namespace NortaTia.Tests.MicMru
             Assert.Equal("0.42 Ω", tests[0].MeasurementResults[MemoryStructure.ResultIdentificator.RCONT_R]);
             Assert.Equal(MemoryStructure.TestType.RE, tests[1].TestType);
             Assert.Equal("12.3 Ω", tests[1].MeasurementResults[MemoryStructure.ResultIdentificator.RE_IMPATC_RE]);
+            // The pulse time is a result, not the time of the test.
+            Assert.Equal("4 µs", tests[1].MeasurementResults[MemoryStructure.ResultIdentificator.RE_IMPACT_PULSE_TIME]);
         }
 
         /// <summary>
