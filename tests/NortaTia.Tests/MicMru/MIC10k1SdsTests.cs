@@ -4,19 +4,43 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using BriviNia.DataProviders;
 using BriviNia.MeterDetection;
 using BriviNia.Meters;
 using BriviNia.Structures.Base;
+using NortaTia.Tests.Meters;
 using Xunit;
 
 namespace NortaTia.Tests.MicMru
 {
     /// <summary>
-    /// A MIC-10k1 served by the SDS driver stand-in (stubs/SDSDriver) from a folder written here:
-    /// the search lists it and ReadStructure reads its tree and measurement from the raw pages.
+    /// The stand-in's folder is set for the whole process, so these tests run alone, after the
+    /// parallel ones (the program's own meter search asks the SDS driver too).
     /// </summary>
+    [CollectionDefinition("SDS driver stand-in", DisableParallelization = true)]
+    public class SdsDriverCollection
+    {
+    }
+
+    /// <summary>
+    /// A MIC-10k1 served by the SDS driver stand-in (stubs/SDSDriver) from a folder written here:
+    /// the search lists it and the program's MeterHandler reads its tree and measurement from the
+    /// raw pages.
+    /// </summary>
+    [Collection("SDS driver stand-in")]
     public class MIC10k1SdsTests : IDisposable
     {
+        private sealed class NoListener : IFetcherMeterDetector
+        {
+            public void UpdateMeterList()
+            {
+            }
+
+            public void FinalizeMeterSearch()
+            {
+            }
+        }
+
         private const int PageSize = 1056;
 
         private readonly string _root;
@@ -34,6 +58,7 @@ namespace NortaTia.Tests.MicMru
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable("SDS_STANDIN_ROOT", null);
             Directory.Delete(_root, true);
         }
 
@@ -41,16 +66,17 @@ namespace NortaTia.Tests.MicMru
         public void SearchListsTheMeterAndReadStructureGivesItsMeasurements()
         {
             WriteDisc();
+            // The meters report to the Fetcher's control, which this thread created.
+            new Fetcher(new NoListener());
 
             Meter meter = Search();
             Assert.Equal("123456", meter.BasicInformation.SerialNumber);
             Assert.Equal("1.60", meter.BasicInformation.SoftwareVersion);
 
-            MemoryStructure structure = null;
-            meter.StructureReadingFinished += (sender, e) => structure = e.Structure;
-            meter.OperationError += (sender, e) => throw new Exception("read failed: " + e.ErrorType);
-            meter.ReadStructure();
+            var run = new MeterRun(meter, null);
+            MemoryStructure structure = run.Read();
 
+            Assert.Null(run.Error);
             Assert.NotNull(structure);
             MemoryNode building = Assert.Single(Assert.Single(structure.MemoryNodes).ChildNodes);
             Assert.Equal("ACME", building.NodeParameters[MemoryStructure.NodeParameter.Building_Name]);
