@@ -26,4 +26,15 @@ namespace NortaTia.Components
         public string Title { get; private set; }
         public System.Windows.Media.Geometry Icon { get; private set; }
     }
+
+    /// <summary>
+    /// Header of a category: its icon and title, bound to a CategoryBarViewModel.
+    /// </summary>
+    public partial class CategoryBar : System.Windows.Controls.UserControl
+    {
+        public CategoryBar()
+        {
+            InitializeComponent();
+        }
+    }
 }

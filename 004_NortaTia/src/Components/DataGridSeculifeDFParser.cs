@@ -1,4 +1,4 @@
-using BriviNia.Structures.Base.MemoryStructure;
+using static BriviNia.Structures.Base.MemoryStructure;
 
 namespace NortaTia.Components
 {
@@ -11,20 +11,16 @@ namespace NortaTia.Components
         {
             switch (resultId)
             {
-                case ResultIdentificator.FirstPeakEnergy:
+                case ResultIdentificator.DefibrillatorTest_Energy:
                     return "J";
-                case ResultIdentificator.MaximuPeakVoltage:
+                case ResultIdentificator.DefibrillatorTest_PeakVoltage:
                     return "V";
-                case ResultIdentificator.MaximumPeakCurrent:
+                case ResultIdentificator.DefibrillatorTest_PeakCurrent:
                     return "A";
-                case ResultIdentificator.HalfWaveWidth:
+                case ResultIdentificator.DefibrillatorTest_CardioversionDelay:
                     return "ms";
-                case ResultIdentificator.DelsysBaselineQuality:
+                case ResultIdentificator.DefibrillatorTest_ChargeTime:
                     return "s";
-                case ResultIdentificator.SecondPeakEnergy:
-                // These results have no unit, the same as any result not listed.
-                case ResultIdentificator.SeculifeDFEvaluate:
-                    return "";
 
                 default:
                     return "";
@@ -35,17 +31,17 @@ namespace NortaTia.Components
         {
             switch (resultId)
             {
-                case ResultIdentificator.FirstPeakEnergy:
+                case ResultIdentificator.DefibrillatorTest_Energy:
                      // Replace removes every occurrence, not only a trailing unit; for example
                      // "150J" becomes "150".
                      return value.Replace("J", "");
-                case ResultIdentificator.MaximuPeakVoltage:
+                case ResultIdentificator.DefibrillatorTest_PeakVoltage:
                     return value.Replace("V", "");
-                case ResultIdentificator.MaximumPeakCurrent:
+                case ResultIdentificator.DefibrillatorTest_PeakCurrent:
                     return value.Replace("A", "");
-                case ResultIdentificator.HalfWaveWidth:
+                case ResultIdentificator.DefibrillatorTest_CardioversionDelay:
                     return value.Replace("ms", "");
-                case ResultIdentificator.DelsysBaselineQuality:
+                case ResultIdentificator.DefibrillatorTest_ChargeTime:
                      // Every "s" in the text is removed, so "1.5s" becomes "1.5".
                      return value.Replace("s", "");
                 default:

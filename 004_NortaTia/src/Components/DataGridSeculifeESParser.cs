@@ -1,4 +1,4 @@
-using BriviNia.Structures.Base.MemoryStructure;
+using static BriviNia.Structures.Base.MemoryStructure;
 
 namespace NortaTia.Components
 {
@@ -12,38 +12,38 @@ namespace NortaTia.Components
         {
             switch (resultId)
             {
-                case ResultIdentificator.SeculifeESPeakMaximalMMG:
+                case ResultIdentificator.mV_RMS:
                     return "mV";
-                case ResultIdentificator.SeculifeESRMSMMG:
+                case ResultIdentificator.mA_RMS:
                     return "mA";
-                case ResultIdentificator.SeculifeESEnergyMMG:
+                case ResultIdentificator.W_RMS:
                     return "mW";
-                case ResultIdentificator.SeculifeESPeakMaximalSDMD:
+                case ResultIdentificator.mV_Peak:
                     return "mV";
-                case ResultIdentificator.SeculifeESRMSSDMD:
+                case ResultIdentificator.mV_PeakToPeak:
                     return "mV";
-                case ResultIdentificator.SeculifeESPeakMaximalSDAD:
+                case ResultIdentificator.mV_PeakOverPeakToPeak:
                     return "mV";
-                case ResultIdentificator.SeculifeESRMSSDAD:
+                case ResultIdentificator.mV_PositivePeak:
                     return "mV";
                 // Evaluation results are text and have no unit.
-                case ResultIdentificator.SeculifeESTestEvaluated:
+                case ResultIdentificator.CrestFactor:
                     return string.Empty;
-                case ResultIdentificator.SeculifeESTitanisFrequency:
+                case ResultIdentificator.Frequency:
                     return "Hz";
-                case ResultIdentificator.SeculifeESBefore_ES_Titanis:
+                case ResultIdentificator.TimePulseOn:
                     return "ms";
-                case ResultIdentificator.SeculifeESAfter_ES_Titanis:
+                case ResultIdentificator.TimePulseOff:
                     return "ms";
-                case ResultIdentificator.SeculifeESTEby23Tol:
+                case ResultIdentificator.TimeTotalCycle:
                     return "ms";
-                case ResultIdentificator.SeculifeESTEBy23TolEvaluated:
+                case ResultIdentificator.DutyCycle:
                     return string.Empty;
-                case ResultIdentificator.SeculifeESPeakMaximalESAD:
+                case ResultIdentificator.mV_TotalCycle:
                     return "mV";
-                case ResultIdentificator.SeculifeESRMSESAD:
+                case ResultIdentificator.mA_TotalCycle:
                     return "mA";
-                case ResultIdentificator.SeculifeESEnergyESAD:
+                case ResultIdentificator.W_TotalCycle:
                     return "mW";
                 default:
                     return string.Empty;

@@ -1,4 +1,4 @@
-using BriviNia.Structures.Base.MemoryStructure;
+using static BriviNia.Structures.Base.MemoryStructure;
 
 namespace NortaTia.Components
 {

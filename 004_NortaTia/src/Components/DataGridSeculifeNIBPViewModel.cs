@@ -1,4 +1,4 @@
-using BriviNia.Structures.Base.MemoryStructure;
+using static BriviNia.Structures.Base.MemoryStructure;
 
 namespace NortaTia.Components
 {
@@ -14,7 +14,7 @@ namespace NortaTia.Components
             switch (resultId)
             {
                 // The heart rate may be reported in either bpm or Hz; bpm is checked first.
-                case ResultIdentificator.SeculifeNIBPHeartRate:
+                case ResultIdentificator.ECG:
                     if (valued.Contains("bpm"))
                     {
                         return "bpm";
@@ -26,7 +26,7 @@ namespace NortaTia.Components
                     }
                     // If no known unit is found, the unit is empty.
                     break;
-                case ResultIdentificator.SeculifeNIBPPressure300mmHg:
+                case ResultIdentificator.IBP_SENSitivity:
                 {
                     if (valued.Contains("uV/V/mmHg"))
                     {
@@ -43,11 +43,11 @@ namespace NortaTia.Components
         {
             switch (resultId)
             {
-                case ResultIdentificator.SeculifeNIBPHeartRate:
+                case ResultIdentificator.ECG:
                     // Both unit texts are removed, so the value is clean whichever unit the tester
                     // reported.
                     return value.Replace("bpm", "").Replace("Hz", "");
-                case ResultIdentificator.SeculifeNIBPPressure300mmHg:
+                case ResultIdentificator.IBP_SENSitivity:
                     return value.Replace("uV/V/mmHg", "");
                 default:
                     return value;

@@ -1,6 +1,6 @@
 using Helpers;
 using BriviNia.Structures.Base;
-using BriviNia.Structures.Base.MemoryStructure;
+using static BriviNia.Structures.Base.MemoryStructure;
 using System.Collections.Generic;
 
 namespace NortaTia.Components
@@ -20,34 +20,34 @@ namespace NortaTia.Components
         public int No { get; }
 
         /// <summary>
-        /// Translated evaluation of the sequence; empty when the node has no Evaluate parameter.
+        /// Translated evaluation of the sequence; empty when the node has no TestSequence_Evaluation parameter.
         /// </summary>
         public string Evaluate
         {
             get
             {
-                if (!TestSequence.NodeParameters.ContainsKey(NodeParameter.Evaluate))
+                if (!TestSequence.NodeParameters.ContainsKey(NodeParameter.TestSequence_Evaluation))
                 {
                     return string.Empty;
                 }
 
-                return LanguageManager.Lang.ReadString(TestSequence.NodeParameters[NodeParameter.Evaluate]);
+                return LanguageManager.Lang.ReadString(TestSequence.NodeParameters[NodeParameter.TestSequence_Evaluation]);
             }
         }
 
         /// <summary>
-        /// Raw time text of the sequence; empty when the node has no PointOnTime parameter.
+        /// Raw time text of the sequence; empty when the node has no TestSequence_Time parameter.
         /// </summary>
         public string Time
         {
             get
             {
-                if (!TestSequence.NodeParameters.ContainsKey(NodeParameter.PointOnTime))
+                if (!TestSequence.NodeParameters.ContainsKey(NodeParameter.TestSequence_Time))
                 {
                     return string.Empty;
                 }
 
-                return TestSequence.NodeParameters[NodeParameter.PointOnTime];
+                return TestSequence.NodeParameters[NodeParameter.TestSequence_Time];
             }
         }
 

@@ -2,7 +2,6 @@ using DataTypes.Components;
 using DataTypes.Enums;
 using BriviNia.Meters;
 using Helpers;
-using NortaTia.Views.DataSources;
 using System;
 using Meter = BriviNia.Meters.Meter;
 

@@ -1,5 +1,4 @@
 using BriviNia.Meters;
-using BriviNia.Meters.Implementations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +16,7 @@ namespace NortaTia.Components
             {
                 case BriviNia.Meters.Meter.MeterModel.Profitest:
                     return CheckProfitestFirmware(meter.BasicInformation);
-                case BriviNia.Meters.Meter.MeterModel.SeutestS4:
+                case BriviNia.Meters.Meter.MeterModel.SecutestS4:
                     return CheckSeutestS4Firmware(meter.BasicInformation);
                 // Models that are not listed are always accepted.
                 default:

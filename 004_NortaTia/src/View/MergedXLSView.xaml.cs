@@ -167,48 +167,51 @@ namespace NortaTia.View
         private XLSImport.BindPair PrepareBindingItem(XLSImport.BindProperty _property)
         {
             // The display label is looked up under "BindProperty_" plus the enum name, e.g.
-            // "BindProperty_Zip" for Zip.
+            // "BindProperty_City" for City.
             return new XLSImport.BindPair(_property, LanguageManager.Lang.ReadString("BindProperty_" + _property.ToString()));
         }
 
         private void CreateClientProperty()
         {
-            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.OwnId));
-            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.ClientOtherData1));
-            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.ClientOtherData2));
-            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.ClientOtherData3));
-            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Non_emergency_contact_name));
-            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Non_emergency_phone));
-            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Non_emergency_mobile));
-            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Non_emergency_email));
-            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Address));
-            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Country));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.CustomerID));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.CustomerDesignatio));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.PostOfficeBox));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Street));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.PostalCode));
             ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.City));
-            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Zip));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Country));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Phone));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Fax));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Emai));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Url));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.VATID));
+            ClientsElement.Add(PrepareBindingItem(XLSImport.BindProperty.Comment));
         }
 
         private void CreateDeviceProperty()
         {
-            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.Model));
-            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.Manufacturer));
-            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.UDI_DI));
-            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.ModelNumber));
-            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.AFCSourceType));
-            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.AFCSourceId));
-            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.AFC_URL));
-            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.ServiceLockDate));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceID));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceDesignation));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceSerialNumber));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceManufacturer));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceStatus));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceType));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceDepartment));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceCostCenter));
+            DeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceComment));
         }
 
         private void CreateMedicalDeviceProperty()
         {
-            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.Model));
-            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.Manufacturer));
-            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.UDI_DI));
-            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.ModelNumber));
-            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.AFCSourceType));
-            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.AFCSourceId));
-            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.AFC_URL));
-            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.ServiceLockDate));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceID));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceDesignation));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceSerialNumber));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceManufacturer));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceStatus));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceType));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceDepartment));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceCostCenter));
+            MedicalDeviceElement.Add(PrepareBindingItem(XLSImport.BindProperty.DeviceComment));
         }
 
         /// <summary>
@@ -217,21 +220,21 @@ namespace NortaTia.View
         /// </summary>
         private void CreateInstallationProperty()
         {
-            InstallationProperty.Add(PrepareBindingItem(XLSImport.BindProperty.Model_group));
-            InstallationProperty.Add(PrepareBindingItem(XLSImport.BindProperty.Vertical_Market_Code));
-            InstallationProperty.Add(PrepareBindingItem(XLSImport.BindProperty.Vertical_Market_Title));
+            InstallationProperty.Add(PrepareBindingItem(XLSImport.BindProperty.InstallationID));
+            InstallationProperty.Add(PrepareBindingItem(XLSImport.BindProperty.InstallationName));
+            InstallationProperty.Add(PrepareBindingItem(XLSImport.BindProperty.InstallationDescription));
             // The same three BindProperty values are also created for MachinesElement; the two
             // lists hold separate BindPair objects, so mapping one does not change the other.
-            InstallationElementsProperty.Add(PrepareBindingItem(XLSImport.BindProperty.DranelorConstruct));
-            InstallationElementsProperty.Add(PrepareBindingItem(XLSImport.BindProperty.DranelorConstruct_Description));
-            InstallationElementsProperty.Add(PrepareBindingItem(XLSImport.BindProperty.DranelorConstruct_Version));
+            InstallationElementsProperty.Add(PrepareBindingItem(XLSImport.BindProperty.InstallationsElementsID));
+            InstallationElementsProperty.Add(PrepareBindingItem(XLSImport.BindProperty.InstallationsElementsType));
+            InstallationElementsProperty.Add(PrepareBindingItem(XLSImport.BindProperty.InstallationElementsName));
          }
 
         private void CreateMachinesProperty()
         {
-            MachinesElement.Add(PrepareBindingItem(XLSImport.BindProperty.DranelorConstruct));
-            MachinesElement.Add(PrepareBindingItem(XLSImport.BindProperty.DranelorConstruct_Description));
-            MachinesElement.Add(PrepareBindingItem(XLSImport.BindProperty.DranelorConstruct_Version));
+            MachinesElement.Add(PrepareBindingItem(XLSImport.BindProperty.InstallationsElementsID));
+            MachinesElement.Add(PrepareBindingItem(XLSImport.BindProperty.InstallationsElementsType));
+            MachinesElement.Add(PrepareBindingItem(XLSImport.BindProperty.InstallationElementsName));
         }
 
 
@@ -251,10 +254,10 @@ namespace NortaTia.View
             // Optimise is called after every array assignment so the getter checks below see the
             // processed bindings.
             resultOfBinding.Optimise();
-            // The client needs at least one of OwnId or ClientOtherData1 mapped; the other client
+            // The client needs at least one of CustomerID or CustomerDesignatio mapped; the other client
             // fields are optional.
-            if (resultOfBinding.ClientBinding == null || resultOfBinding.ClientBinding.Length == 0 || (resultOfBinding.getClientBinding(XLSImport.BindProperty.OwnId) == null
-                && resultOfBinding.getClientBinding(XLSImport.BindProperty.ClientOtherData1) == null))
+            if (resultOfBinding.ClientBinding == null || resultOfBinding.ClientBinding.Length == 0 || (resultOfBinding.getClientBinding(XLSImport.BindProperty.CustomerID) == null
+                && resultOfBinding.getClientBinding(XLSImport.BindProperty.CustomerDesignatio) == null))
             {
                 ErrorCode = 302;
                 resultOfBinding = null;
@@ -267,9 +270,9 @@ namespace NortaTia.View
             {
                 resultOfBinding.InstallationBindings = InstallationProperty.ToArray();
                 resultOfBinding.Optimise();
-                // Model_group is required only when installation bindings remain after Optimise;
+                // InstallationName is required only when installation bindings remain after Optimise;
                 // an empty result skips this check.
-                if (resultOfBinding.InstallationBindings != null && resultOfBinding.InstallationBindings.Length != 0 && resultOfBinding.getInstallationBinding_CloumnMapped(XLSImport.BindProperty.Model_group) == null)
+                if (resultOfBinding.InstallationBindings != null && resultOfBinding.InstallationBindings.Length != 0 && resultOfBinding.getInstallationBinding_CloumnMapped(XLSImport.BindProperty.InstallationName) == null)
                 {
                     ErrorCode = 302;
                     resultOfBinding = null;
@@ -278,10 +281,10 @@ namespace NortaTia.View
 
                 resultOfBinding.InstallationElementsBinding = InstallationElementsProperty.ToArray();
                 resultOfBinding.Optimise();
-                // Installation elements need both DranelorConstruct and its description; the version
-                // is optional.
-                if (resultOfBinding.InstallationElementsBinding == null || resultOfBinding.InstallationElementsBinding.Length == 0 || resultOfBinding.getInstallationElementsBinding_CloumnMapped(XLSImport.BindProperty.DranelorConstruct) == null
-                    || resultOfBinding.getInstallationElementsBinding_CloumnMapped(XLSImport.BindProperty.DranelorConstruct_Description) == null)
+                // Installation elements need both the element type and its name; the element ID is
+                // optional.
+                if (resultOfBinding.InstallationElementsBinding == null || resultOfBinding.InstallationElementsBinding.Length == 0 || resultOfBinding.getInstallationElementsBinding_CloumnMapped(XLSImport.BindProperty.InstallationsElementsType) == null
+                    || resultOfBinding.getInstallationElementsBinding_CloumnMapped(XLSImport.BindProperty.InstallationElementsName) == null)
                 {
                     ErrorCode = 302;
                     resultOfBinding = null;
@@ -293,7 +296,7 @@ namespace NortaTia.View
             {
                 resultOfBinding.InstallationBindings = InstallationProperty.ToArray();
                 resultOfBinding.Optimise();
-                if (resultOfBinding.InstallationBindings != null && resultOfBinding.InstallationBindings.Length != 0 && resultOfBinding.getInstallationBinding_CloumnMapped(XLSImport.BindProperty.Model_group) == null)
+                if (resultOfBinding.InstallationBindings != null && resultOfBinding.InstallationBindings.Length != 0 && resultOfBinding.getInstallationBinding_CloumnMapped(XLSImport.BindProperty.InstallationName) == null)
                 {
                     ErrorCode = 302;
                     resultOfBinding = null;
@@ -303,10 +306,10 @@ namespace NortaTia.View
 
                 resultOfBinding.MachinesBinding = MachinesElement.ToArray();
                 resultOfBinding.Optimise();
-                // Machines use the same required pair as installation elements: DranelorConstruct
-                // and its description.
-                if (resultOfBinding.MachinesBinding == null || resultOfBinding.MachinesBinding.Length == 0 || resultOfBinding.getMachinesBinding_CloumnMapped(XLSImport.BindProperty.DranelorConstruct) == null
-                    || resultOfBinding.getMachinesBinding_CloumnMapped(XLSImport.BindProperty.DranelorConstruct_Description) == null)
+                // Machines use the same required pair as installation elements: the element type
+                // and its name.
+                if (resultOfBinding.MachinesBinding == null || resultOfBinding.MachinesBinding.Length == 0 || resultOfBinding.getMachinesBinding_CloumnMapped(XLSImport.BindProperty.InstallationsElementsType) == null
+                    || resultOfBinding.getMachinesBinding_CloumnMapped(XLSImport.BindProperty.InstallationElementsName) == null)
                 {
                     ErrorCode = 302;
                     resultOfBinding = null;
@@ -320,8 +323,8 @@ namespace NortaTia.View
             {
                 resultOfBinding.DeviceBinding = DeviceElement.ToArray();
                 resultOfBinding.Optimise();
-                // For devices and medical devices only Model is required.
-                if (resultOfBinding.DeviceBinding == null || resultOfBinding.DeviceBinding.Length == 0 || resultOfBinding.getDeviceBinding_CloumnMapped(XLSImport.BindProperty.Model) == null)
+                // For devices and medical devices only DeviceDesignation is required.
+                if (resultOfBinding.DeviceBinding == null || resultOfBinding.DeviceBinding.Length == 0 || resultOfBinding.getDeviceBinding_CloumnMapped(XLSImport.BindProperty.DeviceDesignation) == null)
                 {
                     ErrorCode = 302;
                     resultOfBinding = null;
@@ -333,7 +336,7 @@ namespace NortaTia.View
             {
                 resultOfBinding.MedicalDeviceBinding = MedicalDeviceElement.ToArray();
                 resultOfBinding.Optimise();
-                if (resultOfBinding.MedicalDeviceBinding == null || resultOfBinding.MedicalDeviceBinding.Length == 0 || resultOfBinding.getMedicalDeviceBinding_CloumnMapped(XLSImport.BindProperty.Model) == null)
+                if (resultOfBinding.MedicalDeviceBinding == null || resultOfBinding.MedicalDeviceBinding.Length == 0 || resultOfBinding.getMedicalDeviceBinding_CloumnMapped(XLSImport.BindProperty.DeviceDesignation) == null)
                 {
                     ErrorCode = 302;
                     resultOfBinding = null;

@@ -74,11 +74,15 @@ namespace NortaTia.ViewModel
 			_dailogManager = new DialogCaller();
 
 			// Meters listed here keep results in their own memory; the list is fixed per instance
-			// and holds no duplicates.
+			// and holds no duplicates. The detected models (the meter search reports the BriviNia
+			// model names) follow the names of the first lines.
 			_metersWithMemory = new List<MeterModel> { MeterModel.eT3000, MeterModel.eT3000P, MeterModel.eT3000LinePartner, MeterModel.ETCLinePartner,
-				MeterModel.ISPS, MeterModel.ImpulsoTFDT6000, MeterModel.ImpulsoTF_T3000Ex, MeterModel.ImpulsoTFDT3320Ex, MeterModel.ISMI32ETC, MeterModel.FlukeT3000FC_EU};
+				MeterModel.ISPS, MeterModel.ImpulsoTFDT6000, MeterModel.ImpulsoTF_T3000Ex, MeterModel.ImpulsoTFDT3320Ex, MeterModel.ISMI32ETC, MeterModel.FlukeT3000FC_EU,
+				MeterModel.SecutestPSI, MeterModel.SecutestS2, MeterModel.SecutestS3, MeterModel.SeculifeST, MeterModel.SecutestS4, MeterModel.ProfitestPrime,
+				MeterModel.Profitest, MeterModel.Profitest204, MeterModel.ProfitestPV, MeterModel.GMSTsmart, MeterModel.Metriso, MeterModel.MRU200, MeterModel.MIC10k1};
 
-			_metersWithoutMemory = new List<MeterModel> { MeterModel.MC , MeterModel.ISM, MeterModel.FlukeT3000FC_SAT, MeterModel.EtcV2};
+			_metersWithoutMemory = new List<MeterModel> { MeterModel.MC , MeterModel.ISM, MeterModel.FlukeT3000FC_SAT, MeterModel.EtcV2,
+				MeterModel.SeculifeESxtra, MeterModel.SeculifeDF, MeterModel.SeculifeNIBP, MeterModel.SeculifeIFPRO};
 		}
 
 		/// <summary>
@@ -93,9 +97,12 @@ namespace NortaTia.ViewModel
 			_dailogManager = new DialogCaller();
 
 			_metersWithMemory = new List<MeterModel> { MeterModel.eT3000, MeterModel.eT3000P, MeterModel.eT3000LinePartner, MeterModel.ETCLinePartner,
-				MeterModel.ISPS, MeterModel.ImpulsoTFDT6000, MeterModel.ImpulsoTF_T3000Ex, MeterModel.ImpulsoTFDT3320Ex, MeterModel.ISMI32ETC, MeterModel.FlukeT3000FC_EU};
+				MeterModel.ISPS, MeterModel.ImpulsoTFDT6000, MeterModel.ImpulsoTF_T3000Ex, MeterModel.ImpulsoTFDT3320Ex, MeterModel.ISMI32ETC, MeterModel.FlukeT3000FC_EU,
+				MeterModel.SecutestPSI, MeterModel.SecutestS2, MeterModel.SecutestS3, MeterModel.SeculifeST, MeterModel.SecutestS4, MeterModel.ProfitestPrime,
+				MeterModel.Profitest, MeterModel.Profitest204, MeterModel.ProfitestPV, MeterModel.GMSTsmart, MeterModel.Metriso, MeterModel.MRU200, MeterModel.MIC10k1};
 
-			_metersWithoutMemory = new List<MeterModel> { MeterModel.MC , MeterModel.ISM, MeterModel.FlukeT3000FC_SAT, MeterModel.EtcV2};
+			_metersWithoutMemory = new List<MeterModel> { MeterModel.MC , MeterModel.ISM, MeterModel.FlukeT3000FC_SAT, MeterModel.EtcV2,
+				MeterModel.SeculifeESxtra, MeterModel.SeculifeDF, MeterModel.SeculifeNIBP, MeterModel.SeculifeIFPRO};
 		}
 
 		#region Methods

@@ -7,13 +7,14 @@ using Helpers;
 using BriviNia.Meters.Extensions;
 using BriviNia.Meters;
 using BriviNia.Structures.Base;
+using Meter = BriviNia.Meters.Meter;
 using System.Collections.Generic;
 using System.Windows;
 using System.Xml.Linq;
 using BriviNia.Meters.Parsers.XLS;
 using NortaTia.View;
 using MiveVo;
-using BriviNia.Structures.Base.MemoryStructure;
+using static BriviNia.Structures.Base.MemoryStructure;
 using Sys = System;
 using DataTypes.Enums;
 
@@ -273,19 +274,19 @@ namespace NortaTia.ViewModel
         }
 
         /// <summary>
-        /// Wraps a single test in a MeterTM node stamped with the local time of receipt and the
+        /// Wraps a single test in a TestSequence node stamped with the local time of receipt and the
         /// test's evaluation.
         /// </summary>
         private MemoryNode CreateTestSequencesBasedOnTestMemoryNode(TestMemoryNode test)
 		{
 			MemoryNode memoryNode = new MemoryNode
 			{
-				NodeType = NodeType.MeterTM,
+				NodeType = NodeType.TestSequence,
 				ChildNodes = { test},
 				NodeParameters =
 				{
-					{NodeParameter.TDATE, DateTime.Now.ToString()},
-					{NodeParameter.TEVAL, test.Evaluation.ToString()}
+					{NodeParameter.TestSequence_Time, DateTime.Now.ToString()},
+					{NodeParameter.TestSequence_Evaluation, test.Evaluation.ToString()}
 				},
 			};
 			return memoryNode;

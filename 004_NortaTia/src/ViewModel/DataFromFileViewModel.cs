@@ -81,8 +81,8 @@ namespace NortaTia.ViewModel
 			AppsButtonsPanel.AddButton(DataSourceApps.ETC, VectorIcon.ETC);
 			AppsButtonsPanel.AddButton(DataSourceApps.BRITELIN, VectorIcon.BRITELIN);
 			AppsButtonsPanel.AddButton(DataSourceApps.XLS, VectorIcon.XLS);
-			AppsButtonsPanel.AddButton(DataSourceApps.FLUKE, VectorIcon.FLUKE);
-			AppsButtonsPanel.AddButton(DataSourceApps.OBSALIX, VectorIcon.EP_OBSALIX_Logo);
+			AppsButtonsPanel.AddButton(DataSourceApps.FLK, VectorIcon.FLUKE);
+			AppsButtonsPanel.AddButton(DataSourceApps.EP_OBSALIX, VectorIcon.EP_OBSALIX_Logo);
 		}
 	}
 }

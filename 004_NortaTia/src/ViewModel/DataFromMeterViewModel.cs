@@ -4,7 +4,6 @@ using BriviNia.Meters;
 using BriviNia.Meters.Parsers.XLS;
 using MiveVo;
 using Helpers;
-using Helpers.FileOpenSaveDialogs;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,7 +15,7 @@ using NortaTia.Components;
 using NortaTia.Dialogs;
 using NortaTia.Factories;
 using NortaTia.Properties;
-using NortaTia.Registry.Registration;
+using static NortaTia.Registry.Registration;
 using NortaTia.ViewModel.CurrentResults.DataTypes.EventArguments;
 using NortaTia.View;
 using BelvoVan;
@@ -46,7 +45,7 @@ namespace NortaTia.ViewModel
         /// </summary>
         private static readonly IList<BriviNia.Meters.Meter.MeterModel> ProperMetersToDisplayDataGrid =
             new ReadOnlyCollection<BriviNia.Meters.Meter.MeterModel>(new List<BriviNia.Meters.Meter.MeterModel>
-                { BriviNia.Meters.Meter.MeterModel.SeculifeES }
+                { BriviNia.Meters.Meter.MeterModel.SeculifeESxtra }
             );
 
         public DataFromMeterViewModel(string title, VectorIcon icon) : base(title, icon)
@@ -219,7 +218,7 @@ namespace NortaTia.ViewModel
                 var enumMeterModel = DataTypes.Components.Meter.ConvertFromString(meterName);
                 // Names that are unknown or not in either meter list are ignored and produce no
                 // button.
-                if (enumMeterModel != Meter.MeterModel.UnknownMeter)
+                if (enumMeterModel != Meter.MeterModel.UNKNOWN)
                 {
                     if (_metersWithMemory.Contains(enumMeterModel) || _metersWithoutMemory.Contains(enumMeterModel))
                     {
@@ -344,7 +343,7 @@ namespace NortaTia.ViewModel
         {
             // The method's caller passes a MeterModel, so this compares its ToString() text with
             // the model's full name.
-            if (meterName.ToString() == DataTypes.Components.Meter.GetFullName(Meter.MeterModel.MetrisoPrimeTPlus))
+            if (meterName.ToString() == DataTypes.Components.Meter.GetFullName(Meter.MeterModel.Metriso))
             {
 
                 // Blocks the calling thread for 3 s before reading a Metriso Prime T Plus.
@@ -469,11 +468,11 @@ namespace NortaTia.ViewModel
             string deviceModelName = string.Empty;
             // The file name uses a fixed model name for these two models and the enum name for all
             // others.
-            if (Meter.MeterModel.MetrisoPrimeTPlus == meter.Model)
+            if (Meter.MeterModel.Metriso == meter.Model)
             {
                 deviceModelName = "MetrisoPrime10";
             }
-            else if (Meter.MeterModel.GEOHM == meter.Model)
+            else if (Meter.MeterModel.MRU200 == meter.Model)
             {
                 deviceModelName = "GEOHM";
             }

@@ -6,14 +6,10 @@ using System.Windows.Media;
 using System.Diagnostics;
 using Helpers;
 using NortaTia.Components;
-using NortaTia.Registry.Registration;
-using Interfaces;
-using NortaTia.Helpers;
+using static NortaTia.Registry.Registration;
 using NortaTia.ViewModel.CurrentResults;
 using System.Windows.Controls;
 using NortaTia.ViewModel.CurrentResults.DataTypes.EventArguments;
-using NortaTia.ViewModel.CurrentResults.Implementation;
-using NortaTia.ViewModel.CurrentResults.Decorators;
 
 
 namespace NortaTia.ViewModel

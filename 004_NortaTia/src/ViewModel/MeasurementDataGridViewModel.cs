@@ -387,11 +387,11 @@ namespace NortaTia.ViewModel
         private void ConstructDataGridHeadersFromTestMemoryNode(TestMemoryNode testNode, DataRow row)
         {
 
-            if (!Table.Columns.Contains(MemoryStructure.NodeParameter.Evaluation.ToString()))
-                Table.Columns.Add(MemoryStructure.NodeParameter.Evaluation.ToString(), typeof(string));
+            if (!Table.Columns.Contains(MemoryStructure.NodeParameter.TestSequence_Evaluation.ToString()))
+                Table.Columns.Add(MemoryStructure.NodeParameter.TestSequence_Evaluation.ToString(), typeof(string));
             // Evaluation and TestType columns are created lazily by the first test node that has
             // them.
-            row[MemoryStructure.NodeParameter.Evaluation.ToString()] = Convert.ToString(testNode.Evaluation);
+            row[MemoryStructure.NodeParameter.TestSequence_Evaluation.ToString()] = Convert.ToString(testNode.Evaluation);
 
             if (!Table.Columns.Contains("TestType"))
                 Table.Columns.Add("TestType", typeof(string));

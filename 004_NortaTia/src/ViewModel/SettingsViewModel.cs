@@ -2,7 +2,7 @@ using Helpers;
 using NortaTia.Components;
 using NortaTia.Dialogs;
 using NortaTia.Properties;
-using NortaTia.Registry.Registration;
+using static NortaTia.Registry.Registration;
 using NortaTia.View;
 using System;
 using System.Collections.ObjectModel;

@@ -13,15 +13,15 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
         {
             switch (type)
             {
-                case DataSourceApps.IzyTron:
+                case DataSourceApps.ETC:
                     return new OpenDataFromETC();
-                case DataSourceApps.GMStoolKit:
+                case DataSourceApps.BRITELIN:
                     return new OpenDataFromBRITELIN();
-                case DataSourceApps.SecuTEST:
+                case DataSourceApps.XLS:
                     return new OpenDataFromXLS();
                 case DataSourceApps.EP_OBSALIX:
                     return new OpenDataFromEP_OBSALIX();
-                case DataSourceApps.PointERTest:
+                case DataSourceApps.FLK:
                     return new OpenDataFromFLK();
                 default:
                     // Unlisted source types return null, so callers must check before use.

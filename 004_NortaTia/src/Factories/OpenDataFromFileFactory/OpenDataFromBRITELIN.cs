@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Xml.Linq;
 using DataTypes.Components;
-using BriviNia.Meters.Meter;
+using static BriviNia.Meters.Meter;
 using BriviNia.Meters.Parsers.BRITELIN;
 using BriviNia.Meters.Parsers.XLS;
 using Helpers;
@@ -102,7 +102,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                         TestingDeviceInfo device = new TestingDeviceInfo()
                         {
                             MeasurementDeviceType = "Secutest S2 N+W",
-                            Type = BriviNia.Meters.Meter.MeterModel.SecutestSII,
+                            Type = BriviNia.Meters.Meter.MeterModel.SecutestS2,
                             DeviceName = "Secutest S2 N+W",
                             SerialNumber = "WC4913750001",
                             Manufacturer = "DRANELOR METRAWATT"
@@ -128,7 +128,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                         // never matches and Type stays as initialised.
                         if ("Secutest S2" == device.DeviceName)
                         {
-                            device.Type = MeterModel.SecutestSII;
+                            device.Type = MeterModel.SecutestS2;
                         }
 
                         XDocument parsedData = parserInstance.TryParseDataFromFile(device, structure, profileName);

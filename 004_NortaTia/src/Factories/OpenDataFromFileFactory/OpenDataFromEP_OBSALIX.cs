@@ -190,7 +190,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
 
                 if (doc == null)
                 {
-                    return Profile.UnknownProfileName;
+                    return Profile.Unknown;
                 }
 
                 // A missing CONFIG or PROFILES node throws NullReferenceException, and the catch
@@ -198,7 +198,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                 System.Xml.XmlNode nodeProfiles = doc.DocumentElement.SelectSingleNode("/" + doc.DocumentElement.Name + "/CONFIG").SelectSingleNode("PROFILES");
                 string idProfile = nodeProfiles.Attributes["selected"].Value.ToString();
 
-                Profile currentProfile = Profile.UnknownProfileName;
+                Profile currentProfile = Profile.Unknown;
                 foreach (System.Xml.XmlNode node in nodeProfiles.ChildNodes)
                 {
                     if (node.Attributes["id"].Value.ToString() == idProfile)
@@ -218,7 +218,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                 Logger.LogError(e);
             }
 
-            return Profile.UnknownProfileName;
+            return Profile.Unknown;
         }
 
         private TestingDeviceInfo GetMeterFromSyleTraFile(string etcFilePath)

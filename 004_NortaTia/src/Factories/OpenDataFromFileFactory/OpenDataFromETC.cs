@@ -302,13 +302,13 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
 
                 if (doc == null)
                 {
-                    return Profile.UnknownProfileName;
+                    return Profile.Unknown;
                 }
 
                 System.Xml.XmlNode nodeProfiles = doc.DocumentElement.SelectSingleNode("/" + doc.DocumentElement.Name + "/CONFIG").SelectSingleNode("PROFILES");
                 string idProfile = nodeProfiles.Attributes["selected"].Value.ToString();
 
-                Profile currentProfile = Profile.UnknownProfileName;
+                Profile currentProfile = Profile.Unknown;
                 foreach (System.Xml.XmlNode node in nodeProfiles.ChildNodes)
                 {
                     if (node.Attributes["id"].Value.ToString() == idProfile)
@@ -326,7 +326,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                 Logger.LogError(e);
             }
 
-            return Profile.UnknownProfileName;
+            return Profile.Unknown;
         }
 
         /// <summary>
@@ -349,11 +349,11 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                 switch (doc.DocumentElement.Name)
                 {
                     case "GMSTsmart":
-                        device.Type = BriviNia.Meters.Meter.MeterModel.BritelinSmart;
+                        device.Type = BriviNia.Meters.Meter.MeterModel.GMSTsmart;
                         break;
                     case "PROFITEST_M":
                         System.Xml.XmlNode nodeTestingDeviceM = doc.DocumentElement.SelectSingleNode("/" + doc.DocumentElement.Name + "/TESTDEVICE");
-                        device.Type = BriviNia.Meters.Meter.MeterModel.ProfitestM;
+                        device.Type = BriviNia.Meters.Meter.MeterModel.Profitest;
                         if (nodeTestingDeviceM == null)
                         {
                             break;
@@ -363,10 +363,10 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                         device.CalibrationDate = nodeTestingDeviceM.Attributes["calibdate"].Value;
                         break;
                     case "SECUTEST_PSI":
-                        device.Type = BriviNia.Meters.Meter.MeterModel.SecutestPsi;
+                        device.Type = BriviNia.Meters.Meter.MeterModel.SecutestPSI;
                         break;
                     case "SECULIFE_ST":
-                        device.Type = BriviNia.Meters.Meter.MeterModel.SecutestSecuLifeST;
+                        device.Type = BriviNia.Meters.Meter.MeterModel.SeculifeST;
                         break;
                     case "SECUTEST":
                         System.Xml.XmlNode nodeTestingDeviceS = doc.DocumentElement.SelectSingleNode("/" + doc.DocumentElement.Name + "/TESTDEVICE");
@@ -377,38 +377,38 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                             // match the later check.
                             if (nodeTestingDeviceS.Attributes["type"].Value.IndexOf("Secutest SIII", StringComparison.OrdinalIgnoreCase) >= 0)
                             {
-                                device.Type = BriviNia.Meters.Meter.MeterModel.SecutestSIII;
+                                device.Type = BriviNia.Meters.Meter.MeterModel.SecutestS3;
                             }
                             else if (nodeTestingDeviceS.Attributes["type"].Value.IndexOf("SecuTest S4", StringComparison.OrdinalIgnoreCase) >= 0)
                             {
-                                device.Type = BriviNia.Meters.Meter.MeterModel.SecutestSIV;
+                                device.Type = BriviNia.Meters.Meter.MeterModel.SecutestS4;
                             }
                             else if (nodeTestingDeviceS.Attributes["type"].Value.Equals(string.Empty))       // bug in data1212.etc SecutestType=""
                             {
-                                device.Type = BriviNia.Meters.Meter.MeterModel.SecutestSIV;
+                                device.Type = BriviNia.Meters.Meter.MeterModel.SecutestS4;
                             }
                             else if (nodeTestingDeviceS.Attributes["type"].Value.Contains("Secutest S2") || nodeTestingDeviceS.Attributes["type"].Value.Contains("Secutest SII"))
                             {
-                                device.Type = BriviNia.Meters.Meter.MeterModel.SecutestSII;
+                                device.Type = BriviNia.Meters.Meter.MeterModel.SecutestS2;
                                 device.Manufacturer = nodeTestingDeviceS.Attributes["manufacturer"].Value;
                                 device.SerialNumber = nodeTestingDeviceS.Attributes["serialno"].Value;
                                 device.CalibrationDate = nodeTestingDeviceS.Attributes["calibdate"].Value;
                             }
                             else
                             {
-                                device.Type = BriviNia.Meters.Meter.MeterModel.Unknown;
+                                device.Type = BriviNia.Meters.Meter.MeterModel.UNKNOWN;
                             }
                         }
                         else
                         {
-                            device.Type = BriviNia.Meters.Meter.MeterModel.SecutestSIV;
+                            device.Type = BriviNia.Meters.Meter.MeterModel.SecutestS4;
                         }
                         break;
                     case "SECULIFE_SR":
-                        device.Type = BriviNia.Meters.Meter.MeterModel.SecutestSecuLifeST_SB;
+                        device.Type = BriviNia.Meters.Meter.MeterModel.SeculifeSR;
                         break;
                     case "PROFITEST_204":
-                        device.Type = BriviNia.Meters.Meter.MeterModel.PROFITEST_204;
+                        device.Type = BriviNia.Meters.Meter.MeterModel.Profitest204;
                         break;
                 }
 
@@ -416,7 +416,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                 // date and manufacturer from TESTDEVICE, which also replaces the values set in the
                 // PROFITEST_M and SII branches. A missing attribute throws, and the catch returns
                 // the device built so far.
-                if (device.Type != BriviNia.Meters.Meter.MeterModel.Unknown)
+                if (device.Type != BriviNia.Meters.Meter.MeterModel.UNKNOWN)
                 {
                     System.Xml.XmlNode nodeTestingDevice = doc.DocumentElement.SelectSingleNode("/" + doc.DocumentElement.Name + "/TESTDEVICE");
                     if (nodeTestingDevice != null)

@@ -173,7 +173,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
         {
             try
             {
-                Profile currentProfile = Profile.UnknownProfileName;
+                Profile currentProfile = Profile.Unknown;
                 return currentProfile;
             }
             catch (Exception e)
@@ -181,7 +181,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                 Logger.LogError(e);
             }
 
-            return Profile.UnknownProfileName;
+            return Profile.Unknown;
         }
 
         private TestingDeviceInfo GetMeterFromOpenDataFromFLKFile(FLKParser parser)

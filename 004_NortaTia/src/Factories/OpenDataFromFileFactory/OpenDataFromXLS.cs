@@ -49,7 +49,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                 XLSParser parser = new XLSParser(inputFile);
 
                 string[] columnsList = parser.retriveColumnList();
-                if (parser.LastError != XLSParser.XLSErrors.NO_ERROR)
+                if (parser.LastError != XLSParser.XLSErrors.OK)
                 {
                     if (silentMode)
                     {
@@ -102,7 +102,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                     _parsingTask = Task.Run(() =>
                     {
                         var parserResult = parser.ParseFile(dataView.resultOfBinding);
-                        if (parser.LastError != XLSParser.XLSErrors.NO_ERROR)
+                        if (parser.LastError != XLSParser.XLSErrors.OK)
                         {
                             if (!silentMode)
                             {
@@ -138,7 +138,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                             DeviceName = "XLS",
                             SerialNumber = "XLS"
                         };
-                        XDocument parsedFile = new BelvoVan.BelvoVan().TryParseDataFromFile(deviceInfo, parserResult, BelvoVan.MemoryConverter.ETCProfileConverters.Profile.UNKNOWN);
+                        XDocument parsedFile = new BelvoVan.BelvoVan().TryParseDataFromFile(deviceInfo, parserResult, BelvoVan.MemoryConverter.ETCProfileConverters.Profile.Unknown);
 
                         bool checkExistFileAndAskForOverwrite = true;
 

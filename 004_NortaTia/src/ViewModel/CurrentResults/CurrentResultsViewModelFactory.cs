@@ -22,7 +22,7 @@ namespace NortaTia.ViewModel.CurrentResults
         {
             switch (meter.Model)
             {
-                case MeterModel.SeculifeESPrime:
+                case MeterModel.SeculifeESxtra:
                     return new SeculifeESPrimeResultViewModel(meter, VectorIcon.DataFromMeter);
                 case MeterModel.SeculifeDF:
                     return new SeculifeDFResultViewModel(meter, VectorIcon.DataFromMeter);

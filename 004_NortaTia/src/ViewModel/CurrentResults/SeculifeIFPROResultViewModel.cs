@@ -19,7 +19,7 @@ namespace NortaTia.ViewModel.CurrentResults
             // Does nothing unless the configurator is a SeculifeIFPROConfigurator; the
             // configuration read is not used further here.
             if (_meterConfigutator is SeculifeIFPROConfigurator != true) { return; }
-            var earliestResult = (_meterConfigutator as SeculifeIFPROConfigurator).getConfiguration();
+            (_meterConfigutator as SeculifeIFPROConfigurator).getConfiguration();
         }
 
         protected override MeterConfiguratorBase GetConfigurator(Meter meter)

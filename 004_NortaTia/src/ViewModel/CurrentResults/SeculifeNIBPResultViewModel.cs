@@ -19,7 +19,7 @@ namespace NortaTia.ViewModel.CurrentResults
             // Does nothing unless the configurator is a SeculifeNIBPConfigurator; the
             // configuration read is not used further here.
             if (_meterConfigutator is SeculifeNIBPConfigurator != true) { return; }
-            var earliestResult = (_meterConfigutator as SeculifeNIBPConfigurator).getConfiguration();
+            (_meterConfigutator as SeculifeNIBPConfigurator).getConfiguration();
         }
 
         protected override MeterConfiguratorBase GetConfigurator(Meter meter)

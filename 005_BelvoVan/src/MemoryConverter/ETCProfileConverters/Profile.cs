@@ -12,5 +12,9 @@ namespace BelvoVan.MemoryConverter.ETCProfileConverters
         CAD = 4,
         Variable = 5,
         Unknown = 6,
+        /// <summary>
+        /// Profile of the BRITELIN import; it has no converter of its own.
+        /// </summary>
+        GeneralProfile = 7,
     }
 }

@@ -13,7 +13,16 @@ namespace BriviNia.Meters.Parsers.XLS
             OK,
             SaveError,
             CriticalError,
-            OpenError
+            OpenError,
+            // Codes and message keys ("XLSErrors_" + name) of the 004 file imports.
+            FILE_NOT_FOUND,
+            OBJECT_NOT_EXIST,
+            VALUE_NOT_CORRECT,
+            InputFileOpenError,
+            InputFileFormatError,
+            OutputFileWriteError,
+            FileExistSKIP,
+            XLSError
         }
         private string _filePath = "";
         private List<string> columnDictionary = new List<string>();
