@@ -255,20 +255,18 @@ namespace NortaTia.ViewModel
         internal void DownloadDataFromMeter(object meterName)
         {
             FirmwareVerificatior firmwareVerificator = new FirmwareVerificatior();
-            // The Profitest check runs before the null check on _fetcherController, so it needs a
-            // current meter.
-            if (meterName.ToString() == "Profitest" && new Version(_fetcherController.CurrentMeter.BasicInformation.SoftwareVersion) < ProfitestFirmwareVersion)
-            {
-                _dailogManager.CallInformationFromString(Helpers.LanguageManager.Lang.ReadString("ProfitestVersionError1")   + _fetcherController.CurrentMeter.BasicInformation.SoftwareVersion + Helpers.LanguageManager.Lang.ReadString("ProfitestVersionError2"));    
-                return;
-            }
             // Silent codes set here: 503 no controller or no current meter, 502 firmware cannot be
             // parsed, 501 meter model not supported.
             errorCode = 0;
-            if (_fetcherController == null)
+            if (_fetcherController?.CurrentMeter == null)
             {
-                MetersButtonsPanel.ResetButtonList();
+                MetersButtonsPanel?.ResetButtonList();
                 errorCode = 503;
+                return;
+            }
+            if (meterName.ToString() == "Profitest" && new Version(_fetcherController.CurrentMeter.BasicInformation.SoftwareVersion) < ProfitestFirmwareVersion)
+            {
+                _dailogManager.CallInformationFromString(Helpers.LanguageManager.Lang.ReadString("ProfitestVersionError1")   + _fetcherController.CurrentMeter.BasicInformation.SoftwareVersion + Helpers.LanguageManager.Lang.ReadString("ProfitestVersionError2"));    
                 return;
             }
             if (!firmwareVerificator.IsFirmwareAvalibleToParse(_fetcherController.CurrentMeter) && !_silentMode)
