@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using BriviNia.Meters.Parsers.XLS;
 using Helpers;
 using NortaTia.View.XLSImport;
 using Xunit;
@@ -37,6 +39,10 @@ namespace NortaTia.Tests.Helpers
             {
                 keys.Add("BindProperty_" + name);
             }
+            foreach (string name in Enum.GetNames(typeof(XLSParser.XLSErrors)))
+            {
+                keys.Add("XLSErrors_" + name);
+            }
             // ResultBindins maps spreadsheet texts to element types by these keys.
             keys.AddRange(Enum.GetNames(typeof(InstallationElementsTypes)));
             return keys;
@@ -52,7 +58,7 @@ namespace NortaTia.Tests.Helpers
             foreach (LanguageManager.Language language in Enum.GetValues(typeof(LanguageManager.Language)))
             {
                 LanguageManager.Lang.SetTempLanguage(language);
-                foreach (string key in keys)
+                foreach (string key in keys.Distinct())
                 {
                     if (string.IsNullOrEmpty(LanguageManager.Lang.ReadTmpString(LanguageManager.LangSection.Body.ToString(), key)))
                     {
