@@ -42,6 +42,8 @@ namespace BelvoVan.MeterParsers
                     return new SeculifeSTParser();
                 case Meter.MeterModel.SecutestS4:
                     return new SecutestS4Parser();
+                case Meter.MeterModel.GMSTsmart:
+                    return new DevicesMeterParser();
                 case Meter.MeterModel.MRU200:
                     return new MRU200Parser();
                 case Meter.MeterModel.MIC10k1:

@@ -11,6 +11,7 @@ using System.Xml.Linq;
 using BriviNia.DataProviders;
 using BriviNia.Meters;
 using BriviNia.Structures.Base;
+using TestingDeviceInfo = DataTypes.Components.TestingDeviceInfo;
 using Xunit;
 
 namespace NortaTia.Tests.GmstSmart
@@ -109,6 +110,12 @@ namespace NortaTia.Tests.GmstSmart
                 Assert.Equal("0.12 Ω", rpe.MeasurementResults[MemoryStructure.ResultIdentificator.RPE_RPE]);
                 Assert.Equal("0.30", rpe.MeasurementResults[MemoryStructure.ResultIdentificator.RPE_RPE_Max]);
 
+                XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(new TestingDeviceInfo(meter), structure);
+                string xml = doc.ToString();
+                foreach (string text in new[] { "Bakery Moller", "Town Library", "Dough mixer", "Proofing cabinet", "Reading lamp", "Photocopier", "0.52" })
+                {
+                    Assert.Contains(text, xml);
+                }
             }
             finally
             {
