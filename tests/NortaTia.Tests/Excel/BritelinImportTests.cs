@@ -1,0 +1,43 @@
+using System.IO;
+using System.Linq;
+using BriviNia.Meters.Parsers.BRITELIN;
+using BriviNia.Structures.Base;
+using Xunit;
+
+namespace NortaTia.Tests.Excel
+{
+    /// <summary>
+    /// The BRITELIN import (BRITELINParser through ExcelConnection over the OLE DB stand-in) of a
+    /// made-up export workbook.
+    /// </summary>
+    public class BritelinImportTests
+    {
+        [Fact]
+        public void ImportsTheCustomerWithItsApplianceAndResultsFromTheLastSheet()
+        {
+            string workbook = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Excel", "Data", "britelin.xlsx");
+
+            MemoryStructure structure = new BRITELINParser().ParseFile(workbook);
+
+            MemoryNode customer = Assert.Single(structure.MemoryNodes);
+            Assert.Equal(MemoryStructure.NodeType.Customer, customer.NodeType);
+            Assert.Equal("Acme Works", customer.NodeParameters[MemoryStructure.NodeParameter.Customer_Name]);
+            Assert.Equal("C-1", customer.NodeParameters[MemoryStructure.NodeParameter.Customer_Id]);
+            Assert.Equal("Eastfield", customer.NodeParameters[MemoryStructure.NodeParameter.Customer_City]);
+            Assert.Equal("10-200", customer.NodeParameters[MemoryStructure.NodeParameter.Customer_Zip]);
+
+            MemoryNode device = Assert.Single(customer.ChildNodes);
+            Assert.Equal(MemoryStructure.NodeType.Device, device.NodeType);
+            Assert.Equal("D-7", device.NodeParameters[MemoryStructure.NodeParameter.Device_Id]);
+            Assert.Equal("SN-5521", device.NodeParameters[MemoryStructure.NodeParameter.Device_SerialNumber]);
+
+            // Both rows of the appliance share one date, so one test sequence holds both tests.
+            MemoryNode sequence = Assert.Single(device.ChildNodes);
+            TestMemoryNode[] tests = sequence.ChildNodes.Cast<TestMemoryNode>().ToArray();
+            Assert.Equal(new[] { MemoryStructure.TestType.RPE, MemoryStructure.TestType.VisualInspection }, tests.Select(t => t.TestType).ToArray());
+            Assert.Equal("0.12", tests[0].MeasurementResults[MemoryStructure.ResultIdentificator.RPE_RPE]);
+            Assert.Equal(MemoryStructure.Evaluate.PASS, tests[0].Evaluation);
+            Assert.Equal("True\x0001True\x0001", tests[1].MeasurementResults[MemoryStructure.ResultIdentificator.VisualInspection_Results]);
+        }
+    }
+}
