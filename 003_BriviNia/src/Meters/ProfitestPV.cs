@@ -335,9 +335,10 @@ namespace BriviNia.Meters
         private void SearchForMeterCallbackStep1(object sender, FetcherDataReceivedEventArgs e)
         {
             SearchObject.DataManager.DataFrameReceived -= SearchForMeterCallbackStep1;
-            // The type reply is not parsed; getting any answer is enough to go on, and the name
+            // The type reply is kept as the raw data the detection matches the model by; the name
             // comes from the model.
             _basicInformation = new MeterBasicInformation();
+            _basicInformation.RawData = Encoding.ASCII.GetString(e.Data);
             _basicInformation.MeterName = _model.ToString();
 
             var dataFrame = _builder.SerialNoFrame();

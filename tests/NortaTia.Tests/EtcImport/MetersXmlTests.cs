@@ -22,6 +22,7 @@ namespace NortaTia.Tests.EtcImport
         [InlineData("0;x\n0;PROFITEST PRIME\n0;1\n", Meter.MeterModel.ProfitestPrime)]
         [InlineData("0;x\n0;PROFITEST MTECH\n0;1\n", Meter.MeterModel.Profitest)]
         [InlineData("0;x\n0;METRISO XTRA\n0;1\n", Meter.MeterModel.Metriso)]
+        [InlineData("PROFITEST PV", Meter.MeterModel.ProfitestPV)]
         [InlineData("DT7359CH,1.0", Meter.MeterModel.SeculifeNIBP)]
         [InlineData("DT7316CB,Software:1.0,S/N:7", Meter.MeterModel.SeculifeIFPRO)]
         [InlineData("no meter", Meter.MeterModel.UNKNOWN)]
