@@ -240,38 +240,27 @@ namespace BriviNia.Meters.Parsers
                 }
             }
 
-            // Both branches reach this parse, so the number is read with any prefix letter still
-            // attached. "3k" fails here, while an exponent form such as "3E3" parses.
             if (TryParseResult || unit == EnumUnit.NaN)
             {
-                TryParseResult = double.TryParse(valueString, out value);
-            }
-
-            if (TryParseResult)
-            {
-                // A prefix suffix is looked for after the number has parsed, so only strings that
-                // double.TryParse accepts with a trailing letter reach a match.
+                // A prefix suffix is removed before the number is read, so "3k" gives 3 with
+                // prefix k.
                 foreach (EnumPrefix prefixEnum in Enum.GetValues(typeof(EnumPrefix)))
                 {
-                    if (valueString.EndsWith(prefixEnum.ToString()))
+                    if (prefixEnum != EnumPrefix.NaN && valueString.EndsWith(prefixEnum.ToString()))
                     {
                         prefix = prefixEnum;
                         valueString = valueString.Remove(valueString.Length - prefixEnum.ToString().Length);
-                        TryParseResult = true;
                         break;
                     }
-                    else
-                    {
-                        TryParseResult = false;
-                    }
                 }
-                // When no prefix suffix matched, an exponent form such as "2E-3" is reinterpreted
-                // as 2 with prefix m.
-                if (!TryParseResult)
-                {
-                    GetPrefixNumber(valueString, ref prefix, ref value);
-                    TryParseResult = true;
-                }
+                TryParseResult = double.TryParse(valueString, out value);
+            }
+
+            // When no prefix suffix matched, an exponent form such as "2E-3" is reinterpreted
+            // as 2 with prefix m.
+            if (TryParseResult && prefix == EnumPrefix.NaN)
+            {
+                GetPrefixNumber(valueString, ref prefix, ref value);
             }
 
             return TryParseResult;
