@@ -10,7 +10,8 @@ namespace NortaTia.Tests.EtcImport
     /// <summary>
     /// The embedded Meters.xml as the meter search reads it (new MetersXmlHandler()): a serial meter
     /// that answered its version request is typed by the first model, in enum order, whose RegexGroup
-    /// matches the reply, and the MRU-200 reads its bank and cell layout from it.
+    /// matches the reply; only models that can be searched on a serial port are listed there; the
+    /// MRU-200 reads its bank and cell layout from it.
     /// </summary>
     public class MetersXmlTests
     {
@@ -21,6 +22,7 @@ namespace NortaTia.Tests.EtcImport
         [InlineData("0;x\n0;PROFITEST PRIME\n0;1\n", Meter.MeterModel.ProfitestPrime)]
         [InlineData("0;x\n0;PROFITEST MTECH\n0;1\n", Meter.MeterModel.Profitest)]
         [InlineData("0;x\n0;METRISO XTRA\n0;1\n", Meter.MeterModel.Metriso)]
+        [InlineData("PROFITEST PV", Meter.MeterModel.ProfitestPV)]
         [InlineData("DT7359CH,1.0", Meter.MeterModel.SeculifeNIBP)]
         [InlineData("DT7316CB,Software:1.0,S/N:7", Meter.MeterModel.SeculifeIFPRO)]
         [InlineData("no meter", Meter.MeterModel.UNKNOWN)]
