@@ -72,8 +72,8 @@ namespace BriviNia.MeterDetection
                         Byte bDiscNr = 0;
                         StringBuilder sMeterReserveNumber = new StringBuilder();
 
-                        // A result of 0 or less counts as failure; that raises SearchFinished and
-                        // goes on with the next index, so SearchFinished can fire more than once.
+                        // A result of 0 or less counts as failure; that meter is skipped and the
+                        // loop goes on with the next index.
                         if (0 < SDSver2.getMeterDescription(i, sName, sProductName, sSoftVersion, sSerialNumber,
                             out wMeterSerialDriverVersion, out wMeterSerialDriverRevision, out bDiscNr, sMeterReserveNumber))
                         {
@@ -126,9 +126,6 @@ namespace BriviNia.MeterDetection
                             }
                             continue;
                         }
-
-                        this._isSearchFinished = true;
-                        this.SearchFinished(this, EventArgs.Empty);
                     }
 
                     this._isSearchFinished = true;
