@@ -5,11 +5,9 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using BriviNia.CommunicationHandlers;
-using BriviNia.CommunicationHandlers.FetcherEventArgs;
-using BriviNia.CommunicationHandlers.MessageHandlers;
-using BriviNia.MeterDetection;
 using BriviNia.Meters;
 using BriviNia.Structures.Base;
+using NortaTia.Tests.Meters;
 using Xunit;
 
 namespace NortaTia.Tests.MicMru
@@ -42,7 +40,7 @@ namespace NortaTia.Tests.MicMru
                 { "A2:/Measures/measures.arch", results },
                 { "A2:/Measures/measdate.arch", dates },
             };
-            var meter = new MRU200 { SearchObject = new MruSearchObject(new MruManager(files, new byte[] { 1, 1 })) };
+            var meter = new MRU200 { SearchObject = new ScriptedSearchObject(new ScriptedDevice(MruMemory(files, new byte[] { 1, 1 }))) };
             meter.BasicInformation.SerialNumber = "700300";
             meter.BasicInformation.SoftwareVersion = "2.10";
             MemoryStructure structure = null;
@@ -76,76 +74,37 @@ namespace NortaTia.Tests.MicMru
             return record;
         }
 
-        private class MruSearchObject : SearchObject
-        {
-            private readonly MruManager _manager;
-
-            public MruSearchObject(MruManager manager) : base(Meter.InterfaceType.SerialPort)
-            {
-                _manager = manager;
-            }
-
-            public override CommunicationManager DataManager
-            {
-                get { return _manager; }
-            }
-        }
-
         /// <summary>
         /// The meter's side of the link: the used cells per bank, and the files it serves.
         /// </summary>
-        private class MruManager : CommunicationManager
+        private static Func<string, byte[]> MruMemory(Dictionary<string, byte[]> files, byte[] usedCells)
         {
-            private readonly Dictionary<string, byte[]> _files;
-            private readonly byte[] _usedCells;
-            private byte[] _opened;
-
-            public MruManager(Dictionary<string, byte[]> files, byte[] usedCells)
+            byte[] opened = null;
+            return request =>
             {
-                _files = files;
-                _usedCells = usedCells;
-            }
-
-            public override event EventHandler<FetcherCommunicationErrorEventArgs> CommunicationErrorOccured;
-            public override event EventHandler<FetcherDataReceivedEventArgs> DataFrameReceived;
-
-            public override bool StartCommunication()
-            {
-                return true;
-            }
-
-            public override void StopCommunication()
-            {
-            }
-
-            public override void Timeout(int time)
-            {
-            }
-
-            public override void Send(DataFrame frame)
-            {
-                Assert.True(Crc.Check(frame.Data));
-                var reader = new BinaryReader(new MemoryStream(frame.Data, 1, frame.Data.Length - 3));
+                byte[] data = Encoding.GetEncoding(1252).GetBytes(request);
+                Assert.True(Crc.Check(data));
+                var reader = new BinaryReader(new MemoryStream(data, 1, data.Length - 3));
                 Assert.Equal((byte)'K', reader.ReadByte());
                 byte[] reply;
                 switch ((char)reader.ReadByte())
                 {
                     case 'B':
                         int bank = reader.ReadByte();
-                        reply = new[] { bank <= _usedCells.Length ? _usedCells[bank - 1] : (byte)0 };
+                        reply = new[] { bank <= usedCells.Length ? usedCells[bank - 1] : (byte)0 };
                         break;
                     case 'H':
                         if (reader.ReadChar() == 'T')
                         {
-                            reply = new byte[5 + (_opened.Length + 131) / 132 * 132 + 5];
-                            Array.Copy(_opened, 0, reply, 5, _opened.Length);
+                            reply = new byte[5 + (opened.Length + 131) / 132 * 132 + 5];
+                            Array.Copy(opened, 0, reply, 5, opened.Length);
                         }
                         else
                         {
                             uint offset = reader.ReadUInt32();
                             uint count = reader.ReadUInt32();
-                            _opened = new byte[count];
-                            Array.Copy(_files[reader.ReadString()], offset, _opened, 0, count);
+                            opened = new byte[count];
+                            Array.Copy(files[reader.ReadString()], offset, opened, 0, count);
                             reply = new byte[10];
                             reply[0] = 0x53;
                             Array.Copy(BitConverter.GetBytes(count), 0, reply, 2, 4);
@@ -155,10 +114,8 @@ namespace NortaTia.Tests.MicMru
                     default:
                         throw new InvalidOperationException();
                 }
-                var received = new ReceivedFrameHandler();
-                received.AddBytes(reply);
-                ThreadPool.QueueUserWorkItem(_ => DataFrameReceived?.Invoke(this, new FetcherDataReceivedEventArgs(received)));
-            }
+                return reply;
+            };
         }
     }
 }

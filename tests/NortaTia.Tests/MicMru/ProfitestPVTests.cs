@@ -4,11 +4,9 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using BriviNia.CommunicationHandlers;
-using BriviNia.CommunicationHandlers.FetcherEventArgs;
-using BriviNia.CommunicationHandlers.MessageHandlers;
-using BriviNia.MeterDetection;
 using BriviNia.Meters;
 using BriviNia.Structures.Base;
+using NortaTia.Tests.Meters;
 using Xunit;
 
 namespace NortaTia.Tests.MicMru
@@ -36,7 +34,7 @@ namespace NortaTia.Tests.MicMru
                 { "0004", "01000000" + "0000" + "0100" + "0500" + "0000" + Hex("B2") },
                 { "0005", "02000000" + "0000" + Hex("S3") + "00" },
             };
-            var meter = new ProfitestPV { SearchObject = new AnsweringSearchObject(memory) };
+            var meter = new ProfitestPV { SearchObject = AnsweringSearchObject(memory) };
             MemoryStructure structure = null;
             var finished = new ManualResetEvent(false);
             meter.StructureReadingFinished += (sender, e) => { structure = e.Structure; finished.Set(); };
@@ -61,7 +59,7 @@ namespace NortaTia.Tests.MicMru
         [Fact]
         public void AMemoryWithoutHeaderEndsInNoResults()
         {
-            var meter = new ProfitestPV { SearchObject = new AnsweringSearchObject(new Dictionary<string, string>()) };
+            var meter = new ProfitestPV { SearchObject = AnsweringSearchObject(new Dictionary<string, string>()) };
             OperationErrorEventArgs.OperationErrorType? error = null;
             meter.OperationError += (sender, e) => error = e.ErrorType;
             var finished = new ManualResetEvent(false);
@@ -85,7 +83,7 @@ namespace NortaTia.Tests.MicMru
                 Node(MemoryStructure.NodeType.Building, MemoryStructure.NodeParameter.Building_Id, "B2",
                     Node(MemoryStructure.NodeType.ElectricalEquipment, MemoryStructure.NodeParameter.Group_Id, "S3"))));
             var memory = new Dictionary<string, string>();
-            var meter = new ProfitestPV { SearchObject = new AnsweringSearchObject(memory) };
+            var meter = new ProfitestPV { SearchObject = AnsweringSearchObject(memory) };
             var sent = new ManualResetEvent(false);
             meter.SendingStructureFinished += (sender, e) => sent.Set();
 
@@ -127,63 +125,23 @@ namespace NortaTia.Tests.MicMru
         /// The meter's serial link, answering each "MW:READaaaa" command with the record stored at
         /// aaaa and storing each "MW:WRITEaaaa..." record, as the tester does; other commands get "OK".
         /// </summary>
-        private class AnsweringSearchObject : SearchObject
+        private static ScriptedSearchObject AnsweringSearchObject(Dictionary<string, string> memory)
         {
-            private readonly AnsweringManager _manager;
-
-            public AnsweringSearchObject(Dictionary<string, string> memory) : base(Meter.InterfaceType.SerialPort)
+            return new ScriptedSearchObject(new ScriptedDevice(request =>
             {
-                _manager = new AnsweringManager(memory);
-            }
-
-            public override CommunicationManager DataManager
-            {
-                get { return _manager; }
-            }
-        }
-
-        private class AnsweringManager : CommunicationManager
-        {
-            private readonly Dictionary<string, string> _memory;
-
-            public AnsweringManager(Dictionary<string, string> memory)
-            {
-                _memory = memory;
-            }
-
-            public override event EventHandler<FetcherCommunicationErrorEventArgs> CommunicationErrorOccured;
-            public override event EventHandler<FetcherDataReceivedEventArgs> DataFrameReceived;
-
-            public override bool StartCommunication()
-            {
-                return true;
-            }
-
-            public override void StopCommunication()
-            {
-            }
-
-            public override void Timeout(int time)
-            {
-            }
-
-            public override void Send(DataFrame frame)
-            {
-                string command = Encoding.ASCII.GetString(frame.Data).TrimEnd('\n');
+                string command = request.TrimEnd('\n');
                 string reply = "OK\n";
                 if (command.StartsWith("MW:READ"))
                 {
                     string address = command.Substring("MW:READ".Length);
-                    reply = _memory.ContainsKey(address) ? "MW:READ" + address + ":" + _memory[address] + "\n" : "ERR\n";
+                    reply = memory.ContainsKey(address) ? "MW:READ" + address + ":" + memory[address] + "\n" : "ERR\n";
                 }
                 else if (command.StartsWith("MW:WRITE"))
                 {
-                    _memory[command.Substring(8, 4)] = command.Substring(12);
+                    memory[command.Substring(8, 4)] = command.Substring(12);
                 }
-                var received = new ReceivedFrameHandler();
-                received.AddBytes(Encoding.ASCII.GetBytes(reply));
-                ThreadPool.QueueUserWorkItem(_ => DataFrameReceived?.Invoke(this, new FetcherDataReceivedEventArgs(received)));
-            }
+                return ScriptedDevice.Text(reply);
+            }));
         }
     }
 }
