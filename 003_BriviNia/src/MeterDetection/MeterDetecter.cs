@@ -474,9 +474,9 @@ namespace BriviNia.MeterDetection
 
                 foreach (SearchObject searchObject in _listOfSearchObjects)
                 {
-                    // Threads are created for serial, socket and SDS objects, as in the filtered
-                    // overloads.
-                    if (searchObject.Type == Meter.InterfaceType.SerialPort || searchObject.Type == Meter.InterfaceType.Socket || searchObject.Type == Meter.InterfaceType.SDS)
+                    // This overload creates threads only for serial and SDS objects. The filtered
+                    // overloads create them for every search object type.
+                    if (searchObject.Type == Meter.InterfaceType.SerialPort || searchObject.Type == Meter.InterfaceType.SDS)
                     {
                         Meter.MeterModel model = MeterSearchPriority(searchObject);
                         List<Meter.MeterModel> tempModelList = new List<Meter.MeterModel>();

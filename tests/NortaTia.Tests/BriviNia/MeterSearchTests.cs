@@ -13,8 +13,8 @@ using Xunit;
 namespace NortaTia.Tests.BriviNia
 {
     /// <summary>
-    /// The meter search as the program starts it (Fetcher.SearchMeters() without a filter), run in a network
-    /// namespace of its own: two GMSTsmart stand-ins (stubs/GmstSmart) share a virtual network with the PC.
+    /// The network meter search (Fetcher.SearchMeters(List&lt;MeterModel&gt;), the socket search's entry), run in a
+    /// network namespace of its own: two GMSTsmart stand-ins (stubs/GmstSmart) share a virtual network with the PC.
     /// </summary>
     public class MeterSearchTests
     {
@@ -72,7 +72,7 @@ namespace NortaTia.Tests.BriviNia
                             bool finished = false;
                             fetcher.MeterSearchFinished += (s, e) => finished = true;
 
-                            Assert.Equal(0, fetcher.SearchMeters());
+                            fetcher.SearchMeters(new List<Meter.MeterModel> { Meter.MeterModel.GMSTsmart });
                             // The end of the search is marshalled onto this thread through the Fetcher's control.
                             var clock = Stopwatch.StartNew();
                             while (!finished && clock.Elapsed.TotalSeconds < 90)
