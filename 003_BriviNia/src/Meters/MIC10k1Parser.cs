@@ -5,7 +5,6 @@ using BriviNia.Structures.Base;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using System.Globalization;
 using System.Text.RegularExpressions;
 using BriviNia.Structures;
 
@@ -29,40 +28,11 @@ namespace BriviNia.Meters
         int[] ClientSize = { 160, 48, 104, 112, 112, 112, 112, 112, 112, 112, 112 };
 
         /// <summary>
-        /// Formats value in the first range where MinValue &lt;= value &lt; MaxValue. Below the
-        /// lowest range it gives "UFL", above or between the ranges "&gt;" and the top limit, and
-        /// "error" for NaN or infinity.
+        /// Formats value by the ranges with the rule of MRU200Parser.Format.
         /// </summary>
         private NumericResultFormat Format(NumericResultRangeFormat[] ranges, float value)
         {
-            if (float.IsInfinity(value) || float.IsNaN(value))
-            {
-                return new NumericResultFormat("error", "unknown", 0f);
-            }
-            float minValue = ranges[0].MinValue;
-            int i;
-            for (i = 0; i < ranges.Length; i++)
-            {
-                if (ranges[i].MinValue <= value && value < ranges[i].MaxValue)
-                {
-                    break;
-                }
-            }
-            CultureInfo cultureInfo = new CultureInfo("en-US");
-            cultureInfo.NumberFormat.NumberDecimalSeparator = ".";
-            cultureInfo.NumberFormat.NumberGroupSeparator = "";
-            if (i == ranges.Length)
-            {
-                if (value < minValue)
-                {
-                    return new NumericResultFormat("UFL", "", 1f);
-                }
-                NumericResultRangeFormat top = ranges[ranges.Length - 1];
-                float halfDigit = 0.5f / (float)Math.Pow(10.0, top.Resolution);
-                return new NumericResultFormat(">" + (top.MaxValue / top.Multiplicity - halfDigit).ToString("N" + top.Resolution, cultureInfo), top.Unit, 1f);
-            }
-            value /= ranges[i].Multiplicity;
-            return new NumericResultFormat(value.ToString("N" + ranges[i].Resolution, cultureInfo), ranges[i].Unit, ranges[i].Multiplicity);
+            return new MRU200Parser().Format(ranges, value);
         }
 
         /// <summary>

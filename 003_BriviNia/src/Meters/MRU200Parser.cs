@@ -773,7 +773,7 @@ namespace BriviNia.Meters
 			}
 			return new BriviNia.Structures.Base.ResultSet();
 		}
-		private NumericResultFormat Format(NumericResultRangeFormat[] ranges, float value)
+		internal NumericResultFormat Format(NumericResultRangeFormat[] ranges, float value)
 		{
 			// NaN or infinity is shown as "error". The multiplicity is 0 here, unlike the other
 			// paths.
