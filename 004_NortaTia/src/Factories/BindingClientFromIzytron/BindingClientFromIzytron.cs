@@ -176,7 +176,6 @@ namespace NortaTia.Factories.BindingClientFromIzytron
         public windowBindingClients()
         {
             InitializeComponent();
-            DataContext = this;
             // The handle is read before the window is shown, so the screen is looked up from a
             // not-yet-created window.
             var currentScreen = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
@@ -271,6 +270,8 @@ namespace NortaTia.Factories.BindingClientFromIzytron
                 windowBindingClients bindingClientView = new windowBindingClients();
                 if (bindingClientView.InitialiseData(list.ToArray()))
                 {
+                    // The window binds to itself once its lists are filled, so the item controls show them.
+                    bindingClientView.DataContext = bindingClientView;
                     bindingClientView.WindowStyle = WindowStyle.None;
                     bindingClientView.WindowState = WindowState.Normal;
                     bindingClientView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
