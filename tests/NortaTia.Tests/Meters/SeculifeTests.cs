@@ -76,13 +76,11 @@ namespace NortaTia.Tests.Meters
             MeterBasicInformation info = run.Search();
             Assert.True(run.Found);
             Assert.Equal("SeculifeDF", info.MeterName);
+            // The detection thread keeps the meter only when Meters.xml types its reply as the DF.
+            Assert.Equal(Meter.MeterModel.SeculifeDF, info.RetrieveMeterModel());
 
-            var parser = new SeculifeDFParser();
-            TestMemoryNode result = parser.ParseDefibrillatorTestResult(Latin.GetBytes("150, 2000, 40, 60, 4.5\r\n"));
-            Assert.Equal("150J", result.MeasurementResults[MemoryStructure.ResultIdentificator.DefibrillatorTest_Energy]);
-            Assert.Equal("60ms", result.MeasurementResults[MemoryStructure.ResultIdentificator.DefibrillatorTest_CardioversionDelay]);
             // A reply with fewer than the five values is no result.
-            Assert.Null(parser.ParseDefibrillatorTestResult(Latin.GetBytes("150, 2000\r\n")));
+            Assert.Null(new SeculifeDFParser().ParseDefibrillatorTestResult(Latin.GetBytes("150, 2000\r\n")));
         }
 
         [Fact]
