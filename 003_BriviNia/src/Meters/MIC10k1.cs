@@ -77,25 +77,6 @@ namespace BriviNia.Meters
 
         #region SearchEvent
 
-        /// <summary>
-        /// Sends the version request; the reply or an error ends the search through the handlers
-        /// below.
-        /// </summary>
-        internal override void SearchForMeter()
-        {
-            SearchObject.Initialize(_model);
-
-            if (!SearchObject.DataManager.StartCommunication())
-            {
-                RaiseOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.SerialPortError));
-                return;
-            }
-
-            SearchObject.DataManager.DataFrameReceived += OnDataFrameReceivedStep1;
-            SearchObject.DataManager.CommunicationErrorOccured += OnSearchCommunicationError;
-            SearchObject.DataManager.Send(new MIC10k1CommandBuilder().VersionFrame());
-        }
-
         void OnSearchCommunicationError(object sender, FetcherCommunicationErrorEventArgs e)
         {
             SearchObject.DataManager.CommunicationErrorOccured -= OnSearchCommunicationError;

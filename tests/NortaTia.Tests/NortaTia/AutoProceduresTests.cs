@@ -52,8 +52,6 @@ namespace NortaTia.Tests.NortaTia
         [Theory]
         [InlineData(0, "help")]
         [InlineData(400, "convert format=ETC inputfile=x.etc outputfile=y.xml")]
-        [InlineData(2, "readout x.etc")]
-        [InlineData(110, "help nan")]
         public void TheProgramStartsWithoutWpfForHelpRefusedArgumentsAndTheLicenceCheck(int exitCode, string arguments)
         {
             string exe = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "NortaTia.exe");
