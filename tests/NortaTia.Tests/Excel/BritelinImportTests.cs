@@ -13,13 +13,14 @@ namespace NortaTia.Tests.Excel
     public class BritelinImportTests
     {
         [Fact]
-        public void ImportsTheCustomerWithItsApplianceAndResultsFromTheLastSheet()
+        public void ImportsEachCustomerWithItsApplianceAndResultsFromTheLastSheet()
         {
             string workbook = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Excel", "Data", "britelin.xlsx");
 
             MemoryStructure structure = new BRITELINParser().ParseFile(workbook);
 
-            MemoryNode customer = Assert.Single(structure.MemoryNodes);
+            Assert.Equal(2, structure.MemoryNodes.Count);
+            MemoryNode customer = structure.MemoryNodes[0];
             Assert.Equal(MemoryStructure.NodeType.Customer, customer.NodeType);
             Assert.Equal("Acme Works", customer.NodeParameters[MemoryStructure.NodeParameter.Customer_Name]);
             Assert.Equal("C-1", customer.NodeParameters[MemoryStructure.NodeParameter.Customer_Id]);
@@ -38,6 +39,11 @@ namespace NortaTia.Tests.Excel
             Assert.Equal("0.12", tests[0].MeasurementResults[MemoryStructure.ResultIdentificator.RPE_RPE]);
             Assert.Equal(MemoryStructure.Evaluate.PASS, tests[0].Evaluation);
             Assert.Equal("True\x0001True\x0001", tests[1].MeasurementResults[MemoryStructure.ResultIdentificator.VisualInspection_Results]);
+
+            // The second customer's appliance comes under that customer, not the first.
+            MemoryNode second = structure.MemoryNodes[1];
+            Assert.Equal("C-2", second.NodeParameters[MemoryStructure.NodeParameter.Customer_Id]);
+            Assert.Equal("D-9", Assert.Single(second.ChildNodes).NodeParameters[MemoryStructure.NodeParameter.Device_Id]);
         }
     }
 }

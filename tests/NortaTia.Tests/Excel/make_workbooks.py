@@ -73,8 +73,8 @@ def write(path, sheets):
 
 
 # BRITELIN export: headers in row 1 and one column more in the used range, a customer row, then
-# one appliance with a measurement and a visual inspection on one date. The parser reads the
-# last sheet in name order ("Report"); "Info" is not read.
+# one appliance with a measurement and a visual inspection on one date, then a second customer with
+# one appliance. The parser reads the last sheet in name order ("Report"); "Info" is not read.
 BRITELIN_HEADERS = ["ID", "Name", "Type", "Additional information", "Test evaluation", "Result",
                     "Used test instruments", "Serial No.", "Inspectors", "Test name", "Test results",
                     "Limit", "POM_WO_SZBZ", "POM_WO_OIEUBZ", None]
@@ -86,6 +86,10 @@ britelin = [
      "2024-03-05 10:30:00", "Pozytywny", "Meter", "WC0001", "J. Smith", "RPE", 0.12, "< 0.3", None, None],
     ["D-7", "Bench drill", "Appliance", None,
      "2024-03-05 10:30:00", "Pozytywny", "Meter", "WC0001", "J. Smith", "VisualInspection", None, None, "True", "True"],
+    ["C-2", "Borough Hall", "Customer", "City: Westgate",
+     None, None, None, None, None, None, None, None, None, None],
+    ["D-9", "Heater", "Appliance", None,
+     "2024-03-06 09:00:00", "Pozytywny", "Meter", "WC0001", "J. Smith", "RPE", 0.2, "< 0.3", None, None],
 ]
 write("Data/britelin.xlsx", [("Info", [["made-up test data"]], 1), ("Report", britelin, len(BRITELIN_HEADERS))])
 

@@ -117,9 +117,8 @@ namespace BriviNia.Meters.Parsers.BRITELIN
             {
                 using (OleDbDataReader r = cmd.ExecuteReader())
                 {
-                    // customerNode is never assigned. Devices attach to MemoryNodes[0], the first
-                    // top-level node added, so a device row before any customer or property row
-                    // throws.
+                    // The last customer or property node read. Devices attach to it, so a device
+                    // row before any customer or property row throws.
                     MemoryNode customerNode = null;
                     MemoryNode deviceNode = null;
                     MemoryNode testsequenceNode = null;
@@ -312,6 +311,7 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                                     customerNodemod.NodeParameters.Add(MemoryStructure.NodeParameter.Customer_Phone, customerAdditionalDict.ContainsKey(MemoryStructure.NodeParameter.Customer_Phone) ? customerAdditionalDict[MemoryStructure.NodeParameter.Customer_Phone] : "");
                                     customerNodemod.NodeParameters.Add(MemoryStructure.NodeParameter.Customer_Mail, customerAdditionalDict.ContainsKey(MemoryStructure.NodeParameter.Customer_Mail) ? customerAdditionalDict[MemoryStructure.NodeParameter.Customer_Mail] : "");
                                     outputStructure.MemoryNodes.Add(customerNodemod);
+                                    customerNode = customerNodemod;
                                     break;
                                 case BRITELIN_XLS_ROW_TYPE.Urządzenie:
                                 case BRITELIN_XLS_ROW_TYPE.Uziemienie:
@@ -335,10 +335,9 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                                         deviceAdditionalDict.ContainsKey(MemoryStructure.NodeParameter.Device_Information) ? deviceAdditionalDict[MemoryStructure.NodeParameter.Device_Information] : "",
                                         deviceAdditionalDict.ContainsKey(MemoryStructure.NodeParameter.Device_Manufacturer) ? deviceAdditionalDict[MemoryStructure.NodeParameter.Device_Manufacturer] : "",
                                         deviceAdditionalDict.ContainsKey(MemoryStructure.NodeParameter.Device_TestingInterval) ? deviceAdditionalDict[MemoryStructure.NodeParameter.Device_TestingInterval] : "");
-                                        // The device attaches to the first top-level node, even
-                                        // when several customers or properties were read before
-                                        // it.
-                                        outputStructure.MemoryNodes[0].ChildNodes.Add(deviceNode);
+                                        // The device attaches to the customer or property read
+                                        // last before it.
+                                        customerNode.ChildNodes.Add(deviceNode);
                                         testsequenceNode = parser.ParseTestNode(Convert.ToString(skrajnieLewyDzien), result,
                                         deviceAdditionalDict.ContainsKey(MemoryStructure.NodeParameter.TestSequence_ProtectionClass) ? deviceAdditionalDict[MemoryStructure.NodeParameter.TestSequence_ProtectionClass] : "",
                                         norma, pomiarowcy);
@@ -391,6 +390,7 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                                         // flattened.
                                         memoryNode = ConstructMemoryNode(MemoryStructure.NodeType.Property, ID, columnValue, additionalInformationDict);
                                         outputStructure.MemoryNodes.Add(memoryNode);
+                                        customerNode = memoryNode;
                                     }
                                     break;
                             }
