@@ -70,6 +70,24 @@ namespace BriviNia.Meters.Parsers.ETC
 
             testNode.Evaluation = eval;
 
+            // The sequence's RESULT children hold its measured values. As in
+            // SecutestS4ETCParser.ParseMeasurement, each child has its own catch, and a child that
+            // ParseResult maps to Unknown is left out.
+            foreach (XmlNode resultNode in node.ChildNodes)
+            {
+                try
+                {
+                    SS.ResultIdentificator resId = ParseResult(resultNode, testNode.TestType);
+                    if (resId != SS.ResultIdentificator.Unknown)
+                    {
+                        testNode.MeasurementResults.Add(resId, FormatResult(resultNode.Attributes["value"].Value, resultNode.Attributes["unit"].Value));
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
+
             parsedNode.ChildNodes.Add(testNode);
             
             return parsedNode;
