@@ -30,7 +30,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
         /// <returns>0 - file parsed correctly</returns>
         public int OpenDataFromFile(string inputFile = null, bool silentMode = false, string outputFile = null)
         {
-            ETCParser etcParser = new ETCParser();
+            ETCParser etcParser = new ETCParser { ProvideLanguageDataHandler = LanguageManager.Lang.ReadString };
 
             // Each early step has its own try/catch. An exception is logged and execution falls
             // through to the next step.
