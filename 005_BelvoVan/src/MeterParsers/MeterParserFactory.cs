@@ -48,8 +48,10 @@ namespace BelvoVan.MeterParsers
                     return new MRU200Parser();
                 case Meter.MeterModel.MIC10k1:
                     return new MIC10k1Parser();
-                case Meter.MeterModel.UNM610:
-                case Meter.MeterModel.Starmeter:
+                case Meter.MeterModel.SeculifeESxtra:
+                case Meter.MeterModel.SeculifeDF:
+                case Meter.MeterModel.SeculifeNIBP:
+                case Meter.MeterModel.SeculifeIFPRO:
                     return new MeterWithoutMemoryParser();
                 default: return new NullStructureParser();
             }

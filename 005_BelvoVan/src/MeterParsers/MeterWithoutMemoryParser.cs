@@ -34,7 +34,7 @@ namespace BelvoVan.MeterParsers
             return new Dictionary<MemoryStructure.NodeType, EasyTransferServiceModel>()
             {
                 {MemoryStructure.NodeType.Customer, EasyTransferServiceModel.EasyTransferCustomerServiceModel },
-                {MemoryStructure.NodeType.Device, EasyTransferServiceModel.EasyTransferDeviceUnderTest },
+                {MemoryStructure.NodeType.MedicalDevice, EasyTransferServiceModel.EasyTransferMedicalDeviceUnderTest },
                 {MemoryStructure.NodeType.Test, EasyTransferServiceModel.EasyTransferMeasurementStepToReplace},
                 {MemoryStructure.NodeType.TestSequence, EasyTransferServiceModel.EasyTransferComplexMeasurementToReplace },
             };
