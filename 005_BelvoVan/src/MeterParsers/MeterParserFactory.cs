@@ -27,6 +27,8 @@ namespace BelvoVan.MeterParsers
             switch (meter)
             {
                 case Meter.MeterModel.Profitest:
+                case Meter.MeterModel.ProfitestPrime:
+                case Meter.MeterModel.Metriso:
                     return new ProfitestParser();
                 case Meter.MeterModel.Profitest204:
                     return new Profitest204Parser();

@@ -154,5 +154,19 @@ namespace NortaTia.Tests.BelvoVan
             Assert.Equal("Board", Child(Typed(installationDoc, "EasyTransferDistributionCabinetServiceModel").Single(), "Name"));
             AssertMeasurement(Section(installationDoc, "Customers"), "Trip", "Passed", "0.9");
         }
+
+        [Theory]
+        [InlineData(Meter.MeterModel.Metriso)]
+        [InlineData(Meter.MeterModel.ProfitestPrime)]
+        public void MetrisoAndProfitestPrimeMemoryIsExportedAsProfitestMemory(Meter.MeterModel model)
+        {
+            var data = new MemoryStructure();
+            data.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "Yard")),
+                With(Node(NodeType.Circuit, (NodeParameter.Circuit_Name, "C3")), Sequence("Riso", "PASS", "250"))));
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(new TestingDeviceInfo { Type = model }, data);
+
+            AssertMeasurement(Section(doc, "Customers"), "Riso", "Passed", "250");
+        }
     }
 }
