@@ -78,6 +78,10 @@ namespace BelvoVan.TreeNodeManagers
                 new XmlNodeProperty<FacilityProperties>(NodeParameter.FacilityVoltage, FacilityProperties.NetVoltage, XmlNodeContainingMethod.SimpleValue),
                 new XmlNodeProperty<FacilityProperties>(NodeParameter.FacilityFrequency, FacilityProperties.NetFrequency, XmlNodeContainingMethod.SimpleValue),
                 new XmlNodeProperty<FacilityProperties>(NodeParameter.Installation_Comment, FacilityProperties.Remark, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.Installation_Name, FacilityProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.Installation_Id, FacilityProperties.Identification, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.Building_Name, FacilityProperties.Name, XmlNodeContainingMethod.SimpleValue),
+                new XmlNodeProperty<FacilityProperties>(NodeParameter.Building_Id, FacilityProperties.Identification, XmlNodeContainingMethod.SimpleValue),
 
                 // Facility Instances Properties
                 new XmlNodeProperty<FacilityProperties>(NodeParameter.ProviderPcName, FacilityProperties.Name, XmlNodeContainingMethod.SimpleValue),

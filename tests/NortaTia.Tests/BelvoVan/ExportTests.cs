@@ -168,5 +168,21 @@ namespace NortaTia.Tests.BelvoVan
 
             AssertMeasurement(Section(doc, "Customers"), "Riso", "Passed", "250");
         }
+
+        [Fact]
+        public void BuildingsOfAnInstallationFileBecomeFacilitiesWithTheirNameAndIdentification()
+        {
+            var data = new MemoryStructure();
+            data.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "Mill")),
+                With(Node(NodeType.Building, (NodeParameter.Building_Name, "Hall"), (NodeParameter.Building_Id, "B-7")),
+                    Node(NodeType.Circuit, (NodeParameter.Circuit_Name, "C1")))));
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromFile(new TestingDeviceInfo { Type = Meter.MeterModel.Profitest },
+                data, global::BelvoVan.MemoryConverter.ETCProfileConverters.Profile.Unknown);
+
+            var facility = Typed(doc, "EasyTransferElectricalUnitServiceModel").Single();
+            Assert.Equal("Hall", Child(facility, "Name"));
+            Assert.Equal("B-7", Child(facility, "Identification"));
+        }
     }
 }
