@@ -39,11 +39,12 @@ namespace BelvoVan.MemoryConverter
         }
 
         /// <summary>
-        /// Walks the whole subtree and replaces every ChildNodes list with a new list holding the
-        /// same node objects. AddNameIfEmpty is not called here.
+        /// Walks the whole subtree, fills each node's empty name through AddNameIfEmpty and
+        /// replaces every ChildNodes list with a new list holding the same node objects.
         /// </summary>
         private void ConvertClientMemoryNode(ref MemoryNode currentNode)
         {
+            AddNameIfEmpty(ref currentNode);
             List<MemoryNode> childList = new List<MemoryNode>();
             for (int i = 0; i < currentNode.ChildNodes.Count; i++)
             {

@@ -184,5 +184,17 @@ namespace NortaTia.Tests.BelvoVan
             Assert.Equal("Hall", Child(facility, "Name"));
             Assert.Equal("B-7", Child(facility, "Identification"));
         }
+
+        [Fact]
+        public void ADeviceWithoutNameIsNamedAfterItsLastTest()
+        {
+            var data = new MemoryStructure();
+            data.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "Shop")),
+                With(Node(NodeType.Device, (NodeParameter.Device_Id, "D-2")), Sequence("Check", "PASS", "0.3"))));
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(new TestingDeviceInfo { Type = Meter.MeterModel.SecutestS4 }, data);
+
+            Assert.EndsWith("." + new System.DateTime(2020, 3, 5, 14, 7, 9), Child(Typed(doc, "EasyTransferDeviceUnderTest").Single(), "Name"));
+        }
     }
 }
