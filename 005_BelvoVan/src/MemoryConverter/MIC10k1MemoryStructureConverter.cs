@@ -8,7 +8,7 @@ using static BriviNia.Structures.Base.MemoryStructure;
 namespace BelvoVan.MemoryConverter
 {
     /// <summary>
-    /// Reshapes a MIC10k1 memory tree in place: systems become root customers, connections and
+    /// Reshapes a MIC10k1 memory tree in place: buildings become root customers, rooms and
     /// devices become facilities, and tests become measuring points.
     /// </summary>
     internal class MIC10k1MemoryStructureConverter
@@ -91,7 +91,7 @@ namespace BelvoVan.MemoryConverter
         }
 
         /// <summary>
-        /// Every system node at any depth becomes a root customer that keeps its children. The
+        /// Every building node at any depth becomes a root customer that keeps its children. The
         /// customers nested inside these are then dropped, so no customer is listed both as a root
         /// and as a child.
         /// </summary>
@@ -109,12 +109,12 @@ namespace BelvoVan.MemoryConverter
 
         private void MoveBuildingsToRootAsCustomers(MemoryNode node, List<MemoryNode> newCustomerList)
         {
-            if (MemoryStructure.NodeType.System == node.NodeType)
+            if (MemoryStructure.NodeType.Building == node.NodeType)
             {
                 node.NodeType = MemoryStructure.NodeType.Customer;
-                // Throws if the system has no name parameter; the name becomes the customer number
+                // Throws if the building has no name parameter; the name becomes the customer number
                 // and all other parameters are discarded.
-                var buildingName = node.NodeParameters[MemoryStructure.NodeParameter.System_Name];
+                var buildingName = node.NodeParameters[MemoryStructure.NodeParameter.Building_Name];
                 node.NodeParameters.Clear();
                 node.NodeParameters.Add(MemoryStructure.NodeParameter.Customer_Id, buildingName);
                 newCustomerList.Add(node);
@@ -137,15 +137,15 @@ namespace BelvoVan.MemoryConverter
         }
 
         /// <summary>
-        /// For device nodes the description is still read from the connection key, so a device
-        /// without that key throws and stops the whole conversion.
+        /// Rooms and devices are both named under the room name key, so a node without that key
+        /// throws and stops the whole conversion.
         /// </summary>
         private void ConvertDeviceIntoProperty(MemoryNode node, ref MemoryNode newNode)
         {         
-            if (MemoryStructure.NodeType.Connection == node.NodeType || node.NodeType == MemoryStructure.NodeType.Device)
+            if (MemoryStructure.NodeType.Room == node.NodeType || node.NodeType == MemoryStructure.NodeType.Device)
             {
                 node.NodeType = MemoryStructure.NodeType.Installation;
-                var value = node.NodeParameters[MemoryStructure.NodeParameter.Connection_ConnDsc];
+                var value = node.NodeParameters[MemoryStructure.NodeParameter.Room_Name];
                 node.NodeParameters.Clear();
                 // Facility numbers come from the generator in walk order, depth first in child
                 // order.
@@ -204,7 +204,7 @@ namespace BelvoVan.MemoryConverter
             {
                 // The index counts only the "function" entries and skips oscilloscope ones,
                 // matching GetCountOfFunctions. If parsing fails, the cast to -1 is returned.
-                return Helpers.EnumTools.ParseEnum<MemoryStructure.TestType> (GetFunctions(measuringPointsList)[index].NodeParameters[MemoryStructure.NodeParameter.Test_Type]);
+                return Helpers.EnumTools.ParseEnum<MemoryStructure.TestType> (GetFunctions(measuringPointsList)[index].NodeParameters[MemoryStructure.NodeParameter.MeasuringPoint_Name]);
             }
             catch(Exception ex)
             {
@@ -227,21 +227,21 @@ namespace BelvoVan.MemoryConverter
                 measuringPoint.NodeType = MemoryStructure.NodeType.MeasuringPoint;
                 measuringPoint.NodeParameters = new Dictionary<MemoryStructure.NodeParameter, string>
                         {
-                            { MemoryStructure.NodeParameter.MessStelle_RecNo, _measuringPointNodeGenerator.GetNextId() }
+                            { MemoryStructure.NodeParameter.MeasuringPoint_Id, _measuringPointNodeGenerator.GetNextId() }
                         };
 
-                // Every child must carry a Test_Type key, or the lookup throws.
-                if (measuringPointsList.Where(x => x.NodeParameters[MemoryStructure.NodeParameter.Test_Type].ToLower().Contains("description"))
+                // Every child must carry a MeasuringPoint_Name key, or the lookup throws.
+                if (measuringPointsList.Where(x => x.NodeParameters[MemoryStructure.NodeParameter.MeasuringPoint_Name].ToLower().Contains("description"))
                                  .FirstOrDefault() != null)
                 {
-                    measuringPoint.NodeParameters.Add(NodeParameter.Test_Type,
-                    measuringPointsList.Where(x => x.NodeParameters[MemoryStructure.NodeParameter.Test_Type].ToLower().Contains("description"))
-                         .FirstOrDefault().NodeParameters[MemoryStructure.NodeParameter.Label_Text]);
+                    measuringPoint.NodeParameters.Add(NodeParameter.MeasuringPoint_Name,
+                    measuringPointsList.Where(x => x.NodeParameters[MemoryStructure.NodeParameter.MeasuringPoint_Name].ToLower().Contains("description"))
+                         .FirstOrDefault().NodeParameters[MemoryStructure.NodeParameter.Test_Name]);
                 }
 
                 MemoryNode resultNode = new MemoryNode();
                 resultNode.ChildNodes = new List<MemoryNode>();
-                resultNode.NodeType = MemoryStructure.NodeType.TestResult;
+                resultNode.NodeType = MemoryStructure.NodeType.TestSequence;
 
                 TestMemoryNode testNode = new TestMemoryNode();
                 testNode.NodeType = NodeType.Test;
@@ -250,18 +250,18 @@ namespace BelvoVan.MemoryConverter
                 testNode.TestType = GetTestType(count, measuringPointsList);
                 var value = string.Empty;
                 DateTime tempDateTime = DateTime.MinValue;
-                // Children match when the part of their Test_Type before the first '_' equals the
-                // test type name.
+                // Children match when the part of their MeasuringPoint_Name before the first '_'
+                // equals the test type name.
                 foreach (var testChildNode in GetTestsByTestType(testNode.TestType, measuringPointsList))
                 {
                     if (!IsOscylo(testChildNode))
                     {
                         // A verdict label also falls through to the result parsing below.
-                        if (testChildNode.NodeParameters[MemoryStructure.NodeParameter.Test_Type].ToLower().Contains("verdict"))
+                        if (testChildNode.NodeParameters[MemoryStructure.NodeParameter.MeasuringPoint_Name].ToLower().Contains("verdict"))
                         {
-                            testNode.Evaluation = SetEvaluation(testChildNode.NodeParameters[MemoryStructure.NodeParameter.Label_Text]);
+                            testNode.Evaluation = SetEvaluation(testChildNode.NodeParameters[MemoryStructure.NodeParameter.Test_Name]);
                         }
-                        value = testChildNode.NodeParameters[MemoryStructure.NodeParameter.Label_Text];
+                        value = testChildNode.NodeParameters[MemoryStructure.NodeParameter.Test_Name];
                         var isNull = value.Equals("---") || string.IsNullOrEmpty(value);
                         // Any label that parses as a date replaces the result's date parameters,
                         // so the last date wins. Date labels are never stored as measurement
@@ -272,11 +272,11 @@ namespace BelvoVan.MemoryConverter
                             resultNode.NodeParameters = new Dictionary
                                 <MemoryStructure.NodeParameter, string>
                                 {
-                                    { MemoryStructure.NodeParameter.MessStelle_Date, tempDateTime.ToString()}
+                                    { MemoryStructure.NodeParameter.TestSequence_Time, tempDateTime.ToString()}
                                 };
                         }
                         ResultIdentificator key;
-                        if (Enum.TryParse<MemoryStructure.ResultIdentificator>(testChildNode.NodeParameters[MemoryStructure.NodeParameter.Test_Type], out key)
+                        if (Enum.TryParse<MemoryStructure.ResultIdentificator>(testChildNode.NodeParameters[MemoryStructure.NodeParameter.MeasuringPoint_Name], out key)
                                  && !isNull && !isTime && !IsSkip(testChildNode) && !testNode.MeasurementResults.ContainsKey(key))
                         {
                             testNode.MeasurementResults.Add(key, value);
@@ -297,7 +297,7 @@ namespace BelvoVan.MemoryConverter
             {
                 MemoryNode resultNode = new MemoryNode();
                 resultNode.ChildNodes = new List<MemoryNode>();
-                resultNode.NodeType = MemoryStructure.NodeType.TestResult;
+                resultNode.NodeType = MemoryStructure.NodeType.TestSequence;
 
                 TestMemoryNode testNode = new TestMemoryNode();
                 testNode.NodeType = NodeType.Test;
@@ -315,7 +315,7 @@ namespace BelvoVan.MemoryConverter
             {
                 // Returns an empty list if an exception is thrown, so that test type simply
                 // collects no results.
-                return measuringPointsList.Where(x => x.NodeParameters.Where(y => y.Key == NodeParameter.Test_Type &&
+                return measuringPointsList.Where(x => x.NodeParameters.Where(y => y.Key == NodeParameter.MeasuringPoint_Name &&
                    y.Value.Split('_').FirstOrDefault() == testType.ToString()).Any()).ToList();
             }
             catch(Exception ex)
@@ -344,7 +344,7 @@ namespace BelvoVan.MemoryConverter
                 // Keeps the entries labelled exactly "function" whose type does not contain
                 // "oscylo". On an exception it returns null, which makes callers that index or
                 // count the result throw.
-                return measuringPointsList.Where(x => x.NodeParameters.Where(y => y.Key == NodeParameter.Label_Text && y.Value == "function").Any()).ToList().Where(x => x.NodeParameters.Where(y => y.Key == NodeParameter.Test_Type && !y.Value.ToLower().Contains("oscylo")).Any()).ToList()  ;
+                return measuringPointsList.Where(x => x.NodeParameters.Where(y => y.Key == NodeParameter.Test_Name && y.Value == "function").Any()).ToList().Where(x => x.NodeParameters.Where(y => y.Key == NodeParameter.MeasuringPoint_Name && !y.Value.ToLower().Contains("oscylo")).Any()).ToList()  ;
             }
             catch(Exception ex)
             {
@@ -356,7 +356,7 @@ namespace BelvoVan.MemoryConverter
         {
             try
             {
-                if(oldMeasuringPoint != null && oldMeasuringPoint.NodeParameters[MemoryStructure.NodeParameter.Test_Type] != null && oldMeasuringPoint.NodeParameters[MemoryStructure.NodeParameter.Test_Type].ToLower().Contains("oscylo"))
+                if(oldMeasuringPoint != null && oldMeasuringPoint.NodeParameters[MemoryStructure.NodeParameter.MeasuringPoint_Name] != null && oldMeasuringPoint.NodeParameters[MemoryStructure.NodeParameter.MeasuringPoint_Name].ToLower().Contains("oscylo"))
                 {
                     return true;
                 }

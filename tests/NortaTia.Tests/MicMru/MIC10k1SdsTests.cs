@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
 using BriviNia.DataProviders;
 using BriviNia.MeterDetection;
 using BriviNia.Meters;
@@ -95,6 +96,19 @@ namespace NortaTia.Tests.MicMru
             // The SV2 block comes out under the SV2 section's names, not as a plain RISO test.
             Assert.StartsWith("250", points["SV2RISO_RISO"]);
             Assert.DoesNotContain("RISO_RISO", points.Keys);
+        }
+
+        [Fact]
+        public void ItsReadIsExportedWithItsResults()
+        {
+            WriteDisc();
+            new Fetcher(new NoListener());
+            Meter meter = Search();
+            MemoryStructure structure = new MeterRun(meter, null).Read();
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(new global::DataTypes.Components.TestingDeviceInfo(meter), structure);
+
+            Assert.Contains("\"Value\":\"1.23\"", doc.ToString());
         }
 
         /// <summary>
