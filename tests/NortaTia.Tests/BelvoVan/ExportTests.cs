@@ -154,5 +154,47 @@ namespace NortaTia.Tests.BelvoVan
             Assert.Equal("Board", Child(Typed(installationDoc, "EasyTransferDistributionCabinetServiceModel").Single(), "Name"));
             AssertMeasurement(Section(installationDoc, "Customers"), "Trip", "Passed", "0.9");
         }
+
+        [Theory]
+        [InlineData(Meter.MeterModel.Metriso)]
+        [InlineData(Meter.MeterModel.ProfitestPrime)]
+        public void MetrisoAndProfitestPrimeMemoryIsExportedAsProfitestMemory(Meter.MeterModel model)
+        {
+            var data = new MemoryStructure();
+            data.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "Yard")),
+                With(Node(NodeType.Circuit, (NodeParameter.Circuit_Name, "C3")), Sequence("Riso", "PASS", "250"))));
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(new TestingDeviceInfo { Type = model }, data);
+
+            AssertMeasurement(Section(doc, "Customers"), "Riso", "Passed", "250");
+        }
+
+        [Fact]
+        public void BuildingsOfAnInstallationFileBecomeFacilitiesWithTheirNameAndIdentification()
+        {
+            var data = new MemoryStructure();
+            data.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "Mill")),
+                With(Node(NodeType.Building, (NodeParameter.Building_Name, "Hall"), (NodeParameter.Building_Id, "B-7")),
+                    Node(NodeType.Circuit, (NodeParameter.Circuit_Name, "C1")))));
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromFile(new TestingDeviceInfo { Type = Meter.MeterModel.Profitest },
+                data, global::BelvoVan.MemoryConverter.ETCProfileConverters.Profile.Unknown);
+
+            var facility = Typed(doc, "EasyTransferElectricalUnitServiceModel").Single();
+            Assert.Equal("Hall", Child(facility, "Name"));
+            Assert.Equal("B-7", Child(facility, "Identification"));
+        }
+
+        [Fact]
+        public void ADeviceWithoutNameIsNamedAfterItsLastTest()
+        {
+            var data = new MemoryStructure();
+            data.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "Shop")),
+                With(Node(NodeType.Device, (NodeParameter.Device_Id, "D-2")), Sequence("Check", "PASS", "0.3"))));
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(new TestingDeviceInfo { Type = Meter.MeterModel.SecutestS4 }, data);
+
+            Assert.EndsWith("." + new System.DateTime(2020, 3, 5, 14, 7, 9), Child(Typed(doc, "EasyTransferDeviceUnderTest").Single(), "Name"));
+        }
     }
 }
