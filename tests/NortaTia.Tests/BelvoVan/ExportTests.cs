@@ -97,15 +97,19 @@ namespace NortaTia.Tests.BelvoVan
             AssertMeasurement(Section(doc, "Customers"), "Seq2", "Failed", "0.5");
         }
 
-        [Fact]
-        public void InstallationMeterMemoryKeepsCustomerCircuitAndMeasurements()
+        [Theory]
+        [InlineData(Meter.MeterModel.Profitest)]
+        // 003's ProfitestPrime and Metriso readers build the same installation memory.
+        [InlineData(Meter.MeterModel.ProfitestPrime)]
+        [InlineData(Meter.MeterModel.Metriso)]
+        public void InstallationMeterMemoryKeepsCustomerCircuitAndMeasurements(Meter.MeterModel model)
         {
             var data = new MemoryStructure();
             data.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "Plant")),
                 With(Node(NodeType.Building, (NodeParameter.Building_Name, "Hall")),
                     With(Node(NodeType.Circuit, (NodeParameter.Circuit_Name, "C1")),
                         Sequence("Loop", "PASS", "0.12")))));
-            var info = new TestingDeviceInfo { Type = Meter.MeterModel.Profitest };
+            var info = new TestingDeviceInfo { Type = model };
 
             XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(info, data);
 
@@ -115,10 +119,13 @@ namespace NortaTia.Tests.BelvoVan
             AssertMeasurement(Section(doc, "Customers"), "Loop", "Passed", "0.12");
         }
 
-        [Fact]
-        public void SequencesFromAMeterWithoutMemoryGoUnderADefaultCustomerAndMedicalDevice()
+        [Theory]
+        [InlineData(Meter.MeterModel.SeculifeST)]
+        // The Seculife simulators' imported live results (job 12) take the meter-without-memory parser.
+        [InlineData(Meter.MeterModel.SeculifeDF)]
+        public void SequencesFromAMeterWithoutMemoryGoUnderADefaultCustomerAndMedicalDevice(Meter.MeterModel model)
         {
-            var info = new TestingDeviceInfo { Type = Meter.MeterModel.SeculifeST };
+            var info = new TestingDeviceInfo { Type = model };
 
             XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithoutMemory(info,
                 new List<MemoryNode> { Sequence("Live", "PASS", "0.07") });
@@ -153,20 +160,6 @@ namespace NortaTia.Tests.BelvoVan
             Assert.Single(Typed(installationDoc, "EasyTransferElectricalUnitServiceModel"));
             Assert.Equal("Board", Child(Typed(installationDoc, "EasyTransferDistributionCabinetServiceModel").Single(), "Name"));
             AssertMeasurement(Section(installationDoc, "Customers"), "Trip", "Passed", "0.9");
-        }
-
-        [Theory]
-        [InlineData(Meter.MeterModel.Metriso)]
-        [InlineData(Meter.MeterModel.ProfitestPrime)]
-        public void MetrisoAndProfitestPrimeMemoryIsExportedAsProfitestMemory(Meter.MeterModel model)
-        {
-            var data = new MemoryStructure();
-            data.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "Yard")),
-                With(Node(NodeType.Circuit, (NodeParameter.Circuit_Name, "C3")), Sequence("Riso", "PASS", "250"))));
-
-            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(new TestingDeviceInfo { Type = model }, data);
-
-            AssertMeasurement(Section(doc, "Customers"), "Riso", "Passed", "250");
         }
 
         [Fact]

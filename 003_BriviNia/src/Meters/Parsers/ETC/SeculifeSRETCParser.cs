@@ -70,9 +70,7 @@ namespace BriviNia.Meters.Parsers.ETC
 
             testNode.Evaluation = eval;
 
-            // The sequence's RESULT children hold its measured values. As in
-            // SecutestS4ETCParser.ParseMeasurement, each child has its own catch, and a child that
-            // ParseResult maps to Unknown is left out.
+            // Each RESULT child is read on its own, as SecutestS4ETCParser.ParseMeasurement does.
             foreach (XmlNode resultNode in node.ChildNodes)
             {
                 try
