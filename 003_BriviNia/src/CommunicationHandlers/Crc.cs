@@ -99,9 +99,8 @@ namespace BriviNia.CommunicationHandlers
         }
 
         /// <summary>
-        /// Returns true when bytes 0 and 1 are both nonzero. It also returns true for any input
-        /// longer than 100 bytes, which must then hold at least 142 bytes, because the 139-byte
-        /// window starts at Length − 142.
+        /// Returns true when bytes 0 and 1 are both nonzero. It also returns true for any input of
+        /// at least 142 bytes, whose 139-byte window starts at Length − 142.
         /// </summary>
         public static bool CheckFirst(byte[] data)
         {
@@ -111,7 +110,7 @@ namespace BriviNia.CommunicationHandlers
                 return true;
             }
 
-            if (data.Length > 100)
+            if (data.Length > 100 && data.Length - 139 - 3 >= 0)
             {
                 byte[] newData = new byte[139] ;
                 Array.Copy(data, (data.Length - 139 - 3), newData, 0, 139);
