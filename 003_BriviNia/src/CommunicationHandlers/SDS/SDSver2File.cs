@@ -233,10 +233,11 @@ namespace BriviNia.CommunicationHandlers.SDS
                     writer.Seek((int)seek, SeekOrigin.Begin);
                     writer.Write(data);
 
-                    // The result of WriteAllBytes is ignored.
-                    WriteAllBytes(path, ms.ToArray());
+                    // The result of WriteAllBytes is returned to the caller.
+                    bool written = WriteAllBytes(path, ms.ToArray());
 
                     writer.Close();
+                    return written;
                 }
                 catch (Exception ex)
                 {
@@ -244,8 +245,7 @@ namespace BriviNia.CommunicationHandlers.SDS
                 }
             }
 
-            // Reached after a completed write as well, so the return value does not report
-            // success.
+            // Reached only when the disc cannot be opened.
             return false;
         }
 
