@@ -71,13 +71,17 @@ namespace BriviNia.CommunicationHandlers.SDS
             // cache.
             if (m_LastDiscPath != discPath)
             {
+                m_LastDiscPath = "";
+                m_FirstRawPageNumber = 0xFFFFFFFF;
                 if (SDSver2.OpenDisc(discPath))
                 {
                     try
                     {
-                        SDS.DOSStatus ret = (SDS.DOSStatus)SDSver2.firstRawPageNumber(discPath, out m_FirstRawPageNumber);
+                        uint firstPage;
+                        SDS.DOSStatus ret = (SDS.DOSStatus)SDSver2.firstRawPageNumber(discPath, out firstPage);
                         if (ret == SDS.DOSStatus.STATUS_OK)
                         {
+                            m_FirstRawPageNumber = firstPage;
                             m_LastDiscPath = discPath;
                         }
                     }
@@ -150,9 +154,11 @@ namespace BriviNia.CommunicationHandlers.SDS
                     IntPtr bufPtr = Marshal.AllocHGlobal((int)pageWidth);
                     try
                     {
-                        // A data array longer than 1056 bytes overruns the buffer; a shorter one
-                        // leaves the rest of the buffer unset before it is written.
-                        Marshal.Copy(data, 0, bufPtr, data.Length);
+                        // Data is copied into a zeroed page of 1056 bytes; bytes past the page are
+                        // not written.
+                        byte[] page = new byte[pageWidth];
+                        Array.Copy(data, page, Math.Min(data.Length, (int)pageWidth));
+                        Marshal.Copy(page, 0, bufPtr, (int)pageWidth);
 
                         SDS.DOSStatus ret = (SDS.DOSStatus)SDSver2.writeRawPage(discPath, pageNumber, bufPtr);
                         // STATUS_CRCERROR counts as success here, the same as in ReadPage.
