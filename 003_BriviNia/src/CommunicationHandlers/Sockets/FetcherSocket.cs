@@ -33,8 +33,8 @@ namespace BriviNia.CommunicationHandlers.Sockets
         private String _response = String.Empty;
 
         /// <summary>
-        /// Only reported through BufferSize. The receive loops allocate their own 256- and
-        /// 1024-byte buffers.
+        /// Reported through BufferSize and the least receive buffer SendMessage sets. The receive
+        /// loops allocate their own 256- and 1024-byte buffers.
         /// </summary>
         private int _bufferSize = 1024;
         
@@ -188,6 +188,15 @@ namespace BriviNia.CommunicationHandlers.Sockets
         {
             try
             {
+                _isTcpThreadRunning = false;
+                if ((_tcpReceiveThread != null) && (_tcpReceiveThread != Thread.CurrentThread) && (!_tcpReceiveThread.Join(500)))
+                {
+                    _tcpReceiveThread.Abort();
+                }
+                if (_tcpSocket != null)
+                {
+                    _tcpSocket.Close();
+                }
                 _tcpSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 _tcpSocket.Bind(new IPEndPoint(_settings.InterfaceAddress, _settings.TcpPort));
                 byte[] data = new byte[4];
@@ -207,7 +216,7 @@ namespace BriviNia.CommunicationHandlers.Sockets
                 SocketXmlServices.XmlBuilder builder = new SocketXmlServices.XmlBuilder();
                 builder.Command = Command;
                 Byte[] requestData = builder.Stream.ToArray();
-                _tcpSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveBuffer, 1);
+                _tcpSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveBuffer, Math.Max(_tcpSocket.ReceiveBufferSize, _bufferSize));
 
                 _tcpReceiveThread = new Thread(TcpResponseThreadHandler);
                 _isTcpThreadRunning = true;
@@ -287,7 +296,12 @@ namespace BriviNia.CommunicationHandlers.Sockets
             }
             catch (Exception)
             {
-                OnTransferError(FetcherCommunicationErrorEventArgs.FetcherCommunicationErrorType.TCPConnectionLost);
+                // Once the loop has been stopped, a failure (Shutdown of the unconnected socket)
+                // is not reported, so it cannot reach the handlers of the next SendMessage.
+                if (_isTcpThreadRunning)
+                {
+                    OnTransferError(FetcherCommunicationErrorEventArgs.FetcherCommunicationErrorType.TCPConnectionLost);
+                }
             }
            
         }
