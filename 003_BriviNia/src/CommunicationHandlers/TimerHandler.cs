@@ -76,6 +76,7 @@ namespace BriviNia.CommunicationHandlers
             {
                 // When disabled, Start creates no timer and TimerElapsed is never raised. CountUp
                 // does not check IsDisabled.
+                Reset();
                 _timer = new Timer(new TimerCallback(OnTimerElapsed), null, _delay, _period);
             }
         }
@@ -86,6 +87,7 @@ namespace BriviNia.CommunicationHandlers
         {
             _currentCount = 0;
             _top = top;
+            Reset();
             _timer = new Timer(new TimerCallback(OnTimerTick), null, _delay, _period);
         }
 
