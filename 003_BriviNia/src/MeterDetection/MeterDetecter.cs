@@ -98,6 +98,7 @@ namespace BriviNia.MeterDetection
 
                 if (_startedThreads == _finishedThreads)
                 {
+                    _isMeterDetectionInProgress = false;
                     if (SearchFinished != null)
                     {
                         SearchFinished(this, new DetectedMetersEventArgs(this._foundMeters));
@@ -467,6 +468,10 @@ namespace BriviNia.MeterDetection
             {
                 // Set first, so a second call while this one runs returns 504.
                 _isMeterDetectionInProgress = true;
+                _listOfDetectionThreads.Clear();
+                _listOfSearchObjects.Clear();
+                _startedThreads = 0;
+                _finishedThreads = 0;
 
                 DetectInterfaces();
 
@@ -551,6 +556,10 @@ namespace BriviNia.MeterDetection
                 return;
             }
             _isMeterDetectionInProgress = true;
+            _listOfDetectionThreads.Clear();
+            _listOfSearchObjects.Clear();
+            _startedThreads = 0;
+            _finishedThreads = 0;
 
             DetectInterfaces();
             MetersXmlHandler metersHandler = new MetersXmlHandler();
@@ -627,6 +636,10 @@ namespace BriviNia.MeterDetection
                 return;
             }
             _isMeterDetectionInProgress = true;
+            _listOfDetectionThreads.Clear();
+            _listOfSearchObjects.Clear();
+            _startedThreads = 0;
+            _finishedThreads = 0;
 
             DetectInterfaces();
 
@@ -734,9 +747,12 @@ namespace BriviNia.MeterDetection
 
         private void OnThreadDetectedMeter(object sender, DetectedMetersEventArgs e)
         {
-            foreach (Meter detectedMeter in e.DetectedMeters)
+            lock (_syncRoot)
             {
-                _foundMeters.Add(detectedMeter);
+                foreach (Meter detectedMeter in e.DetectedMeters)
+                {
+                    _foundMeters.Add(detectedMeter);
+                }
             }
 
             // ShareMeter holds the same list reference, so it sees meters added later.
