@@ -350,7 +350,11 @@ namespace BriviNia.Meters.Extensions
 
         private void SensitivityPacemakerTestThread()
         {
-            _communicationManager.StartCommunication();
+            if (!_communicationManager.StartCommunication())
+            {
+                RaiseOperationError(OperationErrorEventArgs.OperationErrorType.SerialPortError);
+                return;
+            }
 
             SetPacemakerTestParameters(_sensitivityPacemakerTestParameters);
             Thread.Sleep(3000);
@@ -438,7 +442,11 @@ namespace BriviNia.Meters.Extensions
 
         private void SelfTestThread()
         {
-            _communicationManager.StartCommunication();
+            if (!_communicationManager.StartCommunication())
+            {
+                RaiseOperationError(OperationErrorEventArgs.OperationErrorType.SerialPortError);
+                return;
+            }
 
             SetDefibTestParameters(_selfTestParameters);
             Thread.Sleep(3000);
@@ -573,7 +581,11 @@ namespace BriviNia.Meters.Extensions
 
         private void ChargeTimeTestThread()
         {
-            _communicationManager.StartCommunication();
+            if (!_communicationManager.StartCommunication())
+            {
+                RaiseOperationError(OperationErrorEventArgs.OperationErrorType.SerialPortError);
+                return;
+            }
             SetDefibTestParameters(_chargeTimeTestParameters);
             Thread.Sleep(3000);
 
