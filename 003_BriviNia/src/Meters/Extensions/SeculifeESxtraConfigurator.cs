@@ -592,9 +592,9 @@ namespace BriviNia.Meters.Extensions
                 return;
             }
 
-            // The load mode is queried with the RF measurement command and stored under the RF
+            // The load mode is queried with the RF leakage command and stored under the RF
             // result identifiers, so RF leakage results share their keys with RF measurement.
-            string execResult = RetrieveMeterRespond(_commandBuilder.GenerateCommandFrame(_xmlHandler.GetCommand(ConfigurableParameters.RFMeasure_Load_Mode) + "?"));
+            string execResult = RetrieveMeterRespond(_commandBuilder.GenerateCommandFrame(_xmlHandler.GetCommand(ConfigurableParameters.RFL_Load_Mode) + "?"));
             TestMemoryNode testData = new TestMemoryNode();
             testData.Evaluation = MemoryStructure.Evaluate.PASS;
             testData.NodeType = MemoryStructure.NodeType.Test;
