@@ -22,6 +22,11 @@ namespace BriviNia.Meters.Extensions
         /// </summary>
         private SeculifeIFPROCommandBuilder m_commandBuilder;
 
+        /// <summary>
+        /// Set when a reading got no answer after all attempts
+        /// </summary>
+        private bool m_readingMissing;
+
         public SeculifeIFPROConfigurator(Meter meter)
             : base(meter)
         {
@@ -48,9 +53,9 @@ namespace BriviNia.Meters.Extensions
                 return;
             }
 
-            // The evaluation is set to PASS before any reading is taken and is never changed
-            // afterwards. A reading that gets no answer is stored as an empty string, not reported
-            // as an error.
+            // The evaluation is set to PASS before any reading is taken. A reading that gets no
+            // answer is stored as an empty string and turns the evaluation to FAIL.
+            m_readingMissing = false;
             TestMemoryNode result = new TestMemoryNode();
             result.Evaluation = MemoryStructure.Evaluate.PASS;
             result.NodeType = MemoryStructure.NodeType.Test;
@@ -132,6 +137,11 @@ namespace BriviNia.Meters.Extensions
             // in this method, this line is not reached.
             _communicationManager.StopCommunication();
 
+            if (m_readingMissing)
+            {
+                result.Evaluation = MemoryStructure.Evaluate.FAIL;
+            }
+
             RaiseTestResultsRetrieved(result);
         }
 
@@ -162,8 +172,12 @@ namespace BriviNia.Meters.Extensions
                 // ms.
                 Thread.Sleep(500);
             }
-            // An empty string means all 10 attempts failed. The caller stores it without any error
-            // being raised.
+            // An empty string means all 10 attempts failed. The caller then marks the result
+            // FAIL.
+            if (String.IsNullOrEmpty(result))
+            {
+                m_readingMissing = true;
+            }
             return result;
         }
     }
