@@ -69,8 +69,7 @@ namespace BriviNia.Meters.MIC.MIC10k1
 
         /// <summary>
         /// The ranges below 999.5E9 are the same as the 50 V table. The last range is labelled "TΩ"
-        /// but keeps a divisor of 1E9. For example, a value of 1000E9 would show the number 1000
-        /// next to the "TΩ" label.
+        /// and divides by 1E12. For example, a value of 1000E9 shows as "1.00 TΩ".
         /// </summary>
         public static NumericResultRangeFormat[] Riso250VRanges = new NumericResultRangeFormat[]
         {
@@ -81,11 +80,11 @@ namespace BriviNia.Meters.MIC.MIC10k1
            new NumericResultRangeFormat(999.5E6F, 9.995E9F,   "GΩ"  , 1E9F, 2),
            new NumericResultRangeFormat(9.995E9F, 99.95E9F,  "GΩ"  , 1E9F, 1),
            new NumericResultRangeFormat(99.95E9F, 999.5E9F,   "GΩ"  , 1E9F, 0),
-           new NumericResultRangeFormat(999.5E9F, 1005E9F,   "TΩ"  , 1E9F, 0),
+           new NumericResultRangeFormat(999.5E9F, 1005E9F,   "TΩ"  , 1E12F, 2),
         };
 
         /// <summary>
-        /// From here on, the top range divides by 1E12 and shows 2 decimals. For example, 1.5E12 Ω
+        /// As at 250 V, the top range divides by 1E12 and shows 2 decimals. For example, 1.5E12 Ω
         /// shows as "1.50 TΩ". The upper bound of the table grows with the test voltage.
         /// </summary>
         public static NumericResultRangeFormat[] Riso500VRanges = new NumericResultRangeFormat[]
