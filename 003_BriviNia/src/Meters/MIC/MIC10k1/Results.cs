@@ -66,7 +66,7 @@ namespace BriviNia.Meters.MIC.MIC10k1
 
     /// <summary>
     /// Decodes a stored automatic insulation test that has three measuring points. It uses a shared
-    /// 12-byte header, flag bits packed into the first 32 bytes, and three 44-byte point blocks.
+    /// 12-byte header, flag bits packed into the 32 bytes after it, and three 44-byte point blocks.
     /// </summary>
     class Auto_3Cable
     {
@@ -117,10 +117,10 @@ namespace BriviNia.Meters.MIC.MIC10k1
 
             isFahrenheit = ((data[41] >> 4 & 1) == 1);
 
-            using (var br = new System.IO.BinaryReader(new System.IO.MemoryStream(data)))
+            using (var br = new System.IO.BinaryReader(new System.IO.MemoryStream(data, 12, 32)))
             {
-                // BitArray numbers bits from the least significant bit of byte 0 upward, so bit n
-                // is byte n/8, bit n%8. For example, index 166 is byte 20, bit 6. All the indices
+                // BitArray numbers bits from the least significant bit of byte 12 upward, so bit n
+                // is byte 12 + n/8, bit n%8. For example, index 166 is byte 32, bit 6. All the indices
                 // used below are lower than 256, so they fall within these 32 bytes.
                 System.Collections.BitArray array = new System.Collections.BitArray(br.ReadBytes(32));
 
@@ -268,7 +268,7 @@ namespace BriviNia.Meters.MIC.MIC10k1
 
             isFahrenheit = ((data[41] >> 4 & 1) == 1);
 
-            using (var br = new System.IO.BinaryReader(new System.IO.MemoryStream(data)))
+            using (var br = new System.IO.BinaryReader(new System.IO.MemoryStream(data, 12, 32)))
             {
                 System.Collections.BitArray array = new System.Collections.BitArray(br.ReadBytes(32));
 
