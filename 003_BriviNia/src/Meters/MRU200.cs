@@ -205,6 +205,15 @@ namespace BriviNia.Meters
 
             _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)structureConfig);
 
+            List_Banks.Clear();
+            List_CellsInBank.Clear();
+            Result0.Clear(); Result1.Clear(); Result2.Clear(); Result3.Clear(); Result4.Clear();
+            Result5.Clear(); Result6.Clear(); Result7.Clear(); Result8.Clear(); Result9.Clear();
+            BankCount = 0;
+            CellsCount = 0;
+            progress = 0;
+            progressBar = 0;
+
 
             for (int b = 0; b < ((BanksAndCellsConfig)structureConfig).CellRanges.Count; b++) // fill in the list pairs of banks and cells
             {
@@ -248,6 +257,7 @@ namespace BriviNia.Meters
                 SearchObject.Initialize(_model);
                 SearchObject.DataManager.StopCommunication();
 
+                SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
                 SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
 
                 SearchObject.DataManager.StartCommunication();
@@ -264,10 +274,11 @@ namespace BriviNia.Meters
 
         public override void ReadStructure()
         {
-            // The error handler is subscribed here and again in ReadStructure2, so one error can
-            // be raised twice.
+            // The error handler is subscribed here and again in ReadStructure2, which detaches it
+            // first, so it stays attached once.
             SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
 
+            _currentBankIndicator = 0;
             CorrectBanksAndCellsConfigAndReadStructure();
         }
 
@@ -688,7 +699,7 @@ namespace BriviNia.Meters
                 return;
             }
             // Banks are counted from 1 to 10. OnRetrieveStructureConfigDataFrameReceived raises
-            // the counter, and at 11 it starts ReadStructure instead of calling this again.
+            // the counter and calls this again, and at 11 it then starts ReadStructure.
             if (banks <= 10)
             {
                 ProgramLog.LogError("Read Config: Bank - " + banks);
@@ -714,6 +725,7 @@ namespace BriviNia.Meters
                 }
 
                 var args = new ConfigRetrievedEventArgs(_currentReadingConfig);
+                InvokeConfigRetrievingFinished(this, args);
             }
         }
 
@@ -771,6 +783,7 @@ namespace BriviNia.Meters
             flag = true;
             banks++;
             System.Threading.Thread.Sleep(20);
+            ReadConfig();
             if (banks == 11)
             {
                 ReadStructure();
