@@ -91,8 +91,12 @@ namespace BriviNia.Meters
         {
             try
             {
-                // Enum.Parse also accepts numeric strings. A value such as "3" therefore yields
-                // the member with underlying value 3, or an unnamed value, instead of Unknown.
+                // Enum.Parse also accepts numeric strings, so only defined member names are
+                // parsed. A value such as "3" therefore gives Unknown.
+                if (!Enum.IsDefined(typeof(MemoryStructure.TestType), Value))
+                {
+                    return MemoryStructure.TestType.Unknown;
+                }
                 return (MemoryStructure.TestType)Enum.Parse(typeof(MemoryStructure.TestType), Value);
             }
             catch
@@ -114,8 +118,8 @@ namespace BriviNia.Meters
             {
                 return value;
             }
-            // Because Enum.Parse accepts digits, a purely numeric id that the linker did not know
-            // is taken as an enum value here. In that case "txt" is never consulted.
+            // A purely numeric id that the linker did not know gives Unknown here, so "txt" is
+            // consulted next.
             value = TryParseTestType(measurmentNode.Attributes["id"].Value);
             if (value != MemoryStructure.TestType.Unknown)
             {
@@ -745,8 +749,8 @@ namespace BriviNia.Meters
         }
         /// <summary>
         /// Hyphens are turned into underscores so device names fit enum member names. Any
-        /// exception, including from a null Value, becomes Unknown. As in TryParseTestType, a
-        /// numeric string parses to that enum value.
+        /// exception, including from a null Value, becomes Unknown. A numeric string parses to
+        /// that enum value.
         /// </summary>
         public MemoryStructure.ResultIdentificator TryParseResultId(string Value)
         {
@@ -768,8 +772,12 @@ namespace BriviNia.Meters
         {
             string variableId = resultNode.Attributes["variable"].Value;
             MemoryStructure.ResultIdentificator value = _profitestLinker.GetResultId(type, variableId);
-            // This assignment replaces whatever the Profitest linker returned. From here on, value
-            // reflects only the enum-name parse.
+            if (value != MemoryStructure.ResultIdentificator.Unknown)
+            {
+                return value;
+            }
+            // The Profitest linker returned Unknown. From here on, value reflects only the
+            // enum-name parse.
             if ((value = TryParseResultId(type.ToString() + "_" + variableId)) != MemoryStructure.ResultIdentificator.Unknown)
             {
                 // The same name is parsed again, so the result equals the value just tested.
