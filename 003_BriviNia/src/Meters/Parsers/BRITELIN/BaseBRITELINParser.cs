@@ -155,10 +155,9 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                     return MemoryStructure.ResultIdentificator.IE_rms;
                 case MemoryStructure.TestType.IF_ID:
                     return MemoryStructure.ResultIdentificator.IF_ID_ID;
-                // IF_UIDN returns the IDN_UIDN result identificator, so both test types write to
-                // the same result slot.
+                // IF_UIDN returns its own result identificator, separate from the IDN_UIDN one.
                 case MemoryStructure.TestType.IF_UIDN:
-                    return MemoryStructure.ResultIdentificator.IDN_UIDN_UIDN;
+                    return MemoryStructure.ResultIdentificator.IF_UIDN_UIDN;
                 case MemoryStructure.TestType.IL:
                     return MemoryStructure.ResultIdentificator.IL_IL;
                 case MemoryStructure.TestType.ILC:
@@ -392,10 +391,9 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                     CommunicationLogger.LogInfo("UISO is not definied at BaseBRITELINParser.ParseMeasurementLimit");
                     break;
                 case MemoryStructure.TestType.URES:
-                    // For URES the MIN case maps to URES_URES, the identificator that
-                    // ParseMeasurementResult uses for the measured value, not to a separate Min
-                    // variant.
-                    return GetResultIdentificatorInReferenceToLimit(MemoryStructure.ResultIdentificator.URES_URES_Max, MemoryStructure.ResultIdentificator.URES_URES, measurementLimit);
+                    // For URES, as for IL, ILC and IPL, a MIN limit is also stored under the Max
+                    // identificator, not under the measured value's one.
+                    return GetResultIdentificatorInReferenceToLimit(MemoryStructure.ResultIdentificator.URES_URES_Max, MemoryStructure.ResultIdentificator.URES_URES_Max, measurementLimit);
                 case MemoryStructure.TestType.ZAEHLER:
                     CommunicationLogger.LogInfo("ZAEHLER is not definied at BaseBRITELINParser.ParseMeasurementLimit");
                     break;
