@@ -389,10 +389,14 @@ namespace BriviNia.Meters.Parsers.ETC
                 MemoryNode parsedNode = new MemoryNode();
                 parsedNode.NodeType = MemoryStructure.NodeType.TestSequence;
                 // The placeholder is only added when tester is missing. A tester value that is
-                // present is not copied into the parameters.
+                // present is copied into the parameters.
                 if (node.Attributes["tester"]?.Value == null)
                 {
                     parsedNode.NodeParameters.Add(MemoryStructure.NodeParameter.TestSequence_Tester, "nicht definiert");
+                }
+                else
+                {
+                    parsedNode.NodeParameters.Add(MemoryStructure.NodeParameter.TestSequence_Tester, node.Attributes["tester"].Value);
                 }
                 parsedNode.NodeParameters.Add(MemoryStructure.NodeParameter.TestSequence_Time, node.Attributes["testdate"].Value);
 
