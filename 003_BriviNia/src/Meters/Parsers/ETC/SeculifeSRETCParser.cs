@@ -53,8 +53,8 @@ namespace BriviNia.Meters.Parsers.ETC
 
             SS.Evaluate eval = SS.Evaluate.SKIP;
 
-            // Unlike the TryParse above, this match is case-sensitive. Only "True" and "False"
-            // count, and anything else gives SKIP.
+            // "True" and "False" are matched directly; any other spelling that the TryParse above
+            // accepts counts as well, and anything else gives SKIP.
             switch (passedNotPassed)
             {
                 case "True":
@@ -64,7 +64,7 @@ namespace BriviNia.Meters.Parsers.ETC
                     eval = SS.Evaluate.FAIL;
                     break;
                 default:
-                    eval = SS.Evaluate.SKIP;
+                    eval = Boolean.TryParse(passedNotPassed, out passed) ? (passed ? SS.Evaluate.PASS : SS.Evaluate.FAIL) : SS.Evaluate.SKIP;
                     break;
             }
 
