@@ -142,7 +142,7 @@ namespace BriviNia.Meters.Parsers.FLUKE
             return new MemoryNode()
             {
                 NodeType = MemoryStructure.NodeType.Property,
-                NodeParameters = { { MemoryStructure.NodeParameter.Property_Name, getValue(values, "SITE") } },
+                NodeParameters = { { MemoryStructure.NodeParameter.Property_Name, getValue(values, "SITE1") } },
                 ChildNodes = { parseDevice(values) }
             };
         }
@@ -180,8 +180,9 @@ namespace BriviNia.Meters.Parsers.FLUKE
             if (!string.IsNullOrEmpty(comment.Trim()))
                 node.NodeParameters.Add(MemoryStructure.NodeParameter.TestSequence_Comment, comment.Trim());
             // The fixed GetRange widths assume each result header is followed by its detail lines.
-            // When a block ends early, GetRange throws, the loop stops silently, and the tests
-            // parsed so far are kept.
+            // When a block ends early, GetRange throws, the loop stops, the error is logged, the
+            // tests parsed so far are kept and the sequence is marked FAIL.
+            bool incomplete = false;
             try
             {
                 for (int i = 0; i < values.Count; i++)
@@ -197,10 +198,10 @@ namespace BriviNia.Meters.Parsers.FLUKE
                     }
                     else if (str.Contains("INS"))
                     {
-                        node.ChildNodes.Add(parseRiso(values.GetRange(i, 3)));
+                        node.ChildNodes.Add(parseRiso(values.GetRange(i, (str.Contains("INS 1") || str.Contains("INS 2")) ? 2 : 3)));
                         // The INS 1 and INS 2 forms have one detail line fewer than the plain INS
-                        // form. The step is 2 or 3 lines in total, yet three lines are always
-                        // passed to parseRiso.
+                        // form. The step is 2 or 3 lines in total, and parseRiso gets the same
+                        // number of lines.
                         if (str.Contains("INS 1") || str.Contains("INS 2"))
                             i += 1;
                         else
@@ -238,14 +239,16 @@ namespace BriviNia.Meters.Parsers.FLUKE
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ProgramLog.LogError("FlukeParser:createTestSequence Error: " + ex.Message);
+                incomplete = true;
             }
 
             // Set after the children exist so that the evaluation below covers every parsed test.
             node.NodeParameters.Add(MemoryStructure.NodeParameter.TestSequence_SequenceName, getTestMode(getValue(values, "TEST MODE")));
 
-            node.NodeParameters.Add(MemoryStructure.NodeParameter.TestSequence_Evaluation, getEvaluate(node.ChildNodes));
+            node.NodeParameters.Add(MemoryStructure.NodeParameter.TestSequence_Evaluation, incomplete ? MemoryStructure.Evaluate.FAIL.ToString() : getEvaluate(node.ChildNodes));
 
             return node;
         }
