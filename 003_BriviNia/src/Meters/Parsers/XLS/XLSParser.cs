@@ -433,6 +433,10 @@ namespace BriviNia.Meters.Parsers.XLS
         /// </summary>
         public MemoryStructure ParseFile(NortaTia.View.XLSImport.ResultBindins bindings)
         {
+            if (this.columnDictionary == null)
+            {
+                this.columnDictionary = this.getColumnDictionary();
+            }
             if (!this.EstablishXLSConnection(this._filePath))
             {
                 this.LastError = XLSErrors.OpenError;
@@ -444,14 +448,11 @@ namespace BriviNia.Meters.Parsers.XLS
             // block.
             object tableName = this.Connection.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new object[] { null, null, null, "TABLE" }).Rows[0]["TABLE_NAME"];
             string cmdText = "SELECT * FROM [" + ((tableName != null) ? tableName.ToString() : null) + "]";
-            if (this.columnDictionary == null)
-            {
-                this.columnDictionary = this.getColumnDictionary();
-            }
             // LastError is set by getColumnDictionary, so the header read must have succeeded
             // before the rows are parsed.
             if (this.LastError != XLSErrors.OK)
             {
+                this.DisablishXLSConnection();
                 return null;
             }
             OleDbCommand command = new OleDbCommand(cmdText, this.Connection);
