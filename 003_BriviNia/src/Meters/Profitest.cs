@@ -182,6 +182,7 @@ namespace BriviNia.Meters
             // subscription behind.
             SearchObject.DataManager.CommunicationErrorOccured -= OnSendStructureCommunicationErrorOccured;
             SearchObject.DataManager.StopCommunication();
+            RaiseOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.ConnectionLost));
         }
 
         #endregion
@@ -268,10 +269,18 @@ namespace BriviNia.Meters
                 // the structure start data must be parsed and the appropriate tag must be sent as "close" command, closing the last structure tag
                 String bufferString = new String(buffer, 0, count);
                 // Only the first block is searched for the root tag. If "<PROFITEST" is not within
-                // the first 1024 characters, or no space follows it there, the index arithmetic
-                // below throws on this thread.
+                // the first 1024 characters, or the tag name does not end there, the structure is
+                // reported as invalid.
                 int tagStartIndex = bufferString.IndexOf("<PROFITEST");
-                int tagEndIndex = bufferString.IndexOf(' ', tagStartIndex); // tag may look like "<PROFITEST attrib1=..." So the first space character's index must be searched for.
+                int tagEndIndex = tagStartIndex < 0 ? -1 : bufferString.IndexOfAny(new char[] { ' ', '>', '\t', '\r', '\n' }, tagStartIndex); // tag may look like "<PROFITEST attrib1=..." or "<PROFITEST>" So the first index ending the tag name must be searched for.
+                if (tagEndIndex < 0)
+                {
+                    _structureReader.Close();
+                    _isOperationInProgress = false;
+                    SearchObject.DataManager.StopCommunication();
+                    RaiseOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.StructureIsInvalid));
+                    return;
+                }
                                                                             // _finalizeCommand will be something like "</PROFITEST"
                 _finalizeCommand = "</" + bufferString.Substring(tagStartIndex + 1, tagEndIndex - tagStartIndex - 1);
                 if (!_finalizeCommand.Trim().EndsWith(">"))
