@@ -124,6 +124,7 @@ namespace BriviNia.Meters
                     return;
                 }
                 _isOperationInProgress = true;
+                _profitest204BinaryData = new MemoryStream();
                 SearchObject.DataManager.CommunicationErrorOccured +=
                     new EventHandler<FetcherCommunicationErrorEventArgs>(OnReadStructureCommunicationErrorOccured);
                 SearchObject.DataManager.DataFrameReceived +=
@@ -259,6 +260,9 @@ namespace BriviNia.Meters
             RaiseOperationProgress(this, new OperationProgressEventArgs(70));
             SearchObject.DataManager.DataFrameReceived -= new EventHandler<FetcherDataReceivedEventArgs>(OnFrameRecivedStep12);
 
+            SearchObject.DataManager.CommunicationErrorOccured -=
+                new EventHandler<FetcherCommunicationErrorEventArgs>(OnReadStructureCommunicationErrorOccured);
+            _isOperationInProgress = false;
             SearchObject.DataManager.StopCommunication();
             byte[] receivedData = e.Data;
             List<byte> headerByteList = new List<byte>();
