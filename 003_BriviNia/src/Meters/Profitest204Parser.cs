@@ -371,6 +371,7 @@ namespace BriviNia.Meters
                     else
                     {
                         deviceId = ImContainer;
+                        invoiceContainer[ImContainer] = installation;
                     }
 
                     installation.NodeParameters.Add(MemoryStructure.NodeParameter.Device_Id, deviceId);
@@ -648,18 +649,18 @@ namespace BriviNia.Meters
                         CalcExp(ref valueMesswert4, ref exp4);
 
                         string Messswert1 = IsOVL(imMesswert1) ? ">" : "";
-                        // These strings use the unscaled InterpreteValue result, while the
-                        // appended exponent comes from CalcExp.
-                        Messswert1 += InterpreteValue(imMesswert1).ToString();
+                        // These strings use the scaled values, and the appended exponent comes
+                        // from CalcExp.
+                        Messswert1 += valueMesswert1.ToString();
 
                         string Messswert2 = IsOVL(imMesswert2) ? ">" : "";
-                        Messswert2 += InterpreteValue(imMesswert2).ToString();
+                        Messswert2 += valueMesswert2.ToString();
 
                         string Messswert3 = IsOVL(imMesswert3) ? ">" : "";
-                        Messswert3 += InterpreteValue(imMesswert3).ToString();
+                        Messswert3 += valueMesswert3.ToString();
 
                         string Messswert4 = IsOVL(imMesswert3) ? ">" : "";
-                        Messswert4 += InterpreteValue(imMesswert4).ToString();
+                        Messswert4 += valueMesswert4.ToString();
 
                         // PASS is set when the fading time is below its maximum, otherwise FAIL.
                         bool failed = valueMesswert3 * (decimal)Math.Pow(10, exp3) < valueMesswert4 * (decimal)Math.Pow(10, exp4);
@@ -763,6 +764,10 @@ namespace BriviNia.Meters
                         RecalculateEvaluation(sequence);
                         break;
                     }
+                }
+                if (imDataT >= imStructDatatMax)
+                {
+                    RecalculateEvaluation(sequence);
                 }
                 //заполнением её данными
                 if (sequence.ChildNodes.Count > 0)
