@@ -19,6 +19,7 @@ namespace BriviNia.Meters
     public class ProfitestPV : Meter
     {
         private ProfitestPVCommandBuilder _builder;
+        private volatile bool _sendStructureFailed;
 
         public ProfitestPV()
         {
@@ -68,6 +69,7 @@ namespace BriviNia.Meters
             SearchObject.DataManager.CommunicationErrorOccured -= OnReadStructureCommunicationErrorOccured;
             SearchObject.DataManager.DataFrameReceived -= OnReadStructureDataFrameReceived;
             SearchObject.DataManager.StopCommunication();
+            RaiseOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.OperationError));
         }
 
         private void OnReadStructureDataFrameReceived(object sender, FetcherDataReceivedEventArgs e)
@@ -155,10 +157,9 @@ namespace BriviNia.Meters
                                 NodeParameters = new Dictionary<MemoryStructure.NodeParameter, string>(),
                                 NodeType = MemoryStructure.NodeType.Building
                             });
-                            // Indexing with i - 1 assumes one building was added per successful
-                            // pass; a failed building read earlier would shift this index.
-                            customer.ChildNodes[i - 1].NodeParameters.Add(MemoryStructure.NodeParameter.Building_Id, bId);
-                            var building = customer.ChildNodes[i - 1];
+                            // The building just added is the last child node.
+                            customer.ChildNodes[customer.ChildNodes.Count - 1].NodeParameters.Add(MemoryStructure.NodeParameter.Building_Id, bId);
+                            var building = customer.ChildNodes[customer.ChildNodes.Count - 1];
 
                             j = 1;
                             // do/while reads at least one string even when the building reports
@@ -234,6 +235,7 @@ namespace BriviNia.Meters
                 return;
             }
             _isOperationInProgress = true;
+            _sendStructureFailed = false;
             SearchObject.DataManager.CommunicationErrorOccured += OnSendStructureCommunicationErrorOccured;
             // Writes each structure line, then the clock, then triggers REINIT; the meter stays
             // busy until the REINIT reply or an error.
@@ -242,6 +244,8 @@ namespace BriviNia.Meters
                 var linesToWrite = (_parser as ProfitestPVParser).ParseStructure(structure);
                 foreach (string line in linesToWrite)
                 {
+                    if (_sendStructureFailed)
+                        break;
                     var dataFrame = _builder.GenerateCommandFrame("MW:WRITE" + line); //sending structure
                     // Frames over 64 bytes go out in 64-byte pieces, each waiting for its own
                     // reply, with a 10 ms pause between them.
@@ -252,7 +256,7 @@ namespace BriviNia.Meters
                             stream.Position = 0;
                             var buffer = new byte[64];
                             int bytesRead = 0; 
-                            while ((bytesRead = stream.Read(buffer, 0, 64)) > 0)
+                            while (!_sendStructureFailed && (bytesRead = stream.Read(buffer, 0, 64)) > 0)
                             {
                                 var correctlyReadData = new byte[bytesRead];
                                 Array.Copy(buffer, correctlyReadData, bytesRead);
@@ -269,6 +273,7 @@ namespace BriviNia.Meters
                     var out1 = ExecuteCommandSynchronously(dataFrame, 5000);
                     var ans = Encoding.ASCII.GetString(out1);
                 } //write structure
+                if (_sendStructureFailed) { _isOperationInProgress = false; return; }
 
                 //set time
                 ExecuteCommandSynchronously(_builder.GenerateCommandFrame("MW:TIME:WRITE" + string.Format("{0}{1}{2}{3}{4}{5}", //timestamp
@@ -280,11 +285,14 @@ namespace BriviNia.Meters
                     (DateTime.Now.Year % 100).ToString("D2") //year (last two digits)
                     )), 5000);
                 Thread.Sleep(10);
+                if (_sendStructureFailed) { _isOperationInProgress = false; return; }
                 //re-init :)
                 ExecuteCommandSynchronously(_builder.GenerateCommandFrame("MW:REINIT"), 5000);
                 //communication
                 SearchObject.DataManager.CommunicationErrorOccured -= OnSendStructureCommunicationErrorOccured;
                 _isOperationInProgress = false;
+                if (_sendStructureFailed)
+                    return;
                 SearchObject.DataManager.StopCommunication();
                 RaiseSendingStructureFinished(this, new OperationCompletedEventArg(OperationCompletedEventArg.OperationTypes.SendConfig));
             });
@@ -292,11 +300,12 @@ namespace BriviNia.Meters
         }
 
         /// <summary>
-        /// Unlike the read path, this does not clear _isOperationInProgress, and the worker thread
-        /// continues its command sequence.
+        /// Unlike the read path, this does not clear _isOperationInProgress; the worker thread
+        /// stops its command sequence and clears it.
         /// </summary>
         private void OnSendStructureCommunicationErrorOccured(object sender, FetcherCommunicationErrorEventArgs e)
         {
+            _sendStructureFailed = true;
             SearchObject.DataManager.CommunicationErrorOccured -= OnSendStructureCommunicationErrorOccured;
             SearchObject.DataManager.StopCommunication();
             RaiseOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.OperationError));
@@ -372,6 +381,7 @@ namespace BriviNia.Meters
             // space.
             _basicInformation.SoftwareVersion += " " + (_parser as ProfitestPVParser).ParseHardwareFrame(e.Data);
             SearchObject.DataManager.DataFrameReceived -= SearchForMeterCallbackStep4;
+            SearchObject.DataManager.CommunicationErrorOccured -= SearchForMeterErrorCallback;
             //comm stop here
             SearchObject.DataManager.StopCommunication();
             RaiseSearchFinished(this, new SearchFinishedEventArgs(true));
