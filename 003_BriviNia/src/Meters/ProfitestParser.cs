@@ -69,8 +69,10 @@ namespace BriviNia.Meters
             if (dataTok.Length > 2)
             {
                 basicInformation.Manufacturer = "DRANELOR METRAWATT";
-                basicInformation.SerialNumber = dataTok[4].Replace("0;", null);
-                basicInformation.SoftwareVersion = dataTok[5].Replace("0;", null);
+                if (dataTok.Length > 4)
+                    basicInformation.SerialNumber = dataTok[4].Replace("0;", null);
+                if (dataTok.Length > 5)
+                    basicInformation.SoftwareVersion = dataTok[5].Replace("0;", null);
                 basicInformation.calibrationDate = dataTok[2].Replace("0;", null);
             }
         }
@@ -843,7 +845,7 @@ namespace BriviNia.Meters
 
         /// <summary>
         /// Positional mapping: the n-th child takes the n-th raw link in the dictionary's
-        /// enumeration order. It only runs when the child count equals the link count, so the index
+        /// enumeration order. The index is bounded by both the child count and the link count, so it
         /// stays inside ChildNodes. A child that is neither PARAMETER nor RESULT still uses up one
         /// link. The out values hold the last result processed.
         /// </summary>
@@ -857,7 +859,7 @@ namespace BriviNia.Meters
             Dictionary<string, MemoryStructure.ResultIdentificator>.Enumerator e = dictionary.GetEnumerator();
             e.MoveNext();
             int index = 0;
-            while (index < dictionary.Count) {
+            while (index < dictionary.Count && index < measurementNode.ChildNodes.Count) {
                 if (measurementNode.ChildNodes[index].Name == "PARAMETER") {
                     output.Add(e.Current.Value, measurementNode.ChildNodes[index].Attributes["value"].Value);
                 } else if (measurementNode.ChildNodes[index].Name == "RESULT") {
