@@ -191,6 +191,8 @@ namespace BriviNia.Meters
             SearchObject.DataManager.DataFrameReceived -= OnReadStructureDataFrameReceived;
             SearchObject.DataManager.CommunicationErrorOccured -= OnSendStructureCommunicationErrorOccured;
             SearchObject.DataManager.StopCommunication();
+
+            RaiseOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.ConnectionLost));
         } 
 
    
