@@ -815,7 +815,7 @@ namespace BriviNia.Meters
                                             output.Add(key, limit);
                                     }
                                     limit = childNode.Attributes["lowerlimit"].Value;
-                                    key = e.Current.Value;
+                                    key = _linker.GetResultId(testType, childNode.Attributes["variable"].Value);
                                     if (!String.IsNullOrEmpty(limit))
                                     {
                                         key =
