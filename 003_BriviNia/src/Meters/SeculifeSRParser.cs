@@ -322,7 +322,7 @@ namespace BriviNia.Meters
                             {
                                 ret.MeasurementResults.Add(MemoryStructure.ResultIdentificator.IAP_I, content[2].Replace("I ", ""));
                                 ret.MeasurementResults.Add(MemoryStructure.ResultIdentificator.IAP_AC, content[3].Replace("IAC ", ""));
-                                ret.MeasurementResults.Add(MemoryStructure.ResultIdentificator.IAP_AC, content[4].Replace("IDC ", ""));
+                                ret.MeasurementResults.Add(MemoryStructure.ResultIdentificator.IAP_DC, content[4].Replace("IDC ", ""));
                                 ret.MeasurementResults.Add(MemoryStructure.ResultIdentificator.IAP_U, content[5].Replace("PVtest_U ", ""));
                             }
                             break;
