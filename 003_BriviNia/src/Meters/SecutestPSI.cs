@@ -45,6 +45,7 @@ namespace BriviNia.Meters
                 this._isOperationInProgress = true;
                 if (!SearchObject.DataManager.StartCommunication())
                 {
+                    this._isOperationInProgress = false;
                     RaiseOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.SerialPortError));
                     return;
                 }
