@@ -58,8 +58,7 @@ namespace BriviNia.Meters
         }
 
         /// <summary>
-        /// Reads RawData stored by ParseVersionFrame. Field 5 is read after checking only Length
-        /// &gt; 4, so a frame with exactly five fields throws here.
+        /// Reads RawData stored by ParseVersionFrame. Field 5 is read only when the frame has it.
         /// </summary>
         public override void ParseBasicInformationAccordingToModel(MeterBasicInformation basicInformation)
         {
@@ -85,7 +84,7 @@ namespace BriviNia.Meters
                 else basicInformation.Manufacturer = "";
                 // The calibration date is rebuilt by joining the space-separated parts. Each part
                 // gets a leading space, so the result starts with one.
-                string[] calibrationDate = version[5].Split(' ');
+                string[] calibrationDate = version.Length > 5 ? version[5].Split(' ') : new string[0];
 
                 if (calibrationDate.Length == 5)
                 {
@@ -531,6 +530,7 @@ namespace BriviNia.Meters
                         case "1110000":
                             normCode = "N7";
                             break;
+                        // The language data names no N8, so 0x80 is read as N7 as well.
                         case "10000000":
                             normCode = "N7";
                             break;
@@ -1457,7 +1457,15 @@ namespace BriviNia.Meters
                     if (parts[2] != "00") time.Add("seconds", parts[2]);
 
                     if (time.Count == 1)
-                        functionalTest.MeasurementResults.Add(MemoryStructure.ResultIdentificator.FunctionalTest_Duration, time["seconds"] + " s");
+                    {
+                        // A single nonzero part is also given in seconds.
+                        string single;
+                        int int1;
+                        if (!time.TryGetValue("seconds", out single) && int.TryParse(time.ContainsKey("minutes") ? time["minutes"] : time["hours"], out int1))
+                            single = (int1 * (time.ContainsKey("minutes") ? 60 : 3600)).ToString();
+                        if (single != null)
+                            functionalTest.MeasurementResults.Add(MemoryStructure.ResultIdentificator.FunctionalTest_Duration, single + " s");
+                    }
                     if (time.Count == 2)
                     {
                         // transform it into seconds
@@ -1592,7 +1600,7 @@ namespace BriviNia.Meters
                     // Unlike the 5-field overload, minutes and hours are kept as separate units,
                     // for example "2 m5 s".
                     if (time.Count == 2)
-                        functionalTest.MeasurementResults.Add(MemoryStructure.ResultIdentificator.FunctionalTest_Duration, time["minutes"] + " m" + time["seconds"] + " s");
+                        functionalTest.MeasurementResults.Add(MemoryStructure.ResultIdentificator.FunctionalTest_Duration, (time.ContainsKey("hours") ? time["hours"] + " h" : "") + (time.ContainsKey("minutes") ? time["minutes"] + " m" : "") + (time.ContainsKey("seconds") ? time["seconds"] + " s" : ""));
                     if (time.Count == 3)
                         functionalTest.MeasurementResults.Add(MemoryStructure.ResultIdentificator.FunctionalTest_Duration, time["hours"] + " h" + time["minutes"] + " m" + time["seconds"] + " s");
                 }
@@ -1703,7 +1711,7 @@ namespace BriviNia.Meters
                         testSequenceNode.ChildNodes.Add(hvTest);
 
                     // parse Functional test if present           				
-                    TestMemoryNode functionalTest = CreateFunctionalTest(regularDataFrame, functionalTestsFrame, regularDataFrame[50]);
+                    TestMemoryNode functionalTest = CreateFunctionalTest(regularDataFrame, functionalTestsFrame, regularDataFrame.Length > 50 ? regularDataFrame[50] : String.Empty);
                     if (functionalTest != null)
                         testSequenceNode.ChildNodes.Add(functionalTest);
 
