@@ -55,6 +55,7 @@ namespace BriviNia.Meters
                 Boolean isSerialPortInitialized = this.SearchObject.DataManager.StartCommunication();
                 if (!isSerialPortInitialized)
                 {
+                    this._isOperationInProgress = false;
                     this.RaiseOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.SerialPortError));
                     return;
                 }
@@ -97,6 +98,7 @@ namespace BriviNia.Meters
                     OperationErrorEventArgs operationErrorEventArgs = new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.NoResultsAvailable);
 
                     this._isOperationInProgress = false;
+                    this.SearchObject.DataManager.CommunicationErrorOccured -= OnReadStructureCommunicationErrorOccured;
                     this.SearchObject.DataManager.StopCommunication();
 
                     this.RaiseOperationError(this, operationErrorEventArgs);
@@ -109,6 +111,7 @@ namespace BriviNia.Meters
                     OperationErrorEventArgs operationErrorEventArgs = new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.NoResultsAvailable);
 
                     this._isOperationInProgress = false;
+                    this.SearchObject.DataManager.CommunicationErrorOccured -= OnReadStructureCommunicationErrorOccured;
                     this.SearchObject.DataManager.StopCommunication();
 
                     this.RaiseOperationError(this, operationErrorEventArgs);
@@ -129,6 +132,7 @@ namespace BriviNia.Meters
                     OperationErrorEventArgs operationErrorEventArgs = new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.NoResultsAvailable);
 
                     this._isOperationInProgress = false;
+                    this.SearchObject.DataManager.CommunicationErrorOccured -= OnReadStructureCommunicationErrorOccured;
                     this.SearchObject.DataManager.StopCommunication();
 
                     this.RaiseOperationError(this, operationErrorEventArgs);
@@ -142,6 +146,7 @@ namespace BriviNia.Meters
                 OperationErrorEventArgs operationErrorEventArgs = new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.ParserError);
 
                 this._isOperationInProgress = false;
+                this.SearchObject.DataManager.CommunicationErrorOccured -= OnReadStructureCommunicationErrorOccured;
                 this.SearchObject.DataManager.StopCommunication();
 
                 this.RaiseOperationError(this, operationErrorEventArgs);
@@ -270,13 +275,14 @@ namespace BriviNia.Meters
 
         /// <summary>
         /// Parser handlers are attached before ParseBinaryData is called, so progress or completion
-        /// raised during that call is not missed. The CommunicationErrorOccured handler stays
-        /// attached here.
+        /// raised during that call is not missed. The CommunicationErrorOccured handler is
+        /// detached here as well.
         /// </summary>
         private void FinalizeReading()
         {
             this.SearchObject.DataManager.StopCommunication();
             this.SearchObject.DataManager.DataFrameReceived -= OnMeasurementPartDataFrameReceived;
+            this.SearchObject.DataManager.CommunicationErrorOccured -= OnReadStructureCommunicationErrorOccured;
 
             this._parser.OperationProgress += OnParserOperationProgress;
             this._parser.OperationCompleted += OnParserOperationCompleted;
