@@ -74,8 +74,8 @@ namespace BriviNia.Meters
             {
                 int indexOfRecordCount = measurementsCountData.IndexOf("PRX0=");
                 // LastIndexOf is used so that the count runs up to the final '$'. For
-                // "PRX0=12;$R63" the substring is "12;", which does not parse, so null is
-                // returned.
+                // "PRX0=12;$R63" the substring is "12;", and its trailing ';' is trimmed
+                // before parsing.
                 int indexOfD = measurementsCountData.LastIndexOf("$");
 
                 if (indexOfRecordCount > -1 && indexOfD > -1)
@@ -84,7 +84,7 @@ namespace BriviNia.Meters
                     // '='.
                     indexOfRecordCount = indexOfRecordCount + 5;
                     int result;
-                    if (Int32.TryParse(measurementsCountData.Substring(indexOfRecordCount, indexOfD - indexOfRecordCount), out result))
+                    if (Int32.TryParse(measurementsCountData.Substring(indexOfRecordCount, indexOfD - indexOfRecordCount).TrimEnd(';'), out result))
                         return result;
                     else
                         return null;
