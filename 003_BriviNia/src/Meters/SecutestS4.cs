@@ -105,10 +105,10 @@ namespace BriviNia.Meters
 
         void OnSearchCommunicationError(object sender, FetcherCommunicationErrorEventArgs e)
         {
-            // Only step 1 is unsubscribed here. An error during step 2 leaves
-            // OnDataFrameReceivedStep2 attached.
+            // Both step handlers are unsubscribed here, whichever step was pending.
             SearchObject.DataManager.CommunicationErrorOccured -= OnSearchCommunicationError;
             SearchObject.DataManager.DataFrameReceived -= OnDataFrameReceivedStep1;
+            SearchObject.DataManager.DataFrameReceived -= OnDataFrameReceivedStep2;
             SearchObject.DataManager.StopCommunication();
             RaiseSearchFinished(this, new SearchFinishedEventArgs(false));
         }
@@ -123,7 +123,7 @@ namespace BriviNia.Meters
 
         /// <summary>
         /// Calls are ignored while another operation runs. The flag is cleared only by the parser
-        /// completion or error handlers, or by a communication error.
+        /// completion or error handlers, by a communication error, or when the port fails to start.
         /// </summary>
         public override void ReadStructure()
         {
@@ -135,8 +135,8 @@ namespace BriviNia.Meters
                 _parser = new SecutestS4Parser();
                 if (!SearchObject.DataManager.StartCommunication())
                 {
-                    // _isOperationInProgress stays true on this path, so later reads and sends are
-                    // ignored until something else resets it.
+                    // _isOperationInProgress is cleared on this path so later reads and sends run.
+                    _isOperationInProgress = false;
                     RaiseOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.SerialPortError));
                     return;
                 }
@@ -174,6 +174,8 @@ namespace BriviNia.Meters
             // device traffic is expected for this read.
             SearchObject.DataManager.StopCommunication();
             (SearchObject.DataManager as SerialPortManager).RemoveValidator();
+            SearchObject.DataManager.CommunicationErrorOccured -= OnReadStructureCommunicationErrorOccured;
+            SearchObject.DataManager.DataFrameReceived -= OnReadStructureDataFrameReceived;
             string fetched = Encoding.UTF8.GetString(e.Data);
             var document = new XmlDocument();
 
@@ -247,6 +249,7 @@ namespace BriviNia.Meters
             // The send-path handler is removed here as well, in case a read overlapped a send that
             // left it attached.
             SearchObject.DataManager.CommunicationErrorOccured -= OnSendStructureCommunicationErrorOccured;
+            (SearchObject.DataManager as SerialPortManager).RemoveValidator();
             SearchObject.DataManager.StopCommunication();
             RaiseOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.OperationError));
         }
@@ -320,8 +323,8 @@ namespace BriviNia.Meters
             }
 
             SearchObject.DataManager.DataFrameReceived -= OnSendStructureStep1;
-            // Step 2 is attached even when import is unsupported. On that path it remains
-            // subscribed after communication stops.
+            // Step 2 is attached even when import is unsupported. On that path it is removed
+            // again before communication stops.
             SearchObject.DataManager.DataFrameReceived += OnSendStructureStep2;
             if (returnValue.Contains("true"))
             {
@@ -330,6 +333,8 @@ namespace BriviNia.Meters
             else
             {
                 _isOperationInProgress = false;
+                SearchObject.DataManager.DataFrameReceived -= OnSendStructureStep2;
+                SearchObject.DataManager.CommunicationErrorOccured -= OnSendStructureCommunicationErrorOccured;
                 SearchObject.DataManager.StopCommunication();
                 RaiseOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.ImportNotSupported));
             }
@@ -407,6 +412,7 @@ namespace BriviNia.Meters
         private void OnSendStructureCommunicationErrorOccured(object sender, FetcherCommunicationErrorEventArgs e)
         {
             _isOperationInProgress = false;
+            SearchObject.DataManager.CommunicationErrorOccured -= OnSendStructureCommunicationErrorOccured;
             // Cleanup errors are swallowed so the caller always receives an OperationError event.
             try
             {
