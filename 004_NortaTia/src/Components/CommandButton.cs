@@ -17,7 +17,7 @@ namespace NortaTia.Components
 	        AutomationId = automationId;
             // The action is wrapped in a RelayCommand, so the command object exists even when no
             // action is given.
-            ButtonCommand = new RelayCommand<object>(x => buttonComman(x));
+            ButtonCommand = new RelayCommand<object>(x => buttonComman?.Invoke(x));
 	    }
 
         public string ButtonText { get; protected set; }
