@@ -11,7 +11,7 @@ namespace NortaTia.Dialogs
 
         public void SetNewMessage(string newMessage)
         {
-            newMessage = Message;
+            Message = newMessage;
         }
     }
 }
