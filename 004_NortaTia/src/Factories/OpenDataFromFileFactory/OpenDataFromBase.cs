@@ -21,7 +21,8 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
         {
             // Requires that a parsing task was set before this runs; otherwise _parsingTask is
             // null.
-            _parsingTask.Dispose();
+            if (_parsingTask.IsCompleted)
+                _parsingTask.Dispose();
             _dailogManager.CloseParsingDataWaitDialog();
         }
         /// <summary>
