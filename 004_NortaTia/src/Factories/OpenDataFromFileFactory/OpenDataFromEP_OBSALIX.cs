@@ -136,12 +136,14 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
 
                     bool result = SaveResultToFile(parsedData, outputFile, removeEndDirectoryPath, silentMode);
 
-                    // This branch leaves the wait dialog open and shows the message whatever
-                    // silentMode is.
+                    // This branch closes the wait dialog and shows the message only outside
+                    // silentMode.
                     if (result == false)
                     {
                         //End parsing task with error
-                        _dailogManager.CallInformationFromLang("XLSErrors_" + XLSParser.XLSErrors.OutputFileWriteError);
+                        _dailogManager.CloseParsingDataWaitDialog();
+                        if (!silentMode)
+                            _dailogManager.CallInformationFromLang("XLSErrors_" + XLSParser.XLSErrors.OutputFileWriteError);
                         return 106;
                     }
 
@@ -154,12 +156,13 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                 }
                 catch (Exception e)
                 {
-                    // The catch returns 1 from the task and ignores silentMode, so a dialog is
-                    // shown even in console runs.
+                    // The catch returns 1 from the task and shows a dialog only outside
+                    // silentMode.
                     Logger.LogText("INSTORM-ERROR");
                     Logger.LogError(e);
                     System.Threading.Thread.Sleep(1000);
-                    _dailogManager.CallInformationFromLang("XLSErrors_" + XLSParser.XLSErrors.InputFileOpenError);
+                    if (!silentMode)
+                        _dailogManager.CallInformationFromLang("XLSErrors_" + XLSParser.XLSErrors.InputFileOpenError);
                     _dailogManager.CloseParsingDataWaitDialog();
                 }
 
@@ -168,7 +171,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
 
             _dailogManager.ShowParsingDataWaitDialog();
 
-            while (_parsingTask != null && _parsingTask.Status == TaskStatus.Running)
+            while (_parsingTask != null && !_parsingTask.IsCompleted)
             {
                 System.Windows.Forms.Application.DoEvents();
                 Task.Delay(100).Wait();
