@@ -270,7 +270,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
 
             try
             {
-                while (_parsingTask != null && _parsingTask.Status == TaskStatus.Running)
+                while (_parsingTask != null && !_parsingTask.IsCompleted)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     Task.Delay(100).Wait();
