@@ -174,15 +174,14 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                     // Pumps the message loop while the task runs so the wait dialog and dispatcher
                     // calls from the task can be served; without it the Invoke calls inside the
                     // task would deadlock against this thread.
-                    while (_parsingTask != null && _parsingTask.Status == TaskStatus.Running)
+                    while (_parsingTask != null && !_parsingTask.IsCompleted)
                     {
                         System.Windows.Forms.Application.DoEvents();
                         Task.Delay(100).Wait();
                     }
-                    // Returns 0 whatever the task returned, so error codes produced inside the
-                    // task never reach the caller. A task still in WaitingToRun when the loop
-                    // checks also ends the wait at once.
-                    return 0;
+                    // Returns the code produced inside the task; a task that threw surfaces its
+                    // exception here and is handled by the catch below.
+                    return _parsingTask is Task<int> finishedTask ? finishedTask.Result : 0;
                 }
             }
             catch (Exception ex)
