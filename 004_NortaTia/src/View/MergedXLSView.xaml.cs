@@ -115,17 +115,23 @@ namespace NortaTia.View
         {
             BindingClients jsonData = OpenJsonFile();
             errorCode = 0;
-            // jsonData is dereferenced here without a null check, so a missing or unreadable file
-            // throws at this point.
+            // A missing or unreadable file leaves every field unmapped, so validation reports the
+            // error code.
+            if (jsonData == null)
+            {
+                AgregateAndValidateOfBinding();
+                errorCode = ErrorCode;
+                return;
+            }
             Fill(jsonData.Client, ClientsElement);
-            // Only the first present section is filled, in the order InstallationElements,
-            // Machine, Device, MedicalDevice; later sections in the same file are ignored.
+            // InstallationElements and Machine are each filled when present; Device is filled only
+            // without a Machine section, and MedicalDevice only when neither is present.
             if (jsonData.InstallationElements != null)
             {
                 Fill(jsonData.Installation, InstallationProperty);
                 Fill(jsonData.InstallationElements, InstallationElementsProperty);
             }
-            else if (jsonData.Machine != null)
+            if (jsonData.Machine != null)
             {
                 Fill(jsonData.Machine, MachinesElement);
                 Fill(jsonData.Installation, InstallationProperty);
