@@ -224,7 +224,7 @@ namespace NortaTia.ViewModel
 
 		/// <summary>
 		/// The meter may raise this off the UI thread; all collection changes are marshalled to the
-		/// dispatcher. The try only covers queueing, not the work inside.
+		/// dispatcher. Errors while queueing or during the work inside are logged.
 		/// </summary>
 		private void OnTestResultRetrived(object o, TestResultsRetrievedEventArgs e)
 		{
@@ -234,7 +234,8 @@ namespace NortaTia.ViewModel
 
 				Application.Current.Dispatcher.BeginInvoke(new Action(() =>
 				{
-
+					try
+					{
 					TestMemoryNode testMemNode = e.TestMemoryNode;
 
 					CorrectTestMemoryNodeAfterLoadedFromMeter(testMemNode);
@@ -257,6 +258,12 @@ namespace NortaTia.ViewModel
                     TestSequences.Add(dataGridTestSequence);
 
 					StopLoadingData();
+					}
+					catch (Sys.Exception ex)
+					{
+						Logger.LogError(ex);
+						StopLoadingData();
+					}
 				}));
 			}
 			catch (Sys.Exception ex)
