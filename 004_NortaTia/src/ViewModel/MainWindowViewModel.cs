@@ -186,6 +186,7 @@ namespace NortaTia.ViewModel
             catch (Exception ex)
             {
                 Logger.LogError(ex);
+                return;
             }
 
             CurrentResultsVM.SwitchView += OnSwitchView;
