@@ -253,6 +253,7 @@ namespace NortaTia.ViewModel
         private void ConstructHeadersThatAreAlways()
         {
             Table.Columns.Add("_testId", typeof(string));
+            Table.Columns.Add(MemoryStructure.NodeParameter.Customer_Name.ToString(), typeof(string));
             // Customer_Name is always registered as a customer parameter, even when the meter data
             // holds no customer nodes. The rebuild looks customers up by this name.
             CustomerParameters.Add(MemoryStructure.NodeParameter.Customer_Name.ToString());
@@ -454,8 +455,11 @@ namespace NortaTia.ViewModel
 
                 // Only reached if the whole rebuild succeeds; any exception leaves the window open
                 // until HandleIfDataCorrupted closes it.
-                _structure = NewStructure;
-                view.Close();
+                if (!isDataCorrupted)
+                {
+                    _structure = NewStructure;
+                    view.Close();
+                }
             }
             catch (Exception e)
             {
