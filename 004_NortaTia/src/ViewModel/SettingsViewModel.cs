@@ -165,22 +165,29 @@ namespace NortaTia.ViewModel
         /// </summary>
         public string ChoosenLanguage
         {
-            // The getter applies the chosen language each time the binding reads it. The first
-            // read only sets the language; every later read asks for a restart. If the user
-            // dismisses the dialog with a false result, the application restarts.
+            // The first read of the getter only sets the language; a later change of the value
+            // asks for a restart. If the user dismisses the dialog with a false result, the
+            // application restarts.
             get
             {
-                // This must run before the value is returned, because it switches the current
-                // language to whichever entry matches _choosenLanguage.
-                OnLanguageChanged();
+                // On the first read this runs before the value is returned, because it switches
+                // the current language to whichever entry matches _choosenLanguage.
+                if (_wasFirstRun)
+                {
+                    OnLanguageChanged();
+                }
                 return _choosenLanguage;
             }
 
             set
             {
-                // The setter only stores the value. The language is applied on the next read of
-                // the getter.
+                // The setter stores the value and applies the language only when it changes.
+                bool changed = value != _choosenLanguage;
                 SetProperty(ref _choosenLanguage, value);
+                if (changed)
+                {
+                    OnLanguageChanged();
+                }
             }
         }
 
@@ -360,10 +367,22 @@ namespace NortaTia.ViewModel
             }
             DirectoryInfo dir = new DirectoryInfo(Logger.GetLogPathFolder());
             // Only files directly inside the log folder are deleted. Subfolders are left in place.
-            // A missing folder or a locked file throws out of this loop.
-            foreach (FileInfo file in dir.GetFiles())
+            // A missing folder or a locked file is skipped.
+            try
             {
-                file.Delete();
+                foreach (FileInfo file in dir.GetFiles())
+                {
+                    try
+                    {
+                        file.Delete();
+                    }
+                    catch (IOException)
+                    {
+                    }
+                }
+            }
+            catch (IOException)
+            {
             }
         }
 
