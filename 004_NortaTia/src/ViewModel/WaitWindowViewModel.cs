@@ -61,15 +61,16 @@ public WaitWindowViewModel(Action onCloseFunction, Window parentWindow)
 _OnCloseFunction = onCloseFunction;
 _parentWindow = parentWindow;
 ButtonVisibility = true;
+GC.SuppressFinalize(this);
 }
 
 /// <summary>
-/// destructor, invokes the cancel function if one was given
+/// destructor; suppressed by the constructor that takes a cancel function
 /// </summary>
 ~WaitWindowViewModel()
 {
-// The finalizer runs on the finalizer thread at an unpredictable time. If a cancel function was
-// given, it is invoked even when the wait ended normally.
+// The finalizer runs on the finalizer thread at an unpredictable time. It is suppressed when a
+// cancel function is given, so that function is never invoked from here.
 _OnCloseFunction?.Invoke();
 }
 
@@ -160,8 +161,7 @@ _window.Left = _parentWindow.Left + (_parentWindow.Width / 2) - (_window.Width /
 /// </summary>
 public void OnCancelClicked()
 {
-// The cancel function runs before the window closes. If the finalizer runs later, it invokes the
-// function a second time.
+// The cancel function runs before the window closes.
 _OnCloseFunction.Invoke();
 _window.Close();
 }
