@@ -211,7 +211,7 @@ namespace BelvoVan.Interfaces
                 return null;
             }
 
-            return parentXmlNode.Elements().ToList()[0];
+            return parentXmlNode.Elements().FirstOrDefault();
         }
 
         /// <summary>
