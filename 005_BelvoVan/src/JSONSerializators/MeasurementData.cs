@@ -322,8 +322,8 @@ namespace BelvoVan.JSONSerializators
             var found = MainMeasurements[0].BesideMeasurements.Find(x => x.Description == resultIdNameToFind);
             if (found != null)
             {
-                // Throws when the found entry has only a limit and no Value yet.
-                unitForLimitValue = found.Value.Unit;
+                // An entry that has only a limit and no Value yet gives no unit to borrow.
+                unitForLimitValue = found.Value != null ? found.Value.Unit : string.Empty;
                 return found;
             }
 
