@@ -17,6 +17,7 @@ namespace BelvoVan.MemoryConverter
             DirectLocationParent = par.DirectLocationParent;
             PropertyParent = par.PropertyParent;
             BuildingParent = par.BuildingParent;
+            PlaneParent = par.PlaneParent;
             RoomParent = par.RoomParent;
         }
         public IdentifiableMemoryNode GetParentById(MemoryStructure.NodeType type)
@@ -25,8 +26,7 @@ namespace BelvoVan.MemoryConverter
             {
                 case MemoryStructure.NodeType.Property: return PropertyParent;
                 case MemoryStructure.NodeType.Building: return BuildingParent;
-                // PlaneParent is never copied by the copy constructor, so this returns null in a
-                // copied context until a Plane is set again.
+                // PlaneParent is copied by the copy constructor along with the other levels.
                 case MemoryStructure.NodeType.Plane: return PlaneParent;
                 case MemoryStructure.NodeType.Room: return RoomParent;
                 default: return null;
