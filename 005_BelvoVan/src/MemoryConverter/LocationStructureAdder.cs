@@ -110,11 +110,12 @@ namespace BelvoVan.MemoryConverter
 
         private void CorrectPlaneOrRoomMissingParentsAndAddNode(ref IdentifiableMemoryNode currentNode, LocationNodeParents locationParents, ref MemoryStructure locationStructureAfterExtract)
         {
-            // When the building is reused, the parents are not updated, so following nodes still
-            // see the earlier direct parent.
+            // When the building is reused, the parents are updated, so following nodes see the
+            // reattached node as their direct parent.
             if (locationParents.BuildingParent != null)
             {
                 locationParents.BuildingParent.ChildNodes.Add(currentNode);
+                locationParents.SetParent(currentNode);
                 return;
             }
 
@@ -139,9 +140,9 @@ namespace BelvoVan.MemoryConverter
                 case MemoryStructure.NodeType.Property:
                     return parents.DirectLocationParent == null;
                 case MemoryStructure.NodeType.Building:
-                    // A building is valid at the root or when a district is known; otherwise it
+                    // A building is valid at the root or directly under a property; otherwise it
                     // goes through the correction path.
-                    return parents.DirectLocationParent == null || parents.PropertyParent != null;
+                    return parents.DirectLocationParent == null || parents.DirectLocationParent.NodeType == MemoryStructure.NodeType.Property;
                 case MemoryStructure.NodeType.Plane:
                     return parents.DirectLocationParent.NodeType == MemoryStructure.NodeType.Building;
                 case MemoryStructure.NodeType.Room:
