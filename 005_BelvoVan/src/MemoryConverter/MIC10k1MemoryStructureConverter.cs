@@ -263,10 +263,11 @@ namespace BelvoVan.MemoryConverter
                         }
                         value = testChildNode.NodeParameters[MemoryStructure.NodeParameter.Test_Name];
                         var isNull = value.Equals("---") || string.IsNullOrEmpty(value);
-                        // Any label that parses as a date replaces the result's date parameters,
-                        // so the last date wins. Date labels are never stored as measurement
-                        // values.
-                        var isTime = DateTime.TryParse(value, out tempDateTime);
+                        // Any label that parses as a date but not as a number (written with a "."
+                        // decimal point whatever the culture) replaces the result's date parameters,
+                        // so the last date wins. Date labels are never stored as measurement values.
+                        decimal tempNumber;
+                        var isTime = !decimal.TryParse(value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out tempNumber) && DateTime.TryParse(value, out tempDateTime);
                         if (isTime && tempDateTime != DateTime.MinValue)
                         {
                             resultNode.NodeParameters = new Dictionary
