@@ -21,7 +21,7 @@ namespace BelvoVan.XmlDataTypes
 
         public IdentifiableMemoryNode()
         {
-            Id = new Guid();
+            Id = Guid.NewGuid();
         }
 
         public IdentifiableMemoryNode(Guid id)
