@@ -19,5 +19,15 @@ namespace NortaTia.Tests.BriviNia
             zeroLed[3] ^= 0x01;
             Assert.False(Crc.Check(zeroLed));
         }
+
+        [Theory]
+        [InlineData(101)]
+        [InlineData(141)]
+        public void AZeroLedFrameTooShortForTheRstWindowFailsWithABadCrc(int length)
+        {
+            byte[] frame = new byte[length];
+            frame[length - 1] = 1;
+            Assert.False(Crc.Check(frame));
+        }
     }
 }
