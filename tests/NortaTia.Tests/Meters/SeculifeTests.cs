@@ -117,6 +117,22 @@ namespace NortaTia.Tests.Meters
         }
 
         [Fact]
+        public void SeculifeEsxtraConfiguratorReadsTheRfLeakageLoadMode()
+        {
+            string leakageMode = new SeculifeESxtraParametersXmlHandler().GetCommand(SeculifeESxtraConfigurator.ConfigurableParameters.RFL_Load_Mode) + "?\r\n";
+            var run = new MeterRun(new SeculifeESxtra(), request => Latin.GetBytes(request == leakageMode ? "EXT\r\n" : "INT\r\n"));
+
+            var configurator = new SeculifeESxtraConfigurator(run.Meter);
+            var done = new ManualResetEvent(false);
+            TestMemoryNode current = null;
+            configurator.TestResultsRetrieved += (s, e) => { current = e.TestMemoryNode; done.Set(); };
+            configurator.RetrieveCurrentRFLeakageParameters();
+
+            Assert.True(done.WaitOne(10000));
+            Assert.Equal("EXT", current.MeasurementResults[MemoryStructure.ResultIdentificator.RFLoadMode]);
+        }
+
+        [Fact]
         public void SeculifeDfConfiguratorReadsTheDefibrillatorResultOfTheRangeTheMeterIsIn()
         {
             var commands = new SeculifeDFParametersXmlHandler();
