@@ -27,8 +27,8 @@ namespace BriviNia.Meters.Extensions
 
         /// <summary>
         /// Queries each configuration setting in turn and reports them together as one
-        /// configuration test record marked PASS. A query that never answers is stored as an empty
-        /// string rather than stopping the run.
+        /// configuration test record marked PASS, or FAIL when a query never answers. Such a query
+        /// is stored as an empty string rather than stopping the run.
         /// </summary>
         public void getConfiguration()
         {
@@ -63,6 +63,11 @@ namespace BriviNia.Meters.Extensions
             // Communication is stopped before the record is raised, so handlers receive it with
             // the link already closed.
             _communicationManager.StopCommunication();
+
+            if (node.MeasurementResults.ContainsValue(string.Empty))
+            {
+                node.Evaluation = MemoryStructure.Evaluate.FAIL;
+            }
 
             RaiseTestResultsRetrieved(node);
         }
