@@ -141,6 +141,7 @@ namespace BriviNia.Meters
 
             
             SearchObject.DataManager.DataFrameReceived -= OnDataFrameReceivedStep1;
+            SearchObject.DataManager.CommunicationErrorOccured -= OnSearchCommunicationError;
 
             SearchObject.DataManager.StopCommunication();
 
