@@ -248,6 +248,7 @@ namespace BriviNia.Meters
 
             if (List_Banks.Count == 0)
             {
+                SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
                 InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
             } // if nothing in the meter
 
