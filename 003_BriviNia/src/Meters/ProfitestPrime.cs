@@ -289,11 +289,20 @@ namespace BriviNia.Meters
             if (length > 0)
             {
                 string text = new string(buffer, 0, length);
-                // This assumes the first 1024 characters contain "<PROFITEST" followed by a space.
-                // If not, IndexOf returns -1 and Substring builds a wrong tag or throws. Example:
-                // "<PROFITEST_M ver=.." gives "</PROFITEST_M>\n".
+                // The first 1024 characters must contain "<PROFITEST" and the end of its tag name,
+                // else the structure is reported as invalid. Example: "<PROFITEST_M ver=.." or
+                // "<PROFITEST_M>" gives "</PROFITEST_M>\n".
                 int index = text.IndexOf("<PROFITEST");
-                int spaceIndex = text.IndexOf(' ', index);
+                int spaceIndex = index < 0 ? -1 : text.IndexOfAny(new char[] { ' ', '>', '\t', '\r', '\n' }, index);
+                if (spaceIndex < 0)
+                {
+                    this._structureReader.Close();
+                    this._isOperationInProgress = false;
+                    SearchObject.DataManager.StopCommunication();
+
+                    RaiseOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.StructureIsInvalid));
+                    return;
+                }
                 this._finalizeCommand = "</" + text.Substring(index + 1, spaceIndex - index - 1);
                 if (!this._finalizeCommand.Trim().EndsWith(">"))
                 {
