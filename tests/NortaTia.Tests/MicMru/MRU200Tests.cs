@@ -61,6 +61,37 @@ namespace NortaTia.Tests.MicMru
             Assert.Equal("4 µs", tests[1].MeasurementResults[MemoryStructure.ResultIdentificator.RE_IMPACT_PULSE_TIME]);
         }
 
+        [Fact]
+        public void ASecondReadGivesTheSameTests()
+        {
+            var results = new byte[HeaderSize + 99 * 10 * RecordSize];
+            Array.Copy(Record(7, 0.42f, 4.5f, 50f), 0, results, HeaderSize, RecordSize);
+            Array.Copy(Record(7, 0.75f, 4.5f, 50f), 0, results, HeaderSize + 99 * RecordSize, RecordSize);
+            var dates = new byte[HeaderSize + 99 * 10 * 4];
+            uint date = 2020u | 3u << 12 | 15u << 16 | 10u << 21 | 30u << 26;
+            Array.Copy(BitConverter.GetBytes(date), 0, dates, HeaderSize, 4);
+            Array.Copy(BitConverter.GetBytes(date), 0, dates, HeaderSize + 99 * 4, 4);
+            var files = new Dictionary<string, byte[]>
+            {
+                { "A2:/Measures/measures.arch", results },
+                { "A2:/Measures/measdate.arch", dates },
+            };
+            var meter = new MRU200 { SearchObject = new ScriptedSearchObject(new ScriptedDevice(MruMemory(files, new byte[] { 1, 1 }))) };
+            MemoryStructure structure = null;
+            var finished = new AutoResetEvent(false);
+            meter.StructureReadingFinished += (sender, e) => { structure = e.Structure; finished.Set(); };
+
+            for (int read = 0; read < 2; read++)
+            {
+                structure = null;
+                meter.ReadStructure();
+
+                Assert.True(finished.WaitOne(20000));
+                Assert.Equal(new[] { "0.42 Ω", "0.75 Ω" }, Assert.Single(structure.MemoryNodes).ChildNodes
+                    .Select(ground => ((TestMemoryNode)ground.ChildNodes[0].ChildNodes[0]).MeasurementResults[MemoryStructure.ResultIdentificator.RCONT_R]));
+            }
+        }
+
         /// <summary>
         /// A record: type in byte 0, no flags, then three floats from byte 8.
         /// </summary>
