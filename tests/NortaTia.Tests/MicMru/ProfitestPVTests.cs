@@ -57,6 +57,41 @@ namespace NortaTia.Tests.MicMru
         }
 
         [Fact]
+        public void ABuildingReadThatFailsOnceIsReadAgain()
+        {
+            var memory = new Dictionary<string, string>
+            {
+                { "0000", "02000100" },
+                { "0001", "01000000" + "0000" + "0100" + "0200" + "0000" + Hex("B1") },
+                { "0002", "02000000" + "0000" + Hex("S1") + "00" },
+            };
+            bool failed = false;
+            var meter = new ProfitestPV { SearchObject = new ScriptedSearchObject(new ScriptedDevice(request =>
+            {
+                // The first read of the building gets no record, as after a lost reply.
+                if (request.StartsWith("MW:READ0001") && !failed)
+                {
+                    failed = true;
+                    return ScriptedDevice.Text("ERR\n");
+                }
+                string address = request.Substring("MW:READ".Length, 4);
+                return ScriptedDevice.Text("MW:READ" + address + ":" + memory[address] + "\n");
+            })) };
+            MemoryStructure structure = null;
+            var finished = new ManualResetEvent(false);
+            meter.StructureReadingFinished += (sender, e) => { structure = e.Structure; finished.Set(); };
+            meter.OperationError += (sender, e) => finished.Set();
+
+            meter.ReadStructure();
+
+            Assert.True(finished.WaitOne(10000));
+            Assert.NotNull(structure);
+            MemoryNode building = Assert.Single(Assert.Single(structure.MemoryNodes).ChildNodes);
+            Assert.Equal("B1", building.NodeParameters[MemoryStructure.NodeParameter.Building_Id]);
+            Assert.Equal("S1", Assert.Single(building.ChildNodes).NodeParameters[MemoryStructure.NodeParameter.Group_Id]);
+        }
+
+        [Fact]
         public void AMemoryWithoutHeaderEndsInNoResults()
         {
             var meter = new ProfitestPV { SearchObject = AnsweringSearchObject(new Dictionary<string, string>()) };
