@@ -50,9 +50,9 @@ namespace BriviNia.Meters.MIC.MIC10k1
             absorption_flag = (Absorption_FLAG)((data[12] >> 4) & 1);
             Limit = (((data[12] >> 5) & 1) == 1);
             isFahrenheit = ((data[41] >> 4 & 1) == 1);
-            // Flag bits use BitArray order, bit n = byte n/8, bit n%8 (LSB first). Only the first
-            // 32 bytes are wrapped, so flag indices must stay below 256.
-            BitArray bitArray = new BitArray(new BinaryReader(new MemoryStream(data)).ReadBytes(32));
+            // Flag bits use BitArray order, bit n = byte 12 + n/8, bit n%8 (LSB first). Only the 32
+            // bytes after the 12-byte header are wrapped, so flag indices must stay below 256.
+            BitArray bitArray = new BitArray(new BinaryReader(new MemoryStream(data, 12, 32)).ReadBytes(32));
             point = new RISOpoint[4];
             for (int i = 0; i < 4; i++)
             {
@@ -60,7 +60,7 @@ namespace BriviNia.Meters.MIC.MIC10k1
                 // per point. For i=1 this is the bits 6..21 of the word at byte 14.
                 ushort TMEAS = (ushort)((BitConverter.ToUInt32(data, 12 + i * 2) >> 6) & 0xffff);
                 // A two-bit verdict, with the low bit at 166+2i and the high bit at 167+2i. For
-                // i=0 these are byte 20, bits 6 and 7, giving 0..3.
+                // i=0 these are byte 32, bits 6 and 7, giving 0..3.
                 Verdict VERDICT = (Verdict)((bitArray[166 + 2 * i] ? 1 : 0) + (bitArray[166 + 2 * i + 1] ? 2 : 0));
                 bool NOISE = bitArray[186 + i];
                 bool LIMITI = bitArray[196 + i];
