@@ -49,9 +49,9 @@ namespace BriviNia.Meters.MIC.MIC10k1
             absorption_flag = (Absorption_FLAG)((data[12] >> 4) & 1);
             Limit = (((data[12] >> 5) & 1) == 1);
             isFahrenheit = ((data[41] >> 4 & 1) == 1);
-            // Only 32 bytes are wrapped. The highest flag index here is 230, which is still inside
-            // that range.
-            BitArray bitArray = new BitArray(new BinaryReader(new MemoryStream(data)).ReadBytes(32));
+            // Only the 32 bytes after the 12-byte header are wrapped. The highest flag index here is
+            // 230, which is still inside that range.
+            BitArray bitArray = new BitArray(new BinaryReader(new MemoryStream(data, 12, 32)).ReadBytes(32));
             point = new RISOpoint[5];
             for (int i = 0; i < 5; i++)
             {
