@@ -51,7 +51,7 @@ namespace BriviNia.Meters.MIC.MIC10k1
             absorption_flag = (Absorption_FLAG)((data[12] >> 4) & 1);
             Limit = (((data[12] >> 5) & 1) == 1);
             isFahrenheit = ((data[41] >> 4 & 1) == 1);
-            BitArray bitArray = new BitArray(new BinaryReader(new MemoryStream(data)).ReadBytes(32));
+            BitArray bitArray = new BitArray(new BinaryReader(new MemoryStream(data, 12, 32)).ReadBytes(32));
             // The array keeps nine slots so that index i still maps to the same bit and byte
             // offsets used by the five-wire layout.
             point = new RISOpoint[9];
