@@ -59,14 +59,14 @@ namespace BriviNia.Meters.MIC.MIC10k1
             absorption_flag = (Absorption_FLAG)((data[12] >> 4) & 1);
             Limit = (((data[12] >> 5) & 1) == 1);
             isFahrenheit = ((data[41] >> 4 & 1) == 1);
-            BitArray bitArray = new BitArray(new BinaryReader(new MemoryStream(data)).ReadBytes(32));
+            BitArray bitArray = new BitArray(new BinaryReader(new MemoryStream(data, 12, 32)).ReadBytes(32));
             // Slot indices match the field order of the record. Auto_4Wire depends on the same
             // numbering.
             point = new RISOpoint[10];
             for (int i = 0; i < 10; i++)
             {
                 ushort TMEAS = (ushort)((BitConverter.ToUInt32(data, 12 + i * 2) >> 6) & 0xffff);
-                // The verdict bits for i=9 are 184 and 185, which is byte 23, bits 0 and 1.
+                // The verdict bits for i=9 are 184 and 185, which is byte 35, bits 0 and 1.
                 Verdict VERDICT = (Verdict)((bitArray[166 + 2 * i] ? 1 : 0) + (bitArray[166 + 2 * i + 1] ? 2 : 0));
                 bool NOISE = bitArray[186 + i];
                 bool LIMITI = bitArray[196 + i];
