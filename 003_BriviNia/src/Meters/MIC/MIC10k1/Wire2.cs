@@ -77,8 +77,8 @@ namespace BriviNia.Meters.MIC.MIC10k1
             T0_Riso = (ushort)((BitConverter.ToUInt32(data, 12) >> 6) & 0xffff);
             // Bits 6 and 7 of byte 32 form a two-bit verdict, 0..3.
             verdict = (Verdict)((data[32] >> 6) & 3);
-            // Each flag sits at its own byte and bit, and these positions differ from the indexed
-            // flag bits used by the auto modes.
+            // Each flag sits at its own byte and bit. Counted from byte 12, these are the auto
+            // modes' flag bits for their first point, except isDc, which sits one bit higher.
             Noise = ((data[35] >> 2 & 1) == 1);
             LimitI = ((data[36] >> 4 & 1) == 1);
             Temp_Flag = ((data[37] >> 6 & 1) == 1);
