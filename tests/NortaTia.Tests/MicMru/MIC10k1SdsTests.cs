@@ -11,6 +11,7 @@ using BriviNia.Meters;
 using BriviNia.Structures.Base;
 using NortaTia.Tests.Meters;
 using Xunit;
+using Mic = BriviNia.Meters.MIC.MIC10k1;
 
 namespace NortaTia.Tests.MicMru
 {
@@ -109,6 +110,18 @@ namespace NortaTia.Tests.MicMru
             XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(new global::DataTypes.Components.TestingDeviceInfo(meter), structure);
 
             Assert.Contains("\"Value\":\"1.23\"", doc.ToString());
+        }
+
+        [Fact]
+        public void AutoInsulationRecordsReadTheirFlagBitsAfterThe12ByteHeader()
+        {
+            // Bits 6 and 7 of byte 32 hold the first point's verdict, as in the two-wire record.
+            byte[] record = new byte[484];
+            record[32] = 0x40;
+
+            Assert.Equal(Mic.Verdict.OK, new Mic.Auto_3Cable(record).L1G.verdict);
+            Assert.Equal(Mic.Verdict.OK, new Mic.Auto_3Wire(record).NPE.verdict);
+            Assert.Equal(Mic.Verdict.OK, new Mic.Auto_5Cable(record).L1G.verdict);
         }
 
         /// <summary>
