@@ -51,6 +51,19 @@ namespace NortaTia.Tests.BriviNia
         }
 
         [Fact]
+        public void FlukeInsulationPairKeepsEachReadingAndACutOffTestFailsTheSequence()
+        {
+            MemoryNode property = new FLKParser().ParseFile(Data("fluke6500-ins.txt")).MemoryStructure.MemoryNodes.Single().ChildNodes.Single();
+            Assert.Equal("Acme", property.NodeParameters[NP.Property_Name]);
+
+            MemoryNode sequence = property.ChildNodes.Single().ChildNodes.Single();
+            var tests = sequence.ChildNodes.Cast<TestMemoryNode>().ToList();
+            Assert.Equal(new[] { ">299 MΩ", "12.0 MΩ" }, tests.Select(t => t.MeasurementResults[RI.RINS_RINS]).ToArray());
+            // The failed touch current at the end lacks its limit line and is lost, so the sequence cannot pass.
+            Assert.Equal("FAIL", sequence.NodeParameters[NP.TestSequence_Evaluation]);
+        }
+
+        [Fact]
         public void FlukeExportOfAnotherModelIsRefused()
         {
             var result = new FLKParser().ParseFile(Data("fluke6200.txt"));
