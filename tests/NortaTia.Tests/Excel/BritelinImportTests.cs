@@ -45,5 +45,15 @@ namespace NortaTia.Tests.Excel
             Assert.Equal("C-2", second.NodeParameters[MemoryStructure.NodeParameter.Customer_Id]);
             Assert.Equal("D-9", Assert.Single(second.ChildNodes).NodeParameters[MemoryStructure.NodeParameter.Device_Id]);
         }
+
+        [Fact]
+        public void UresMinimumLimitIsKeptBesideItsResult()
+        {
+            var test = (TestMemoryNode)new SecutestS2BRITELINParser().ParseMeasurementNode("U0", "0.5 V", "MIN 0.3 V", "Pozytywny");
+
+            Assert.Equal("0.5 V", test.MeasurementResults[MemoryStructure.ResultIdentificator.URES_URES]);
+            Assert.Equal("> 0.3 V", test.MeasurementResults[MemoryStructure.ResultIdentificator.URES_URES_Max]);
+            Assert.Equal(MemoryStructure.Evaluate.PASS, test.Evaluation);
+        }
     }
 }
