@@ -1472,17 +1472,18 @@ namespace BriviNia.Meters
                         // IF conversion doesn't succeed, then data will be provided with minutes
                         int int1;
                         int int2;
+                        int int3;
 
-                        if (int.TryParse(time["minutes"], out int1) && int.TryParse(time["seconds"], out int2))
+                        if (int.TryParse(parts[1], out int1) && int.TryParse(parts[2], out int2) && int.TryParse(parts[0], out int3))
                         {
                             // Converted to total seconds. Example: "00:02:05" gives 2 * 60 + 5 =
                             // 125 s. Text that fails to parse stays as the seconds part alone.
-                            time["seconds"] = (int2 + int1 * 60).ToString();
+                            time["seconds"] = (int2 + int1 * 60 + int3 * 60 * 60).ToString();
                         }
 
                         functionalTest.MeasurementResults.Add(MemoryStructure.ResultIdentificator.FunctionalTest_Duration, time["seconds"] + " s");
                     }
-                    if (time.Count == 3)
+                    else if (time.Count == 3)
                     {
 
                         // transform it into seconds
@@ -1595,11 +1596,9 @@ namespace BriviNia.Meters
                     if (parts[1] != "00") time.Add("minutes", parts[1]);
                     if (parts[2] != "00") time.Add("seconds", parts[2]);
 
-                    if (time.Count == 1)
-                        functionalTest.MeasurementResults.Add(MemoryStructure.ResultIdentificator.FunctionalTest_Duration, time["seconds"] + " s");
                     // Unlike the 5-field overload, minutes and hours are kept as separate units,
                     // for example "2 m5 s".
-                    if (time.Count == 2)
+                    if (time.Count == 1 || time.Count == 2)
                         functionalTest.MeasurementResults.Add(MemoryStructure.ResultIdentificator.FunctionalTest_Duration, (time.ContainsKey("hours") ? time["hours"] + " h" : "") + (time.ContainsKey("minutes") ? time["minutes"] + " m" : "") + (time.ContainsKey("seconds") ? time["seconds"] + " s" : ""));
                     if (time.Count == 3)
                         functionalTest.MeasurementResults.Add(MemoryStructure.ResultIdentificator.FunctionalTest_Duration, time["hours"] + " h" + time["minutes"] + " m" + time["seconds"] + " s");
