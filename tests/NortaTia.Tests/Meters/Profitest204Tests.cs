@@ -63,5 +63,39 @@ namespace NortaTia.Tests.Meters
             Assert.Equal(MemoryStructure.Evaluate.FAIL, ((TestMemoryNode)sequence.ChildNodes.Single()).Evaluation);
             Assert.Equal("FAIL", sequence.NodeParameters[MemoryStructure.NodeParameter.TestSequence_Evaluation]);
         }
+
+        /// <summary>
+        /// Two records named "AB12" (at 0x300 and 0x340) that each end right after their one test, an RPE and a
+        /// U test with 230 V, 50 Hz, a fading time of 0.5 s and its maximum of 1 s.
+        /// </summary>
+        [Fact]
+        public void RecordsOfOneNameShareAnInstallationAndEachSequenceGetsItsVerdict()
+        {
+            var dump = new byte[0x380];
+            var tests = new[]
+            {
+                new byte[] { 0x10, 0x23, 0x00, 0x81, 0x12, 0x00, 0x80, 0x10, 0x00, 0x81, 0x30, 0x00, 0x80 },
+                new byte[] { 0x40, 0x23, 0x00, 0x83, 0x50, 0x00, 0x82, 0x50, 0x00, 0x80, 0x10, 0x00, 0x81 },
+            };
+            for (int k = 0; k < 2; k++)
+            {
+                int r = 0x300 + 0x40 * k;
+                dump[2 * k] = 0x87;
+                dump[2 * k + 1] = (byte)(0x40 * k);
+                dump[r + 2] = 0x18;                                 // record length: the record ends after its test
+                dump[r + 3] = 4;
+                Encoding.ASCII.GetBytes("AB12").CopyTo(dump, r + 4);
+                new byte[] { 0x01, 0x02, 0x25, 0x10, 0x30 }.CopyTo(dump, r + 8);
+                tests[k].CopyTo(dump, r + 13);
+            }
+
+            var parser = new Profitest204Parser();
+            parser.ParseBinaryData(dump);
+            MemoryNode installation = parser.Structure.MemoryNodes.Single().ChildNodes.Single();
+            Assert.Equal(2, installation.ChildNodes.Count);
+            Assert.All(installation.ChildNodes, s => Assert.Equal("PASS", s.NodeParameters[MemoryStructure.NodeParameter.TestSequence_Evaluation]));
+            var u = (TestMemoryNode)installation.ChildNodes[1].ChildNodes.Single();
+            Assert.Equal("500e-03 s", u.MeasurementResults[MemoryStructure.ResultIdentificator.U_FadingTime]);
+        }
     }
 }
