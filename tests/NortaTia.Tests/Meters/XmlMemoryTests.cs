@@ -149,5 +149,17 @@ namespace NortaTia.Tests.Meters
             Assert.Equal(MemoryStructure.TestType.RISO, test.TestType);
             Assert.Equal("400000Ω", test.MeasurementResults[MemoryStructure.ResultIdentificator.RISO_RISO]);
         }
+
+        [Fact]
+        public void ProfitestPrimeFilesTheLowerLimitUnderItsOwnResult()
+        {
+            var document = new XmlDocument();
+            document.LoadXml(ProfitestDatabase.Replace("<CUSTOMER id=\"C1\" txt=\"ACME\">", "<CUSTOMER id=\"C1\" txt=\"ACME\" comment=\"\">"));
+            var parser = new ProfitestPrimeParser();
+            parser.ParseDocument(document);
+
+            var test = (TestMemoryNode)parser.Structure.MemoryNodes.Single().ChildNodes.Single().ChildNodes.Single();
+            Assert.Equal("1MOhm", test.MeasurementResults[MemoryStructure.ResultIdentificator.RISO_RISO_Min]);
+        }
     }
 }
