@@ -175,5 +175,13 @@ namespace NortaTia.Tests.Meters
                 Assert.Equal(Meter.MeterModel.SeculifeSR, info.RetrieveMeterModel());
             }
         }
+
+        [Fact]
+        public void SeculifeSrStoredIapRecordKeepsItsAcAndDcCurrents()
+        {
+            TestMemoryNode iap = new SeculifeSRParser().ParseResultFrame("1;IAP;I 0.31 mA;IAC 0.25 mA;IDC 0.06 mA;PVtest_U 231 V\n");
+            Assert.Equal("0.25 mA", iap.MeasurementResults[MemoryStructure.ResultIdentificator.IAP_AC]);
+            Assert.Equal("0.06 mA", iap.MeasurementResults[MemoryStructure.ResultIdentificator.IAP_DC]);
+        }
     }
 }
