@@ -134,6 +134,37 @@ namespace NortaTia.Tests.Meters
         }
 
         [Fact]
+        public void SecutestS2CountWithItsChecksumSuffixReadsTheRecords()
+        {
+            var run = new MeterRun(new SecutestS2(), request => request == "PRX?n\r" ? Latin.GetBytes("PRX0=1;$R63\r\n") : S2Part(request, "0,12" + Ohm));
+            AssertOneRpeRecord(run.Read(), "0,12" + Ohm, MemoryStructure.Evaluate.PASS, false);
+        }
+
+        /// <summary>
+        /// A record of 50 fields or fewer is still read; a functional record of five fields gives its duration in
+        /// seconds, one of six (fields from index 1) keeps hours and minutes as units.
+        /// </summary>
+        [Theory]
+        [InlineData(40, "P;PF;I;W;00:02:00", null)]
+        [InlineData(64, "P;PF;I;W;00:02:00", "120 s")]
+        [InlineData(64, "P;PF;I;W;01:02:00", "3720 s")]
+        [InlineData(64, ";P;PF;I;W;00:02:00", "02 m")]
+        [InlineData(64, ";P;PF;I;W;01:02:00", "01 h02 m")]
+        public void PsiRecordKeepsItsTestsAndTheFunctionalTestDuration(int fieldCount, string functional, string duration)
+        {
+            var parser = new SecutestPSIParser();
+            parser.ParseBinaryData("\u0013" + string.Join(";", RecordFields("0,12" + Ohm).Take(fieldCount)) + ";$4F\r\n\u0011", "\u0013" + functional + "$00\r\n\u0011");
+
+            MemoryNode sequence = parser.Structure.MemoryNodes.Single().ChildNodes.Single().ChildNodes.Single();
+            Assert.Contains(sequence.ChildNodes, n => ((TestMemoryNode)n).TestType == MemoryStructure.TestType.RPE);
+            if (duration != null)
+            {
+                var test = (TestMemoryNode)sequence.ChildNodes.Single(n => ((TestMemoryNode)n).TestType == MemoryStructure.TestType.FunctionalTest);
+                Assert.Equal(duration, test.MeasurementResults[MemoryStructure.ResultIdentificator.FunctionalTest_Duration]);
+            }
+        }
+
+        [Fact]
         public void SecutestS2WithNoStoredRecordsReportsNoResults()
         {
             var run = new MeterRun(new SecutestS2(), request => request == "PRX?n\r" ? Latin.GetBytes("PRX0=0\r\n") : null);
