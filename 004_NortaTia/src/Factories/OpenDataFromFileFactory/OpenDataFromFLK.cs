@@ -155,9 +155,8 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
             _dailogManager.ShowParsingDataWaitDialog();
 
             // Pumps Windows Forms messages every 100 ms so the wait dialog and dispatcher calls
-            // keep running while the task is busy. The loop exits as soon as the status is no
-            // longer Running.
-            while (_parsingTask != null && _parsingTask.Status == TaskStatus.Running)
+            // keep running while the task is busy. The loop exits once the task has completed.
+            while (_parsingTask != null && !_parsingTask.IsCompleted)
             {
                 System.Windows.Forms.Application.DoEvents();
                 Task.Delay(100).Wait();
