@@ -127,7 +127,9 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                     if (result == false)
                     {
                         //End parsing task with error
-                        _dailogManager.CallInformationFromLang("XLSErrors_" + XLSParser.XLSErrors.OutputFileWriteError);
+                        _dailogManager.CloseParsingDataWaitDialog();
+                        if (!silentMode)
+                            _dailogManager.CallInformationFromLang("XLSErrors_" + XLSParser.XLSErrors.OutputFileWriteError);
                         return 106;
                     }
 
