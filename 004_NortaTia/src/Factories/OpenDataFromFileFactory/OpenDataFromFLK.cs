@@ -144,10 +144,11 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                 {
                     Logger.LogText("FLK-ERROR");
                     Logger.LogError(e);
-                    // The one-second pause comes before the error dialog is shown and the wait
-                    // dialog is closed.
+                    // The one-second pause comes before the error dialog, shown only outside
+                    // silentMode, and before the wait dialog is closed.
                     System.Threading.Thread.Sleep(1000);
-                    _dailogManager.CallInformationFromLang("XLSErrors_" + XLSParser.XLSErrors.InputFileOpenError);
+                    if (!silentMode)
+                        _dailogManager.CallInformationFromLang("XLSErrors_" + XLSParser.XLSErrors.InputFileOpenError);
                     _dailogManager.CloseParsingDataWaitDialog();
                 }
 
