@@ -186,7 +186,8 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
             }
             catch (Exception ex)
             {
-                _dailogManager.CallInformationFromLang("XLSErrors_" + XLSParser.XLSErrors.OBJECT_NOT_EXIST);
+                if (!silentMode)
+                    _dailogManager.CallInformationFromLang("XLSErrors_" + XLSParser.XLSErrors.OBJECT_NOT_EXIST);
                 Logger.LogError(ex);
             }
 
