@@ -252,14 +252,14 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                 {
                     Logger.LogError(e);
                     System.Threading.Thread.Sleep(1000);
-                    // In silent mode the wait dialog is not closed here, and only the log records
-                    // the failure. The task then returns 1.
+                    // In silent mode only the log records the failure; the wait dialog is closed in
+                    // both modes. The task then returns 1.
                     if (!silentMode)
                     {
                         Logger.LogText("ETC-ERROR");
                         _dailogManager.CallInformationFromLang("ETCError" + XLSParser.XLSErrors.InputFileOpenError);
-                        _dailogManager.CloseParsingDataWaitDialog();
                     }
+                    _dailogManager.CloseParsingDataWaitDialog();
                 }
 
                 Logger.LogText("UnknownError");
