@@ -179,6 +179,28 @@ namespace NortaTia.Tests.BelvoVan
         }
 
         [Fact]
+        public void MIC10k1UnitlessCoefficientsAreExportedAsValuesNotTakenAsDates()
+        {
+            // As 003's MIC10k1 reader lays out an insulation record: a DAR has no unit.
+            var test = Node(NodeType.Test);
+            foreach (var (name, value) in new[] { ("DDRISO", "function"), ("DDRISO_VERDICT", "GOOD"), ("DDRISO_DAR", "1.320 "),
+                ("DDRISO_TIME", new System.DateTime(2020, 3, 5, 14, 7, 9).ToString()) })
+            {
+                test.ChildNodes.Add(Node(NodeType.MeasuringPoint, (NodeParameter.MeasuringPoint_Name, name), (NodeParameter.Test_Name, value)));
+            }
+            var data = new MemoryStructure();
+            data.MemoryNodes.Add(With(Node(NodeType.Customer),
+                With(Node(NodeType.Building, (NodeParameter.Building_Name, "ACME")),
+                    With(Node(NodeType.Device, (NodeParameter.Room_Name, "Socket 1")), test))));
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(new TestingDeviceInfo { Type = Meter.MeterModel.MIC10k1 }, data);
+
+            var measurement = Typed(doc, "EasyTransferComplexMeasurementDefServiceModel").Single();
+            Assert.Equal("2020-03-05T14:07:09.000000", Child(measurement, "TestTime"));
+            Assert.Contains("{\"Description\":\"DAR\"", doc.ToString());
+        }
+
+        [Fact]
         public void ADeviceWithoutNameIsNamedAfterItsLastTest()
         {
             var data = new MemoryStructure();
