@@ -232,11 +232,11 @@ namespace BelvoVan.JSONSerializators
                                 resultIdValue, !primaryResultsFound);
 
                             // if unit of min or max value is empty, set it to the same unit as value //
-                            if (mainMeasurement.Max != null && string.IsNullOrEmpty(mainMeasurement.Max.Unit))
+                            if (mainMeasurement.Max != null && mainMeasurement.Value != null && string.IsNullOrEmpty(mainMeasurement.Max.Unit))
                             {
                                 mainMeasurement.Max.Unit = mainMeasurement.Value.Unit;
                             }
-                            if (mainMeasurement.Min != null && string.IsNullOrEmpty(mainMeasurement.Min.Unit))
+                            if (mainMeasurement.Min != null && mainMeasurement.Value != null && string.IsNullOrEmpty(mainMeasurement.Min.Unit))
                             {
                                 mainMeasurement.Min.Unit = mainMeasurement.Value.Unit;
                             }
