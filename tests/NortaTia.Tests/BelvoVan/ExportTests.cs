@@ -201,6 +201,29 @@ namespace NortaTia.Tests.BelvoVan
         }
 
         [Fact]
+        public void LimitsReadBeforeTheirValueAreExportedWithIt()
+        {
+            var sequence = Sequence("Seq1", "PASS", "0.25");
+            var test = (TestMemoryNode)sequence.ChildNodes[0];
+            // IA has no entry in the main results config; its limits come without a unit.
+            test.TestType = TestType.IA;
+            test.MeasurementResults = new Dictionary<ResultIdentificator, string>
+            {
+                { ResultIdentificator.IA_IA_Min, "0.010" },
+                { ResultIdentificator.IA_IA_Max, "0.300" },
+                { ResultIdentificator.IA_IA, "0.25 A" }
+            };
+            var data = new MemoryStructure();
+            data.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "ACME")),
+                With(Node(NodeType.Device, (NodeParameter.Device_Name, "Drill")), sequence)));
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(new TestingDeviceInfo { Type = Meter.MeterModel.SecutestS4 }, data);
+
+            AssertMeasurement(Section(doc, "Customers"), "Seq1", "Passed", "0.25");
+            Assert.Contains("\"Unit\":\"A\",\"Value\":\"0.3\"", doc.ToString());
+        }
+
+        [Fact]
         public void ADeviceWithoutNameIsNamedAfterItsLastTest()
         {
             var data = new MemoryStructure();
