@@ -224,6 +224,30 @@ namespace NortaTia.Tests.BelvoVan
         }
 
         [Fact]
+        public void LocationsOutOfOrderAreReattachedToTheirLevel()
+        {
+            var data = new MemoryStructure();
+            data.MemoryNodes.Add(With(Node(NodeType.Customer, (NodeParameter.Customer_Name, "ACME")),
+                With(Node(NodeType.Property, (NodeParameter.Property_Name, "Estate")),
+                    With(Node(NodeType.Building, (NodeParameter.Building_Name, "Hall")),
+                        With(Node(NodeType.Room, (NodeParameter.Room_Name, "R1")),
+                            With(Node(NodeType.Plane, (NodeParameter.Plane_Name, "F2")),
+                                With(Node(NodeType.Device, (NodeParameter.Device_Name, "Drill")), Sequence("Seq1", "PASS", "0.25")))),
+                        With(Node(NodeType.Plane, (NodeParameter.Plane_Name, "F1")),
+                            Node(NodeType.Building, (NodeParameter.Building_Name, "Annex")))))));
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(new TestingDeviceInfo { Type = Meter.MeterModel.SecutestS4 }, data);
+
+            // A building met below a floor goes to the property; a floor met below a room goes to
+            // the building and is the location of what follows it.
+            var buildings = Typed(new XDocument(Section(doc, "Locations")), "EasyTransferPropertyServiceModel").Single()
+                .Elements().First(e => e.Name.LocalName == "Buildings").Elements();
+            Assert.Equal(new[] { "Annex", "Hall" }, buildings.Select(b => Child(b, "Name")).OrderBy(n => n));
+            var floor = Typed(new XDocument(Section(doc, "Locations")), "EasyTransferFloorServiceModel").Single(f => Child(f, "Name") == "F2");
+            Assert.Equal(Child(floor, "Id"), Child(Typed(doc, "EasyTransferDeviceUnderTest").Single(), "LocationId"));
+        }
+
+        [Fact]
         public void ADeviceWithoutNameIsNamedAfterItsLastTest()
         {
             var data = new MemoryStructure();
