@@ -20,7 +20,7 @@ import time
 import xml.etree.ElementTree as ET
 
 CHUNK = 1024
-# The PC reads its socket every 10 ms with a minimal receive buffer, so the datagrams go out spaced.
+# The PC reads its socket every 10 ms, so the datagrams go out spaced.
 GAP = 0.05
 
 
