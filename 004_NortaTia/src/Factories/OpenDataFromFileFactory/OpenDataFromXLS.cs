@@ -181,7 +181,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                     }
                     // Returns the code produced inside the task; a task that threw surfaces its
                     // exception here and is handled by the catch below.
-                    return _parsingTask is Task<int> finishedTask ? finishedTask.Result : 0;
+                    return _parsingTask.Result;
                 }
             }
             catch (Exception ex)
