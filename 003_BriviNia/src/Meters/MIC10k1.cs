@@ -187,7 +187,7 @@ namespace BriviNia.Meters
             {
                 return null;
             }
-            RootTree = GenerateTreeRoot(raw.ReadPage(pathB[0], (UInt32)PageRootNr));
+            RootTree = GenerateTreeRoot(raw.ReadPage(pathB[0], PageRootNr));
             TreeNode = GenerateConfig(RootTree);
             ((TreeConfig)_currentReadingConfig).Config = TreeNode;
             _currentStructure = new TreeStructure((TreeConfig)_currentReadingConfig);
