@@ -1460,9 +1460,9 @@ namespace BriviNia.Meters
                     {
                         // A single nonzero part is also given in seconds.
                         string single;
-                        int int1;
-                        if (!time.TryGetValue("seconds", out single) && int.TryParse(time.ContainsKey("minutes") ? time["minutes"] : time["hours"], out int1))
-                            single = (int1 * (time.ContainsKey("minutes") ? 60 : 3600)).ToString();
+                        int amount;
+                        if (!time.TryGetValue("seconds", out single) && int.TryParse(time.ContainsKey("minutes") ? time["minutes"] : time["hours"], out amount))
+                            single = (amount * (time.ContainsKey("minutes") ? 60 : 3600)).ToString();
                         if (single != null)
                             functionalTest.MeasurementResults.Add(MemoryStructure.ResultIdentificator.FunctionalTest_Duration, single + " s");
                     }
