@@ -1456,17 +1456,10 @@ namespace BriviNia.Meters
                     if (parts[1] != "00") time.Add("minutes", parts[1]);
                     if (parts[2] != "00") time.Add("seconds", parts[2]);
 
-                    if (time.Count == 1)
-                    {
-                        // A single nonzero part is also given in seconds.
-                        string single;
-                        int amount;
-                        if (!time.TryGetValue("seconds", out single) && int.TryParse(time.ContainsKey("minutes") ? time["minutes"] : time["hours"], out amount))
-                            single = (amount * (time.ContainsKey("minutes") ? 60 : 3600)).ToString();
-                        if (single != null)
-                            functionalTest.MeasurementResults.Add(MemoryStructure.ResultIdentificator.FunctionalTest_Duration, single + " s");
-                    }
-                    if (time.Count == 2)
+                    if (time.Count == 1 && time.ContainsKey("seconds"))
+                        functionalTest.MeasurementResults.Add(MemoryStructure.ResultIdentificator.FunctionalTest_Duration, time["seconds"] + " s");
+                    // A single nonzero minutes or hours part is turned into seconds as two parts are.
+                    else if (time.Count == 1 || time.Count == 2)
                     {
                         // transform it into seconds
                         // IF conversion doesn't succeed, then data will be provided with minutes
