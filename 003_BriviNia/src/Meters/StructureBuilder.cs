@@ -168,16 +168,16 @@ namespace BriviNia.Meters
 
             break;
           case MemoryStructure.NodeType.ElectricalEquipment:
-            // For ElectricalEquipment the conduction type is written as "type" and the equipment
-            // type as "typeofconduction", the reverse of what the key names suggest.
-            if (memoryNode.NodeParameters.ContainsKey(MemoryStructure.NodeParameter.ElectricalEquipment_ConductionType))
-              ((XmlElement)nodeToReturn).SetAttribute("type", memoryNode.NodeParameters[MemoryStructure.NodeParameter.ElectricalEquipment_ConductionType]);
+            // The equipment type is written as "type" and the conduction type as
+            // "typeofconduction", the attributes the Profitest parsers read them from.
+            if (memoryNode.NodeParameters.ContainsKey(MemoryStructure.NodeParameter.ElectricalEquipment_Type))
+              ((XmlElement)nodeToReturn).SetAttribute("type", memoryNode.NodeParameters[MemoryStructure.NodeParameter.ElectricalEquipment_Type]);
 
             if (memoryNode.NodeParameters.ContainsKey(MemoryStructure.NodeParameter.ElectricalEquipment_CrossSection))
               ((XmlElement)nodeToReturn).SetAttribute("crosssection", memoryNode.NodeParameters[MemoryStructure.NodeParameter.ElectricalEquipment_CrossSection]);
 
-            if (memoryNode.NodeParameters.ContainsKey(MemoryStructure.NodeParameter.ElectricalEquipment_Type))
-              ((XmlElement)nodeToReturn).SetAttribute("typeofconduction", memoryNode.NodeParameters[MemoryStructure.NodeParameter.ElectricalEquipment_Type]);
+            if (memoryNode.NodeParameters.ContainsKey(MemoryStructure.NodeParameter.ElectricalEquipment_ConductionType))
+              ((XmlElement)nodeToReturn).SetAttribute("typeofconduction", memoryNode.NodeParameters[MemoryStructure.NodeParameter.ElectricalEquipment_ConductionType]);
 
             if (memoryNode.NodeParameters.ContainsKey(MemoryStructure.NodeParameter.ElectricalEquipment_WireCount))
               ((XmlElement)nodeToReturn).SetAttribute("numberofconduction", memoryNode.NodeParameters[MemoryStructure.NodeParameter.ElectricalEquipment_WireCount]);

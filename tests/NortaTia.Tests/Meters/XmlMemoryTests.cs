@@ -161,5 +161,19 @@ namespace NortaTia.Tests.Meters
             var test = (TestMemoryNode)parser.Structure.MemoryNodes.Single().ChildNodes.Single().ChildNodes.Single();
             Assert.Equal("1MOhm", test.MeasurementResults[MemoryStructure.ResultIdentificator.RISO_RISO_Min]);
         }
+
+        [Fact]
+        public void StructureBuilderWritesEquipmentAndConductionTypeWhereTheProfitestParserReadsThem()
+        {
+            var equipment = new MemoryNode { NodeType = MemoryStructure.NodeType.ElectricalEquipment };
+            equipment.NodeParameters.Add(MemoryStructure.NodeParameter.ElectricalEquipment_Type, "Cable");
+            equipment.NodeParameters.Add(MemoryStructure.NodeParameter.ElectricalEquipment_ConductionType, "NYM");
+            var structure = new MemoryStructure();
+            structure.MemoryNodes.Add(equipment);
+
+            XmlNode element = new StructureBuilder().CreateXmlStructure(structure).SelectSingleNode("//ELECTRICALEQUIPMENT");
+            Assert.Equal("Cable", element.Attributes["type"].Value);
+            Assert.Equal("NYM", element.Attributes["typeofconduction"].Value);
+        }
     }
 }
