@@ -77,6 +77,19 @@ namespace NortaTia.Tests.BriviNia
             }
         }
 
+        [Fact]
+        public void APortThatNeverOpenedIsDisposedWithoutAnError()
+        {
+            // What a port whose OpenPort never ran or failed at Open holds.
+            foreach (string field in new[] { "_receiveMessageQueue", "_sendMessageQueue", "_receivedEvent" })
+            {
+                SetField(field, null);
+            }
+
+            _portType.GetMethod("Dispose", Inst | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null).Invoke(_port, null);
+            Assert.Empty(_errors);
+        }
+
         /// <summary>
         /// Bytes arrive (as OnSerialPortDataReceived collects them), then the timer expires twice: the first expiry
         /// only sees that bytes came in since it was started, the second finds the line quiet.

@@ -156,14 +156,14 @@ namespace BriviNia.CommunicationHandlers.Serial
 
             // Setting both events wakes the threads from their 2 s WaitOne, so they see the
             // cleared flag at once.
-            _receivedEvent.Set();
-            _sendEvent.Set();
+            _receivedEvent?.Set();
+            _sendEvent?.Set();
 
             //Wait a bit for graceful close of threads
-            _receiveMessageThread.Join(1000);
+            _receiveMessageThread?.Join(1000);
             // If a thread is still busy after its 1000 ms join, it is left running and exits at
             // its next loop check.
-            _sendMessageThread.Join(1000);
+            _sendMessageThread?.Join(1000);
         }
 
         /// <summary>
@@ -187,12 +187,12 @@ namespace BriviNia.CommunicationHandlers.Serial
 
                 lock (_receiveSyncRoot)
                 {
-                    _receiveMessageQueue.Clear();
+                    _receiveMessageQueue?.Clear();
                 }
 
                 lock (_sendSyncRoot)
                 {
-                    _sendMessageQueue.Clear();
+                    _sendMessageQueue?.Clear();
                 }
 
                 DataReceived -= OnSerialPortDataReceived;
