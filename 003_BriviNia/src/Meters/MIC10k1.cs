@@ -575,7 +575,8 @@ namespace BriviNia.Meters
                     // RegionEnd is the last index before the next customer. When the target is the
                     // last customer, RegionEnd is the final index and ReadOnly is set, meaning
                     // nothing follows the new block. If the target is the very last element,
-                    // RegionEnd stays 0.
+                    // RegionEnd stays 0 and ReadOnly is set as well.
+                    ReadOnly = Region == storage.Results.Count - 1;
                     for (int i = Region + 1; i < storage.Results.Count; i++)
                     {
                         if (storage.Results[i].Typ == TreeNodeType.Customer)
@@ -893,7 +894,7 @@ namespace BriviNia.Meters
                 else
                 {
                     temp.PageIdxLeaf = FreePage[0];
-                    raw.WritePage(pathB[0], FreePage[0], data.ToArray());
+                    raw.WritePage(pathB[0], FreePage[0], Crc16IBM.Add(data.ToArray()));
                     FreePage.RemoveAt(0);
                 }
                 temp.Count = (uint)piecesEntry[j].Length;
