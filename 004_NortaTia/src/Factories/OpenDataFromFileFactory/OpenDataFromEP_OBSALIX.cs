@@ -17,7 +17,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
 {
     /// <summary>
     /// Same flow as the FLK source, but for EP OBSALIX XML files. In silent mode, structure errors
-    /// go to stderr instead of a dialog. The method itself still returns 0 or 111 only.
+    /// go to stderr instead of a dialog. The method returns 111 or, once the task ends, its code.
     /// </summary>
     public class OpenDataFromEP_OBSALIX : OpenDataFromBase, IDataSource
     {
@@ -177,7 +177,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                 Task.Delay(100).Wait();
             }
 
-            return 0;
+            return _parsingTask.Result;
         }
 
         /// <summary>
