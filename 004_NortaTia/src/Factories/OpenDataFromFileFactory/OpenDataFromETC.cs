@@ -16,8 +16,7 @@ using BelvoVan.MemoryConverter.ETCProfileConverters;
 namespace NortaTia.Factories.OpenDataFromFileFactory
 {
     /// <summary>
-    /// ETC flow. Unlike the FLK source, this method returns the task's own result
-    /// code once the task finishes.
+    /// ETC flow. This method returns the task's own result code once the task finishes.
     /// </summary>
     public class OpenDataFromETC : OpenDataFromBase, IDataSource
     {

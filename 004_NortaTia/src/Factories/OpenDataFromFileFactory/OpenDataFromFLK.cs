@@ -15,8 +15,8 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
 {
     /// <summary>
     /// Reads a Fluke file, lets the user bind the tested objects to clients, then writes the
-    /// converted result. Returns a code: 111 when no file exists, otherwise 0 once the background
-    /// task ends, whatever the task itself returned.
+    /// converted result. Returns a code: 111 when no file exists, otherwise the background task's
+    /// code once it ends.
     /// </summary>
     public class OpenDataFromFLK : OpenDataFromBase, IDataSource
     {
@@ -51,7 +51,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
             _dailogManager.InitNewParsingDataWaitDialog(StopParsing);
 
             // All parsing runs off the UI thread. The return codes inside this lambda (103, 104,
-            // 105, 106, 1) land only in the task result, which this method never reads.
+            // 105, 106, 1) land in the task result, which this method returns.
             _parsingTask = Task.Run(() =>
             {
                 try
@@ -165,7 +165,7 @@ namespace NortaTia.Factories.OpenDataFromFileFactory
                 Task.Delay(100).Wait();
             }
 
-            return 0;
+            return _parsingTask.Result;
         }
 
         /// <summary>
