@@ -250,6 +250,7 @@ namespace NortaTia.ViewModel
             _fetcherController = null;
             GC.Collect();
             if (!_silentMode) { _dailogManager.CloseParsingDataWaitDialog(); }
+            endApp = true;
         }
 
         internal void DownloadDataFromMeter(object meterName)
@@ -291,8 +292,8 @@ namespace NortaTia.ViewModel
             {
                 StartDownloadDataFromMeterWithMemory(enumMeterModel);
 
-                // Blocks while pumping messages until a structure-finished or reading-error
-                // handler sets endApp.
+                // Blocks while pumping messages until the reading ends, fails or is cancelled and
+                // endApp is set.
                 while (!endApp)
                 {
                     System.Windows.Forms.Application.DoEvents();
@@ -394,6 +395,7 @@ namespace NortaTia.ViewModel
                 _dailogManager.CloseParsingDataWaitDialog();
                 MetersButtonsPanel.Buttons.Clear();
                 _dailogManager.CallInformationFromLang(Helpers.LanguageManager.Lang.ReadString("XLSErrors_CriticalError"));
+                endApp = true;
             }
             else
             {
@@ -424,6 +426,7 @@ namespace NortaTia.ViewModel
             {
                 _dailogManager.CloseParsingDataWaitDialog();
                 _dailogManager.CallStructureEmptyDialog();
+                endApp = true;
                 return;
             }
             if (IsEditOfDataEnabledSettingManager.IsEditOfDataEnabled())
@@ -444,6 +447,7 @@ namespace NortaTia.ViewModel
                     {
                         _dailogManager.CloseParsingDataWaitDialog();
                     }
+                    endApp = true;
                     return;
                 }
             }
