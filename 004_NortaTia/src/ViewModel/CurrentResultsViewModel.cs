@@ -161,8 +161,8 @@ namespace NortaTia.ViewModel
 			});
 
 			List<MemoryNode> testSequences = new List<MemoryNode>();
-			// An exception stops correcting and collecting the rest, but the sequences gathered so
-			// far are still parsed.
+			// An exception stops the conversion with an error message; nothing is saved and the
+			// listed sequences stay.
 			try
 			{
 				foreach (var dataGridSequence in TestSequences)
@@ -174,6 +174,8 @@ namespace NortaTia.ViewModel
 			catch (Sys.Exception ex)
 			{
 				Logger.LogError(ex);
+				_dailogManager.CallInformationFromLang("XLSErrors_" + XLSParser.XLSErrors.XLSError.ToString());
+				return;
 			}
 
             XDocument resultDataDoc = new BelvoVan.BelvoVan().TryParseDataFromDeviceWithoutMemory(new TestingDeviceInfo(_meter), testSequences);
