@@ -84,15 +84,11 @@ namespace BelvoVan.MemoryConverter
                 return;
             }
 
-            // For Facility, the first location-type child is taken, which may be a real location
-            // node rather than the default facility.
+            // For Facility, the default facility's type (Installation) is looked for, as in
+            // DeleteUnnecessaryDefaultNode, so a real location node is never taken for it.
             var defaultNode = type == CustomerMainRootType.Machine ?
                     customer.ChildNodes.Where(x => x.NodeType == MemoryStructure.NodeType.Machine).FirstOrDefault() :
-                    customer.ChildNodes.Where(x => x.NodeType == MemoryStructure.NodeType.Property ||
-                        x.NodeType == MemoryStructure.NodeType.Building ||
-                        x.NodeType == MemoryStructure.NodeType.Installation ||
-                        x.NodeType == MemoryStructure.NodeType.Plane ||
-                        x.NodeType == MemoryStructure.NodeType.Room).FirstOrDefault();
+                    customer.ChildNodes.Where(x => x.NodeType == ConvertToNodeType(type)).FirstOrDefault();
 
             if (defaultNode == null)
             {
