@@ -223,11 +223,11 @@ namespace BriviNia.DataProviders
                 {
                     _availableMeters.Add(meter);
                 }
-
-                // Runs while _syncRoot is held. Invoke waits until the UI thread has run the
-                // handlers.
-                InvokeMeterSearchFinished(this, EventArgs.Empty);
             }
+
+            // Raised after _syncRoot is left, so handlers can read AvailableMeters. Invoke waits
+            // until the UI thread has run the handlers.
+            InvokeMeterSearchFinished(this, EventArgs.Empty);
 
             _meterDetectionInterface.FinalizeMeterSearch();
         }

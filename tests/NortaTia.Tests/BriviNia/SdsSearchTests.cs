@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using BriviNia.DataProviders;
 using BriviNia.MeterDetection;
 using BriviNia.Meters;
 using Xunit;
@@ -21,6 +23,57 @@ namespace NortaTia.Tests.BriviNia
     [Collection("SDS search alone")]
     public class SdsSearchTests
     {
+        private sealed class NoListener : IFetcherMeterDetector
+        {
+            public void UpdateMeterList()
+            {
+            }
+
+            public void FinalizeMeterSearch()
+            {
+            }
+        }
+
+        [Fact]
+        public void SearchFinishedHandlerOnTheControlThreadCanReadTheMetersFound()
+        {
+            FieldInfo parentControl = typeof(Fetcher).GetField("_parentControl", BindingFlags.NonPublic | BindingFlags.Static);
+            object controlBefore = parentControl.GetValue(null);
+            Fetcher fetcher = null;
+            int listed = -1;
+            var ready = new ManualResetEvent(false);
+            var handled = new ManualResetEvent(false);
+            // The window's thread: it makes the Fetcher, so the end of the search is marshalled to it.
+            var window = new Thread(() =>
+            {
+                fetcher = new Fetcher(new NoListener());
+                fetcher.MeterSearchFinished += (s, e) =>
+                {
+                    listed = fetcher.AvailableMeters.Count;
+                    handled.Set();
+                };
+                ready.Set();
+                System.Windows.Forms.Application.Run();
+            }) { IsBackground = true };
+            window.SetApartmentState(ApartmentState.STA);
+            window.Start();
+            try
+            {
+                Assert.True(ready.WaitOne(10000));
+                // The detector reports the end from its own thread.
+                MethodInfo searchFinished = typeof(Fetcher).GetMethod("OnSearchFinished", BindingFlags.NonPublic | BindingFlags.Instance);
+                new Thread(() => searchFinished.Invoke(fetcher, new object[] { null, new DetectedMetersEventArgs(new List<Meter> { new SeculifeSR() }) })) { IsBackground = true }.Start();
+
+                Assert.True(handled.WaitOne(10000), "the handler did not get the meter list");
+                Assert.Equal(1, listed);
+                Fetcher.ParentControl.BeginInvoke(new Action(System.Windows.Forms.Application.ExitThread));
+            }
+            finally
+            {
+                parentControl.SetValue(null, controlBefore);
+            }
+        }
+
         [Fact]
         public void SdsSearchSkipsAMeterTheDriverCannotDescribeAndFinishesOnce()
         {
