@@ -139,8 +139,7 @@ namespace MiveVo
             {
                 try
                 {
-                    // Waits 1.5 seconds on the worker thread before starting the search; the
-                    // caller is never blocked by it.
+                    // Waits 1.5 seconds before starting the search; the caller waits with it.
                     Thread.Sleep(1500);
                     errorCode = Fetcher.SearchMeters();
                 }
@@ -149,9 +148,9 @@ namespace MiveVo
                     errorCode = 504;
                     Logger.LogError(e);
                 }
-            });
-            // The background task has not run yet when this returns, so the result is always 0;
-            // the search result and the 504 set on failure stay inside the task.
+            }).Wait();
+            // Waits only until the search has started (Fetcher.SearchMeters returns once its
+            // threads run), so its result or the 504 set on failure is returned; meters come by events.
             return errorCode;
         }
 

@@ -35,6 +35,24 @@ namespace NortaTia.Tests.BriviNia
         }
 
         [Fact]
+        public void ControllerSearchReturnsTheCodeOfAFailedStart()
+        {
+            // Every Fetcher replaces the control all of them marshal to; the one before is put back.
+            FieldInfo parentControl = typeof(Fetcher).GetField("_parentControl", BindingFlags.NonPublic | BindingFlags.Static);
+            object controlBefore = parentControl.GetValue(null);
+            try
+            {
+                // Without a fetcher the start throws, which the controller reports as 504.
+                var controller = new global::MiveVo.FetcherController { Fetcher = null };
+                Assert.Equal(504, controller.SearchMeters());
+            }
+            finally
+            {
+                parentControl.SetValue(null, controlBefore);
+            }
+        }
+
+        [Fact]
         public void SearchFinishedHandlerOnTheControlThreadCanReadTheMetersFound()
         {
             FieldInfo parentControl = typeof(Fetcher).GetField("_parentControl", BindingFlags.NonPublic | BindingFlags.Static);
