@@ -176,12 +176,12 @@ namespace BriviNia.MeterDetection
                 }
 
                 // On a single-meter interface, such as a serial port, the first hit ends the
-                // search.
+                // search; on any other the loop goes on with the next candidate.
                 if (this._searchObject.IsSingleMeterInterface)
                 {
                     this._isSearchFinished = true;
-                    this._manualResetEvent.Set();
                 }
+                this._manualResetEvent.Set();
             }
             else
             {

@@ -7,6 +7,7 @@ using System.Threading;
 using BriviNia.DataProviders;
 using BriviNia.MeterDetection;
 using BriviNia.Meters;
+using NortaTia.Tests.Meters;
 using Xunit;
 
 namespace NortaTia.Tests.BriviNia
@@ -90,6 +91,30 @@ namespace NortaTia.Tests.BriviNia
             {
                 parentControl.SetValue(null, controlBefore);
             }
+        }
+
+        [Fact]
+        public void SerialSearchOnAnInterfaceOfSeveralMetersGoesOnAfterAHit()
+        {
+            Func<string, Meter> seculife = serial => new SeculifeSR
+            {
+                SearchObject = new ScriptedSearchObject(new ScriptedDevice(request =>
+                    request == "IDN?\r" ? ScriptedDevice.Text("GMN;SECULIFE SR;M693A;" + serial + ";2.01;B;x;y\r\n") : null))
+            };
+            var events = new List<string>();
+            var done = new ManualResetEvent(false);
+            // The base search object is no single-meter interface.
+            var thread = new SerialPortDetectionThread(new SearchObject(Meter.InterfaceType.SDS), new List<Meter> { seculife("SN0815"), seculife("SN0816") });
+            thread.DetectedMeters += (s, e) => events.AddRange(e.DetectedMeters.Select(m => m.BasicInformation.SerialNumber));
+            thread.SearchFinished += (s, e) =>
+            {
+                events.Add("finished");
+                done.Set();
+            };
+            thread.StartThread();
+
+            Assert.True(done.WaitOne(10000), "the search stopped at the first meter");
+            Assert.Equal(new[] { "SN0815", "SN0816", "finished" }, events.ToArray());
         }
 
         [Fact]
