@@ -34,6 +34,7 @@ namespace NortaTia.Tests.Excel
 
             // Both rows of the appliance share one date, so one test sequence holds both tests.
             MemoryNode sequence = Assert.Single(device.ChildNodes);
+            Assert.Equal("FIRST_WITH_THIRD", sequence.NodeParameters[MemoryStructure.NodeParameter.TestSequence_ProtectionClass]);
             TestMemoryNode[] tests = sequence.ChildNodes.Cast<TestMemoryNode>().ToArray();
             Assert.Equal(new[] { MemoryStructure.TestType.RPE, MemoryStructure.TestType.VisualInspection }, tests.Select(t => t.TestType).ToArray());
             Assert.Equal("0.12", tests[0].MeasurementResults[MemoryStructure.ResultIdentificator.RPE_RPE]);

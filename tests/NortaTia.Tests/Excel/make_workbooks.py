@@ -82,7 +82,7 @@ britelin = [
     BRITELIN_HEADERS,
     ["C-1", "Acme Works", "Customer", "Address: Mill Lane 4\nCity: Eastfield\nPostcode: 10-200",
      None, None, None, None, None, None, None, None, None, None],
-    ["D-7", "Bench drill", "Appliance", "Serial no.: SN-5521\nManufacturer: Tooling Co",
+    ["D-7", "Bench drill", "Appliance", "Serial no.: SN-5521\nManufacturer: Tooling Co\nProtection class: first_with_third",
      "2024-03-05 10:30:00", "Pozytywny", "Meter", "WC0001", "J. Smith", "RPE", 0.12, "< 0.3", None, None],
     ["D-7", "Bench drill", "Appliance", None,
      "2024-03-05 10:30:00", "Pozytywny", "Meter", "WC0001", "J. Smith", "VisualInspection", None, None, "True", "True"],

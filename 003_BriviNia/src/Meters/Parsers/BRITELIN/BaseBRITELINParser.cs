@@ -51,10 +51,8 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                     return MemoryStructure.ProtectionClass.SECOND;
                 case "third":
                     return MemoryStructure.ProtectionClass.THIRD;
-                // This spelling maps to FIRST_SECOND_THIRD rather than to a first-with-third
-                // value; callers that compare results should expect that.
                 case "first_with_third":
-                    return MemoryStructure.ProtectionClass.FIRST_SECOND_THIRD;
+                    return MemoryStructure.ProtectionClass.FIRST_WITH_THIRD;
                 case "first_with_second":
                     return MemoryStructure.ProtectionClass.FIRST_WITH_SECOND;
                 case "second_with_third":
