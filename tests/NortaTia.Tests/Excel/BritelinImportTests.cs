@@ -48,6 +48,21 @@ namespace NortaTia.Tests.Excel
         }
 
         [Fact]
+        public void ImportsADutchExportWithTheMeasuredValueFromItsSecondResultColumn()
+        {
+            string workbook = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Excel", "Data", "britelin_nl.xlsx");
+
+            MemoryStructure structure = new BRITELINParser().ParseFile(workbook);
+
+            // Both the overall result and the measured value are headed "Resultaat".
+            MemoryNode device = Assert.Single(Assert.Single(structure.MemoryNodes).ChildNodes);
+            Assert.Equal("A-1", device.NodeParameters[MemoryStructure.NodeParameter.Device_Id]);
+            var test = (TestMemoryNode)Assert.Single(Assert.Single(device.ChildNodes).ChildNodes);
+            Assert.Equal("0.12", test.MeasurementResults[MemoryStructure.ResultIdentificator.RPE_RPE]);
+            Assert.Equal(MemoryStructure.Evaluate.PASS, test.Evaluation);
+        }
+
+        [Fact]
         public void UresMinimumLimitIsKeptBesideItsResult()
         {
             var test = (TestMemoryNode)new SecutestS2BRITELINParser().ParseMeasurementNode("U0", "0.5 V", "MIN 0.3 V", "Pozytywny");

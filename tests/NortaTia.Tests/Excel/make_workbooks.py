@@ -93,6 +93,17 @@ britelin = [
 ]
 write("Data/britelin.xlsx", [("Info", [["made-up test data"]], 1), ("Report", britelin, len(BRITELIN_HEADERS))])
 
+# Dutch BRITELIN export: the overall result and the measured value are both headed "Resultaat".
+BRITELIN_NL_HEADERS = ["ID", "Naam", "Type", "Extra informatie", "Tests", "Resultaat", "Testnaam", "Resultaat",
+                       "Limit", None]
+britelin_nl = [
+    BRITELIN_NL_HEADERS,
+    ["K-1", "Gemeentehuis", "Klant", "Plaats: Utrecht", None, None, None, None, None],
+    ["A-1", "Boormachine", "Apparaat/Te testen apparaat", "Serienummer: SN-77",
+     "2024-03-05 10:30:00", "Pozytywny", "RPE", 0.12, "< 0.3"],
+]
+write("Data/britelin_nl.xlsx", [("Rapport", britelin_nl, len(BRITELIN_NL_HEADERS))])
+
 # XLS import: a customer/device list mapped through ResultBindins; two rows of one customer.
 customers = [
     ["Customer", "Customer no", "City", "Device", "Device no", "Serial"],

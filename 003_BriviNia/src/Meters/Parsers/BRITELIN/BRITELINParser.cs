@@ -158,13 +158,12 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                                 }
                                 if (isColumnHeaderRead)
                                 {
-                                    // The second "Resultaat" becomes "Resultaat1", but resultCount
-                                    // keeps counting, so a third one is stored as plain
-                                    // "Resultaat" again. Two identical header texts map to the
-                                    // same column type, and the later value wins for the row.
+                                    // The second "Resultaat" becomes "Resultaat2", the measured
+                                    // value. Two identical header texts map to the same column
+                                    // type, and the later value wins for the row.
                                     if (resultCount.Equals(1) && Convert.ToString(columns).Equals("Resultaat"))
                                     {
-                                        columns = "Resultaat1";
+                                        columns = "Resultaat2";
                                     }
                                     if (Convert.ToString(columns).Equals("Resultaat"))
                                     {
