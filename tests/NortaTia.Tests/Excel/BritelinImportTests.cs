@@ -54,7 +54,8 @@ namespace NortaTia.Tests.Excel
 
             MemoryStructure structure = new BRITELINParser().ParseFile(workbook);
 
-            // Both the overall result and the measured value are headed "Resultaat".
+            // Both the overall result and the measured value are headed "Resultaat", and the header
+            // row has no empty cell, so header mode ends with that row.
             MemoryNode device = Assert.Single(Assert.Single(structure.MemoryNodes).ChildNodes);
             Assert.Equal("A-1", device.NodeParameters[MemoryStructure.NodeParameter.Device_Id]);
             var test = (TestMemoryNode)Assert.Single(Assert.Single(device.ChildNodes).ChildNodes);

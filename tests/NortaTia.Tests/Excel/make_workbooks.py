@@ -93,9 +93,10 @@ britelin = [
 ]
 write("Data/britelin.xlsx", [("Info", [["made-up test data"]], 1), ("Report", britelin, len(BRITELIN_HEADERS))])
 
-# Dutch BRITELIN export: the overall result and the measured value are both headed "Resultaat".
+# Dutch BRITELIN export: the overall result and the measured value are both headed "Resultaat"; the
+# header row has no empty cell.
 BRITELIN_NL_HEADERS = ["ID", "Naam", "Type", "Extra informatie", "Tests", "Resultaat", "Testnaam", "Resultaat",
-                       "Limit", None]
+                       "Limit"]
 britelin_nl = [
     BRITELIN_NL_HEADERS,
     ["K-1", "Gemeentehuis", "Klant", "Plaats: Utrecht", None, None, None, None, None],

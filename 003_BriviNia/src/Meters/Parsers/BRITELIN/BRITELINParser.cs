@@ -106,8 +106,9 @@ namespace BriviNia.Meters.Parsers.BRITELIN
             // The schema table usually lists sheets in name order, so "last" means alphabetically
             // last. An empty workbook throws here because the index would be -1.
             string SingleWorksheet = @"select * from [" + worksheets.Rows[worksheets.Rows.Count - 1]["TABLE_NAME"] + "]";
-            // Header mode ends at the first empty cell anywhere. Headers after a gap in the first
-            // row are never recorded, so their columns cannot be read.
+            // Header mode ends at the end of the first row, or earlier at its first empty cell.
+            // Headers after a gap in the first row are never recorded, so their columns cannot be
+            // read.
             var isColumnHeaderRead = true;
             var columnHeaders = new Dictionary<int, string>();
             // Dutch exports carry two "Resultaat" columns. The first maps to the overall result
@@ -288,6 +289,7 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                                     columnIndex++;
                                 }
                             }
+                            isColumnHeaderRead = false;
                             // Rows of unrecognised type never reach here as Default, because
                             // GetRowType maps unknown text to Klient. A row with no Typ cell stays
                             // Default and is skipped.
