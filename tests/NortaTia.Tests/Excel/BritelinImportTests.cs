@@ -45,6 +45,10 @@ namespace NortaTia.Tests.Excel
             MemoryNode second = structure.MemoryNodes[1];
             Assert.Equal("C-2", second.NodeParameters[MemoryStructure.NodeParameter.Customer_Id]);
             Assert.Equal("D-9", Assert.Single(second.ChildNodes).NodeParameters[MemoryStructure.NodeParameter.Device_Id]);
+            // Its functional test row's result is Negatywny, so the functional test fails.
+            TestMemoryNode functionalTest = (TestMemoryNode)Assert.Single(second.ChildNodes[0].ChildNodes).ChildNodes[1];
+            Assert.Equal(MemoryStructure.TestType.FunctionalTest, functionalTest.TestType);
+            Assert.Equal(MemoryStructure.Evaluate.FAIL, functionalTest.Evaluation);
         }
 
         [Fact]

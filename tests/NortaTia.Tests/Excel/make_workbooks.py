@@ -74,10 +74,11 @@ def write(path, sheets):
 
 # BRITELIN export: headers in row 1 and one column more in the used range, a customer row, then
 # one appliance with a measurement and a visual inspection on one date, then a second customer with
-# one appliance. The parser reads the last sheet in name order ("Report"); "Info" is not read.
+# one appliance that failed its functional test. The parser reads the last sheet in name order
+# ("Report"); "Info" is not read.
 BRITELIN_HEADERS = ["ID", "Name", "Type", "Additional information", "Test evaluation", "Result",
                     "Used test instruments", "Serial No.", "Inspectors", "Test name", "Test results",
-                    "Limit", "POM_WO_SZBZ", "POM_WO_OIEUBZ", None]
+                    "Limit", "POM_WO_SZBZ", "POM_WO_OIEUBZ", "POM_MW_PMAX", None]
 britelin = [
     BRITELIN_HEADERS,
     ["C-1", "Acme Works", "Customer", "Address: Mill Lane 4\nCity: Eastfield\nPostcode: 10-200",
@@ -90,6 +91,8 @@ britelin = [
      None, None, None, None, None, None, None, None, None, None],
     ["D-9", "Heater", "Appliance", None,
      "2024-03-06 09:00:00", "Pozytywny", "Meter", "WC0001", "J. Smith", "RPE", 0.2, "< 0.3", None, None],
+    ["D-9", "Heater", "Appliance", None,
+     "2024-03-06 09:00:00", "Negatywny", "Meter", "WC0001", "J. Smith", "FunctionalTest", None, None, None, None, 1200],
 ]
 write("Data/britelin.xlsx", [("Info", [["made-up test data"]], 1), ("Report", britelin, len(BRITELIN_HEADERS))])
 

@@ -268,9 +268,10 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                                             }                                            
                                             break;
                                         case BRITELIN_XLS_COLUMN_TYPES.FunctionalTest1:
-                                            // Functional test values are stored as given, always
-                                            // flagged as passed. Each column carries a fixed unit
-                                            // and result identifier.
+                                            // Functional test values are stored as given; their
+                                            // passed flag is set from the row's result once the
+                                            // row is read. Each column carries a fixed unit and
+                                            // result identifier.
                                             functionalTestList.Add(new Node { value = columns.ToString(), passed = "True", unit = "W", resultid = "PSI_ST_FKT_I", resultno = "3174" });
                                             break;
                                         case BRITELIN_XLS_COLUMN_TYPES.FunctionalTest2:
@@ -362,6 +363,7 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                                     // measurement.
                                     if (NazwaTestu == "FunctionalTest")
                                     {
+                                        functionalTestList.ForEach(node => node.passed = (parser.ParseEvaluation(result) == MemoryStructure.Evaluate.PASS).ToString());
                                         MemoryNode judgementNode = parser.parseFunctionalTest(functionalTestList);
                                         testsequenceNode.ChildNodes.Add(judgementNode);
                                     }

@@ -213,10 +213,9 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                 }
                 catch (Exception) {  }
 
-                // The evaluation is fixed here, so the branches below only ever reach PASS. The
-                // TryParse chain still maps empty text to SKIP, "false" to FAIL, and anything
-                // unparsable to OTHER.
-                string evaluation = "True";
+                // The test passes only when every node passed (a list without nodes passes), so
+                // the branches below reach PASS or FAIL.
+                string evaluation = nodes.TrueForAll(node => node.passed == "True").ToString();
 
                 bool intevaluation = false;
                 MemoryStructure.Evaluate testEvaluation = MemoryStructure.Evaluate.SKIP;
