@@ -23,5 +23,13 @@ namespace NortaTia.Tests.BriviNia
 
             Assert.False(ValueOperation.TryParse("n/a V", out value, out unit, out prefix));
         }
+
+        [Fact]
+        public void DeciPrefixIsATenth()
+        {
+            Assert.Equal(0.5m, ValueOperation.ConvertFromTo(5m, ValueOperation.EnumPrefix.d, ValueOperation.EnumPrefix.NaN));
+            Assert.True(ValueOperation.ParseToDefaultUnit("5dV", out decimal value));
+            Assert.Equal(0.5m, value);
+        }
     }
 }

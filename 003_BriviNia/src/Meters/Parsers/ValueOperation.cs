@@ -20,7 +20,7 @@ namespace BriviNia.Meters.Parsers
             G = 9,
             M = 6,
             k = 3,
-            d = 2,
+            d = -1,
             NaN = 0,
             m = -3,
             μ = -6,
