@@ -20,6 +20,10 @@ namespace NortaTia.Tests.BriviNia
             Assert.True(ValueOperation.TryParse("4.7E3Ω", out value, out unit, out prefix));
             Assert.Equal(4.7, value, 6);
             Assert.Equal(ValueOperation.EnumPrefix.k, prefix);
+            // An exponent that is no prefix keeps the whole value.
+            Assert.True(ValueOperation.TryParse("2.5E2Ω", out value, out unit, out prefix));
+            Assert.Equal(250, value, 6);
+            Assert.Equal(ValueOperation.EnumPrefix.NaN, prefix);
 
             Assert.False(ValueOperation.TryParse("n/a V", out value, out unit, out prefix));
         }

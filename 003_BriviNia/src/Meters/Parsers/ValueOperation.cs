@@ -268,8 +268,7 @@ namespace BriviNia.Meters.Parsers
 
         /// <summary>
         /// For an exponent equal to a prefix value, e.g. "4.7e3", resultValue becomes 4.7 and
-        /// prefix becomes k. Otherwise the prefix is left unchanged, although resultValue is still
-        /// replaced by the mantissa.
+        /// prefix becomes k. Otherwise the prefix and resultValue are left unchanged.
         /// </summary>
         public static void GetPrefixNumber(string value, ref EnumPrefix prefix, ref double resultValue)
         {
@@ -280,11 +279,11 @@ namespace BriviNia.Meters.Parsers
                 // int.Parse and double.Parse throw on a malformed part, and TryParse does not
                 // catch this.
                 int PrefixInt = int.Parse(DividedString[1]);
-                resultValue = double.Parse(DividedString[0]);
                 foreach (EnumPrefix prefixEnum in Enum.GetValues(typeof(EnumPrefix)))
                 {
                     if ((int)prefixEnum == PrefixInt && (int)prefixEnum != 0)
                     {
+                        resultValue = double.Parse(DividedString[0]);
                         prefix = prefixEnum;
                         break;
                     }
