@@ -749,7 +749,7 @@ namespace BriviNia.Meters
                                         continue;
                                     MemoryStructure.ResultIdentificator resultKey = tmpKey;
                                     retVal.Add(tmpKey, FormatResult(tmpValue, tmpUnit));
-                                    tmpLimit = childNode.Attributes["upperlimit"].Value;
+                                    tmpLimit = childNode.Attributes["upperlimit"]?.Value;
                                     if (!string.IsNullOrEmpty(tmpLimit)) {
                                         // Limit keys are built by name from the result key plus
                                         // "_Max" or "_Min". A name with no matching identificator
@@ -759,7 +759,7 @@ namespace BriviNia.Meters
                                             retVal.Add(tmpKey, tmpLimit);
                                         }
                                     }
-                                    tmpLimit = childNode.Attributes["lowerlimit"].Value;
+                                    tmpLimit = childNode.Attributes["lowerlimit"]?.Value;
                                     // The key is reset to the base result before "_Min" is
                                     // appended. Without this reset the name would become
                                     // "..._Max_Min".
@@ -822,14 +822,14 @@ namespace BriviNia.Meters
                         string tmpUnit = childNode.Attributes["unit"].Value;
                         MemoryStructure.ResultIdentificator tmpKey2 = tmpKey;
                         retVal.Add(tmpKey2, FormatResult(tmpValue, tmpUnit));                        
-                        string tmpLimit = childNode.Attributes["upperlimit"].Value;
+                        string tmpLimit = childNode.Attributes["upperlimit"]?.Value;
                         if (!String.IsNullOrEmpty(tmpLimit))
                         {
                             tmpKey2 = CreateResultIdentificator(tmpKey2.ToString() + "_Max");
                             if (tmpKey2 != MemoryStructure.ResultIdentificator.Unknown)
                                 retVal.Add(tmpKey2, tmpLimit);
                         }
-						tmpLimit = childNode.Attributes["lowerlimit"].Value;
+						tmpLimit = childNode.Attributes["lowerlimit"]?.Value;
                         tmpKey2 = tmpKey;
                         if (!String.IsNullOrEmpty(tmpLimit))
                         {
@@ -872,13 +872,13 @@ namespace BriviNia.Meters
                     if (value.StartsWith("<") || value.StartsWith(">"))
                         areToPrefix = value.Substring(0, 1);
                     output.Add(key, areToPrefix + FormatResult(value, unit));
-                    limit = measurementNode.ChildNodes[index].Attributes["upperlimit"].Value;
+                    limit = measurementNode.ChildNodes[index].Attributes["upperlimit"]?.Value;
                     if (!string.IsNullOrEmpty(limit)) {
                         key = CreateResultIdentificator(key.ToString() + "_Max");
                         if (key != MemoryStructure.ResultIdentificator.Unknown)
                             output.Add(key, limit);
                     }
-                    limit = measurementNode.ChildNodes[index].Attributes["lowerlimit"].Value;
+                    limit = measurementNode.ChildNodes[index].Attributes["lowerlimit"]?.Value;
                     // The key is reset to the current link before "_Min" is appended, as in the
                     // other paths.
                     key = e.Current.Value;
@@ -938,13 +938,13 @@ namespace BriviNia.Meters
                     } else
                         output.Add(key, FormatResult(value, unit));
 
-                    limit = childNode.Attributes["upperlimit"].Value;
+                    limit = childNode.Attributes["upperlimit"]?.Value;
                     if (!string.IsNullOrEmpty(limit)) {
                         key = CreateResultIdentificator(key.ToString() + "_Max");
                         if (key != MemoryStructure.ResultIdentificator.Unknown)
                             output.Add(key, limit);
                     }
-                    limit = childNode.Attributes["lowerlimit"].Value;
+                    limit = childNode.Attributes["lowerlimit"]?.Value;
                     // The key is reset to the base result before "_Min" is appended.
                     key = tmpKey;
                     if (!string.IsNullOrEmpty(limit)) {

@@ -806,7 +806,7 @@ namespace BriviNia.Meters
                                     // catch then empties the whole result set, so two children
                                     // mapping to one id lose every value of the measurement.
                                     output.Add(key, FormatResult(value, unit));
-                                    limit = childNode.Attributes["upperlimit"].Value;
+                                    limit = childNode.Attributes["upperlimit"]?.Value;
                                     if (!String.IsNullOrEmpty(limit))
                                     {
                                         key = CreateResultIdentificator(key + "_Max");
@@ -814,7 +814,7 @@ namespace BriviNia.Meters
                                         if (key != MemoryStructure.ResultIdentificator.Unknown)
                                             output.Add(key, limit);
                                     }
-                                    limit = childNode.Attributes["lowerlimit"].Value;
+                                    limit = childNode.Attributes["lowerlimit"]?.Value;
                                     key = _linker.GetResultId(testType, childNode.Attributes["variable"].Value);
                                     if (!String.IsNullOrEmpty(limit))
                                     {
@@ -887,7 +887,7 @@ namespace BriviNia.Meters
                         var unit = childNode.Attributes["unit"].Value;
                         MemoryStructure.ResultIdentificator keyForResult = key;
                         output.Add(keyForResult, FormatResult(value, unit));
-                        string limit = childNode.Attributes["upperlimit"].Value;
+                        string limit = childNode.Attributes["upperlimit"]?.Value;
                         if (!String.IsNullOrEmpty(limit))
                         {
 
@@ -896,7 +896,7 @@ namespace BriviNia.Meters
                             if (keyForResult != MemoryStructure.ResultIdentificator.Unknown)
                                 output.Add(keyForResult, limit);
                         }
-                        limit = childNode.Attributes["lowerlimit"].Value;
+                        limit = childNode.Attributes["lowerlimit"]?.Value;
                         // The key is restored before building the _Min id, for the same reason as
                         // in the other result parsers.
                         keyForResult = key;
@@ -938,7 +938,7 @@ namespace BriviNia.Meters
                     key = e.Current.Value;
                     output.Add(key, FormatResult(value, unit));
                     limit =
-                        measurementNode.ChildNodes[i].Attributes["upperlimit"].Value;
+                        measurementNode.ChildNodes[i].Attributes["upperlimit"]?.Value;
                     if (!String.IsNullOrEmpty(limit))
                     {
                         // The limit key is made by appending "_Max" or "_Min" to the result id's
@@ -951,7 +951,7 @@ namespace BriviNia.Meters
                     }
                     limit =
                         measurementNode.ChildNodes[
-                            i].Attributes["lowerlimit"].Value;
+                            i].Attributes["lowerlimit"]?.Value;
                     // The key is reset to the table entry before the lower limit, because the
                     // upper-limit branch overwrote it with the _Max id.
                     key = e.Current.Value;
@@ -993,7 +993,7 @@ namespace BriviNia.Meters
                 if (key != MemoryStructure.ResultIdentificator.Unknown)
                 {
                     output.Add(key, FormatResult(value, unit));
-                    limit = childNode.Attributes["upperlimit"].Value;
+                    limit = childNode.Attributes["upperlimit"]?.Value;
                     if (!String.IsNullOrEmpty(limit))
                     {
                         key = CreateResultIdentificator(key + "_Max");
@@ -1001,7 +1001,7 @@ namespace BriviNia.Meters
                         if (key != MemoryStructure.ResultIdentificator.Unknown)
                             output.Add(key, limit);
                     }
-                    limit = childNode.Attributes["lowerlimit"].Value;
+                    limit = childNode.Attributes["lowerlimit"]?.Value;
                     // The key is reset to the id returned for the result, so "_Min" is appended to
                     // the result id and not to the _Max id built just above.
                     key = returnedKey;

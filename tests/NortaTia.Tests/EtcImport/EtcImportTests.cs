@@ -53,6 +53,29 @@ namespace NortaTia.Tests.EtcImport
             }
         }
 
+        [Theory]
+        [InlineData("ProfitestM")]
+        [InlineData("Profitest204")]
+        public void ResultsWithoutLimitAttributesAreStillRead(string name)
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            string path = Path.Combine(Path.GetTempPath(), "nolimits-" + Guid.NewGuid().ToString("N") + ".etc");
+            File.WriteAllText(path, File.ReadAllText(DataPath(name + ".etc")).Replace(" upperlimit=\"\" lowerlimit=\"\"", ""));
+            try
+            {
+                MemoryStructureWrapper wrapper = new ETCParser().ParseFile(path);
+
+                string expected = File.ReadAllText(DataPath(name + ".txt"), Encoding.UTF8).Replace("\r\n", "\n");
+                Assert.Equal(expected, Outline(wrapper.MemoryStructure));
+            }
+            finally
+            {
+                File.Delete(path);
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void EtcFileOlderThanVersion150IsTurnedDownAsNeedingUpdate()
         {

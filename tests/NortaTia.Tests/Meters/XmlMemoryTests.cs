@@ -175,5 +175,23 @@ namespace NortaTia.Tests.Meters
             Assert.Equal("Cable", element.Attributes["type"].Value);
             Assert.Equal("NYM", element.Attributes["typeofconduction"].Value);
         }
+
+        [Fact]
+        public void ProfitestResultWithoutUpperLimitAttributeKeepsItsValues()
+        {
+            var document = new XmlDocument();
+            document.LoadXml(ProfitestDatabase.Replace("<CUSTOMER id=\"C1\" txt=\"ACME\">", "<CUSTOMER id=\"C1\" txt=\"ACME\" comment=\"\">").Replace(" upperlimit=\"\"", ""));
+            var profitest = new ProfitestParser();
+            profitest.ParseDocument(document);
+            var prime = new ProfitestPrimeParser();
+            prime.ParseDocument(document);
+
+            foreach (MemoryStructure structure in new[] { profitest.Structure, prime.Structure })
+            {
+                var test = (TestMemoryNode)structure.MemoryNodes.Single().ChildNodes.Single().ChildNodes.Single();
+                Assert.Equal("400000Ω", test.MeasurementResults[MemoryStructure.ResultIdentificator.RISO_RISO]);
+                Assert.Equal("1MOhm", test.MeasurementResults[MemoryStructure.ResultIdentificator.RISO_RISO_Min]);
+            }
+        }
     }
 }

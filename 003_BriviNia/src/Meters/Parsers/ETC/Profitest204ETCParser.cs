@@ -573,7 +573,7 @@ namespace BriviNia.Meters.Parsers.ETC
 
                         rawResults.Add(resultIdentificator, FormatResult(resultValue, unit));
 
-                        string attribute = measurementNode.ChildNodes[i].Attributes["upperlimit"].Value;
+                        string attribute = measurementNode.ChildNodes[i].Attributes["upperlimit"]?.Value;
                         if (string.IsNullOrEmpty(attribute) == false)
                         {
                             // A limit is stored under the result's identifier name plus "_Max" or
@@ -585,7 +585,7 @@ namespace BriviNia.Meters.Parsers.ETC
                                 rawResults.Add(resultIdentificator, FormatResult(attribute, unit));
                             }
                         }
-                        attribute = measurementNode.ChildNodes[i].Attributes["lowerlimit"].Value;
+                        attribute = measurementNode.ChildNodes[i].Attributes["lowerlimit"]?.Value;
                         // resultIdentificator was overwritten by the "_Max" lookup above, so it is
                         // reset to the base identifier before the "_Min" name is built.
                         resultIdentificator = linkIterator.Current.Value;

@@ -772,7 +772,7 @@ namespace BriviNia.Meters.Parsers.ETC
                                 // Limits are stored under the result's name plus "_Max" or "_Min",
                                 // and only when such an identifier exists. Empty limits are
                                 // skipped.
-                                string limit = node.Attributes["upperlimit"].Value;
+                                string limit = node.Attributes["upperlimit"]?.Value;
                                 if (!string.IsNullOrEmpty(limit))
                                 {
                                     MemoryStructure.ResultIdentificator resultIdentificator = CreateResultIdentificator(resultIdProccesed.ToString() + "_Max");
@@ -784,7 +784,7 @@ namespace BriviNia.Meters.Parsers.ETC
                                         result.Add(resultIdentificator, ParseLimit(limit));
                                     }
                                 }
-                                limit = node.Attributes["lowerlimit"].Value;
+                                limit = node.Attributes["lowerlimit"]?.Value;
                                 if (!string.IsNullOrEmpty(limit))
                                 {
                                     MemoryStructure.ResultIdentificator resultIdentificator = CreateResultIdentificator(resultIdProccesed.ToString() + "_Min");
