@@ -77,6 +77,21 @@ namespace NortaTia.Tests.EtcImport
         }
 
         [Fact]
+        public void ProfitestLimitWithAnExponentOfNoPrefixKeepsItsMagnitude()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "limit-" + Guid.NewGuid().ToString("N") + ".etc");
+            File.WriteAllText(path, File.ReadAllText(DataPath("ProfitestM.etc")).Replace("unit=\"A\" upperlimit=\"\" lowerlimit=\"\"", "unit=\"A\" upperlimit=\"\" lowerlimit=\"8.0E1\""));
+            try
+            {
+                Assert.Contains(" ZLPE_IK_Min=8.0E1 ", Outline(new ETCParser().ParseFile(path).MemoryStructure));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void EtcFileOlderThanVersion150IsTurnedDownAsNeedingUpdate()
         {
             string path = Path.Combine(Path.GetTempPath(), "old-" + Guid.NewGuid().ToString("N") + ".etc");

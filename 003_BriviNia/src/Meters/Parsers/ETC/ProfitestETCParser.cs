@@ -874,11 +874,11 @@ namespace BriviNia.Meters.Parsers.ETC
                 }
             }
 
-            // When the chosen prefix has value 0, the limit is returned as the sign plus the
-            // mantissa, with no prefix.
+            // When no prefix matches, the limit is returned as the sign plus the mantissa for
+            // exponent 0, or plus the limit as written for any other exponent.
             if ((int)exponent == 0)
             {
-                return firstChar.ToString().Trim() + prefix;
+                return firstChar.ToString().Trim() + (exp == 0 ? prefix : limit);
             }
             return string.Format("{0}{1}{2}", firstChar.ToString().Trim(), prefix, exponent);
         }
