@@ -68,6 +68,28 @@ namespace NortaTia.Tests.Excel
         }
 
         [Fact]
+        public void EachRowKeepsOnlyItsOwnAdditionalInformationAndAnUnknownColumnIsNotRead()
+        {
+            string workbook = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Excel", "Data", "britelin_rows.xlsx");
+
+            MemoryStructure structure = new BRITELINParser().ParseFile(workbook);
+
+            // The first customer has no additional information, and the "Notes" column is not the ID.
+            Assert.Equal(new[] { "K-1", "P-1" }, new[]
+            {
+                structure.MemoryNodes[0].NodeParameters[MemoryStructure.NodeParameter.Customer_Id],
+                structure.MemoryNodes[1].NodeParameters[MemoryStructure.NodeParameter.Property_Id]
+            });
+            MemoryNode property = structure.MemoryNodes[1];
+            Assert.Equal("Mill Lane 4", property.NodeParameters[MemoryStructure.NodeParameter.Property_Address]);
+            Assert.Equal("10-200", property.NodeParameters[MemoryStructure.NodeParameter.Property_Zip]);
+            Assert.Equal("Eastfield", property.NodeParameters[MemoryStructure.NodeParameter.Property_City]);
+            // D-2 has an empty cell and D-3 one without a colon: neither takes D-1's serial number.
+            Assert.Equal(new[] { "D-1:SN-1", "D-2:", "D-3:" }, property.ChildNodes.Select(d =>
+                d.NodeParameters[MemoryStructure.NodeParameter.Device_Id] + ":" + d.NodeParameters[MemoryStructure.NodeParameter.Device_SerialNumber]));
+        }
+
+        [Fact]
         public void UresMinimumLimitIsKeptBesideItsResult()
         {
             var test = (TestMemoryNode)new SecutestS2BRITELINParser().ParseMeasurementNode("U0", "0.5 V", "MIN 0.3 V", "Pozytywny");

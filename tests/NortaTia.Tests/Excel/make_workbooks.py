@@ -108,6 +108,21 @@ britelin_nl = [
 ]
 write("Data/britelin_nl.xlsx", [("Rapport", britelin_nl, len(BRITELIN_NL_HEADERS))])
 
+# BRITELIN rows whose additional information is missing, has no colon, or lists a property's
+# address; the "Notes" column is not in the mapping.
+BRITELIN_ROWS_HEADERS = ["ID", "Notes", "Name", "Type", "Additional information", "Test evaluation", "Result",
+                         "Test name", "Test results", "Limit", None]
+britelin_rows = [
+    BRITELIN_ROWS_HEADERS,
+    ["K-1", "note", "Town Hall", "Customer", None, None, None, None, None, None],
+    ["P-1", "note", "Annex", "Object", "Address: Mill Lane 4\nPostcode: 10-200\nCity: Eastfield",
+     None, None, None, None, None],
+    ["D-1", "note", "Drill", "Appliance", "Serial no.: SN-1", "2024-03-05 10:30:00", "Pozytywny", "RPE", 0.12, "< 0.3"],
+    ["D-2", "note", "Kettle", "Appliance", None, "2024-03-05 10:30:00", "Pozytywny", "RPE", 0.2, "< 0.3"],
+    ["D-3", "note", "Lamp", "Appliance", "Spare lamp", "2024-03-05 10:30:00", "Pozytywny", "RPE", 0.1, "< 0.3"],
+]
+write("Data/britelin_rows.xlsx", [("Report", britelin_rows, len(BRITELIN_ROWS_HEADERS))])
+
 # XLS import: a customer/device list mapped through ResultBindins; two rows of one customer.
 customers = [
     ["Customer", "Customer no", "City", "Device", "Device no", "Serial"],

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
+using System.Linq;
 namespace BriviNia.Meters.Parsers.BRITELIN
 {
     /// <summary>
@@ -17,6 +18,7 @@ namespace BriviNia.Meters.Parsers.BRITELIN
         #region Enums
         private enum BRITELIN_XLS_COLUMN_TYPES
         {
+            Default = -1,
             ID = 0,
             Nazwa = 1,
             Typ = 2,
@@ -64,14 +66,13 @@ namespace BriviNia.Meters.Parsers.BRITELIN
         /// </summary>
         private DateTime LastTestDate = DateTime.MinValue;
         /// <summary>
-        /// This is the value after the first colon in the additional-information cell, cut at the
-        /// first line break. It carries over to later rows whose cell is empty.
+        /// This is the value after the first colon in the row's additional-information cell, cut at
+        /// the first line break. It is empty for a row whose cell is empty.
         /// </summary>
         private string DeciType { get; set; }
         /// <summary>
-        /// Holds the split lines of the last non-empty additional-information cell. Rows with an
-        /// empty cell reuse the previous row's lines, and it is null until the first such cell is
-        /// seen.
+        /// Holds the split lines of the row's additional-information cell. It is empty for a row
+        /// whose cell is empty.
         /// </summary>
         private List<string> liststring;
         /// <summary>
@@ -145,6 +146,10 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                             var norma = string.Empty;
                             List<bool> visualResults = new List<bool>();
                             List<Node> functionalTestList = new List<Node>();
+                            // A row with an empty additional-information cell has no lines and no
+                            // type of its own.
+                            liststring = new List<string>();
+                            DeciType = string.Empty;
                             for (int index = 0; index < r.FieldCount; index++)
                             {
                                 // columnIndex and index advance together, because both increment
@@ -174,8 +179,8 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                                 }
                                 else
                                 {
-                                    // A header missing from the mapping falls through to ID, so an
-                                    // unknown column overwrites the row's ID with its own value.
+                                    // A header missing from the mapping gives Default, so its column
+                                    // is not read.
                                     BRITELIN_XLS_COLUMN_TYPES columnType = GetColumnHeaderEnumeration(columnHeaders[columnIndex]);
                                     switch (columnType)
                                     {
@@ -196,21 +201,20 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                                             string[] lines = Convert.ToString(columns).Split('\n');
                                             liststring = new List<string>(lines);
                                             // The five fields are split out but never used. A
-                                            // five-line cell whose line has no colon throws
-                                            // IndexOutOfRange here.
+                                            // line without a colon gives null.
                                             if (lines.Length == 5)
                                             {
-                                                var adres = lines[0].Split(':')[1];
-                                                var miasto = lines[1].Split(':')[1];
-                                                var kod = lines[2].Split(':')[1];
-                                                var email = lines[3].Split(':')[1];
-                                                var phone = lines[4].Split(':')[1];
+                                                var adres = lines[0].Split(':').ElementAtOrDefault(1);
+                                                var miasto = lines[1].Split(':').ElementAtOrDefault(1);
+                                                var kod = lines[2].Split(':').ElementAtOrDefault(1);
+                                                var email = lines[3].Split(':').ElementAtOrDefault(1);
+                                                var phone = lines[4].Split(':').ElementAtOrDefault(1);
                                             }
                                             // This keeps only the text between the first and
                                             // second colon, including any following line labels.
                                             // For example, "Address: Main 1\nCity: X" gives " Main
-                                            // 1\nCity". A cell without a colon throws.
-                                            dodatkowePolaUrzadzenia = Convert.ToString(columns).Split(':')[1];
+                                            // 1\nCity". A cell without a colon gives "".
+                                            dodatkowePolaUrzadzenia = Convert.ToString(columns).Split(':').ElementAtOrDefault(1) ?? string.Empty;
                                             DeciType = dodatkowePolaUrzadzenia.Split('\n')[0];
                                             break;
                                         case BRITELIN_XLS_COLUMN_TYPES.DataBadania:
@@ -297,8 +301,6 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                             switch (rowType)
                             {
                                 case BRITELIN_XLS_ROW_TYPE.Klient:
-                                    // liststring may be null if no additional-information cell has
-                                    // been read yet, and then this throws.
                                     var customerAdditionalDict = ParseCustomerInformation(liststring);
                                     MemoryNode customerNodemod = new MemoryNode();
                                     customerNodemod.NodeType = MemoryStructure.NodeType.Customer;
@@ -383,10 +385,8 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                                 case BRITELIN_XLS_ROW_TYPE.Plane:
                                 case BRITELIN_XLS_ROW_TYPE.Pomieszczenie:
                                     {
-                                        // This uses the colon-split fragment, not the full cell.
-                                        // Usually only the text before the second label survives,
-                                        // so most address fields fall back to empty.
-                                        var additionalInformationDict = ParseObjectInformation(dodatkowePolaUrzadzenia);
+                                        // This reads every line of the row's cell.
+                                        var additionalInformationDict = ParseObjectInformation(string.Join("\n", liststring));
                                         MemoryNode memoryNode = new MemoryNode();
                                         // All four row types are stored as Property nodes with no
                                         // nesting, so the building, level and room hierarchy is
@@ -486,9 +486,9 @@ namespace BriviNia.Meters.Parsers.BRITELIN
         }
 
         /// <summary>
-        /// Matching is exact. An unmatched header maps to ID, not to an ignore case. "Resultaat2"
-        /// exists only because the constructor of the header list renames the second Dutch result
-        /// column.
+        /// Matching is exact. An unmatched header maps to Default, which no column case reads.
+        /// "Resultaat2" exists only because the constructor of the header list renames the second
+        /// Dutch result column.
         /// </summary>
         BRITELIN_XLS_COLUMN_TYPES GetColumnHeaderEnumeration(string columnHeader)
         {
@@ -570,7 +570,7 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                 case "POM_MW_T":
                     return BRITELIN_XLS_COLUMN_TYPES.FunctionalTest5;
                 default:
-                    return BRITELIN_XLS_COLUMN_TYPES.ID;
+                    return BRITELIN_XLS_COLUMN_TYPES.Default;
             }
         }
         /// <summary>
