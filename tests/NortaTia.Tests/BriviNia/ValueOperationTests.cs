@@ -29,6 +29,14 @@ namespace NortaTia.Tests.BriviNia
         }
 
         [Fact]
+        public void PrefixOfAReadingIsTheLetterBeforeItsUnit()
+        {
+            Assert.Equal(ValueOperation.EnumPrefix.M, ValueOperation.ParsePrefixFromValue("0.5 MΩ"));
+            Assert.Equal(ValueOperation.EnumPrefix.k, ValueOperation.ParsePrefixFromValue("1.2 kWh"));
+            Assert.Equal(ValueOperation.EnumPrefix.NaN, ValueOperation.ParsePrefixFromValue("50 Hz"));
+        }
+
+        [Fact]
         public void DeciPrefixIsATenth()
         {
             Assert.Equal(0.5m, ValueOperation.ConvertFromTo(5m, ValueOperation.EnumPrefix.d, ValueOperation.EnumPrefix.NaN));

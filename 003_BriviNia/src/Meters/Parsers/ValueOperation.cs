@@ -150,12 +150,13 @@ namespace BriviNia.Meters.Parsers
                 {
                     value = ValueOperation.NormaliseString(value);
 
-                    // The prefix is taken as the second-to-last character, which assumes a
-                    // one-character unit. Any parse failure falls back to NaN through the catch.
+                    // The prefix is the character before the unit suffix, or before the last
+                    // character when no unit matches. Any parse failure falls back to NaN through
+                    // the catch.
                     if (value.Length > 1)
                     {
                         object Prefix = null;
-                        char PotentialPrefix = value[value.Length - 2];
+                        char PotentialPrefix = value[value.Length - Math.Max(1, ParseUnitFromValueString(value).Length) - 1];
 
                         if (char.IsDigit(PotentialPrefix))
                         {
