@@ -109,9 +109,9 @@ namespace BriviNia.Meters
 
         /// <summary>
         /// Reads the tree config, measurements and structure in one pass on the calling thread,
-        /// then raises StructureReadingFinished. If PageRootNr is 500, TreeNode is left from an
-        /// earlier read or is null. Any exception is reported as a Bluetooth error or as file not
-        /// found, depending on the interface.
+        /// then raises StructureReadingFinished. If no tree root is found (PageRootNr 500), it
+        /// reports file not found, as the config read does. Any exception is reported as a
+        /// Bluetooth error or as file not found, depending on the interface.
         /// </summary>
         public override void ReadStructure()
         {
@@ -131,6 +131,11 @@ namespace BriviNia.Meters
                         TreeNode = GenerateConfig(RootTree);
                         ((TreeConfig)_currentReadingConfig).Config = TreeNode;
                         ConfigRetrievedEventArgs ea = new ConfigRetrievedEventArgs(_currentReadingConfig);
+                    }
+                    else
+                    {
+                        RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.FileNotFound);
+                        return;
                     }
                     _currentStructure = new TreeStructure((TreeConfig)_currentReadingConfig);
                     _isOperationInProgress = true;
@@ -263,10 +268,11 @@ namespace BriviNia.Meters
         /// one page list per logger file, which becomes LoggerStruct. Over Bluetooth it first fills
         /// in a missing serial number from 6 bytes at offset 16 of the serial file. Only a file of
         /// exactly 48056 bytes that starts with "REGA" is used. In any other case LoggerStruct is
-        /// left untouched.
+        /// left empty.
         /// </summary>
         void GetLoggerStructure()
         {
+            LoggerStruct.Clear();
             SDSver2File SDSfile = null;
             if (this.SearchObject.Type == InterfaceType.Bluetooth)
             {
@@ -1298,12 +1304,15 @@ namespace BriviNia.Meters
         /// Node IDs are the entry index minus the number of measurement entries seen so far, so
         /// measurements use no IDs and node IDs run without gaps. Parentage comes from the
         /// id_parent stack: a node with HasChild pushes its ID, and a node with LastChild pops its
-        /// parent. This relies on the entries being in depth-first order. The counters and the
-        /// stack are instance fields that are not reset here.
+        /// parent. This relies on the entries being in depth-first order. The counters, the stack
+        /// and the pending entries are instance fields, reset here for each parse.
         /// </summary>
         NodeTree GenerateConfig(TreeRoot data)
         {
             NodeTree val = new NodeTree();
+            CountMeasAll = countMeas = id_klient = 0;
+            id_parent.Clear();
+            Meas_Entry.Clear();
             for (int i = 1; i < data.AllEntry.Count; i++)
             {
                 if (!data.AllEntry[i].isMeas)

@@ -113,6 +113,33 @@ namespace NortaTia.Tests.MicMru
         }
 
         [Fact]
+        public void ReadingTheConfigAgainGivesItsNodesTheSameIds()
+        {
+            WriteDisc();
+            new Fetcher(new NoListener());
+            Meter meter = Search();
+
+            // The customer is entry 1; the object, entry 6 after four measurement entries, is 2.
+            Assert.Equal(new[] { "1:0", "2:1" }, RetrieveConfig(meter));
+            Assert.Equal(new[] { "1:0", "2:1" }, RetrieveConfig(meter));
+        }
+
+        [Fact]
+        public void ReadingAgainAfterTheRootPageIsGoneReportsFileNotFound()
+        {
+            WriteDisc();
+            new Fetcher(new NoListener());
+            Meter meter = Search();
+            Assert.NotNull(new MeterRun(meter, null).Read());
+
+            WritePage(0, Erased());
+            var run = new MeterRun(meter, null);
+
+            Assert.Null(run.Read());
+            Assert.Equal(OperationErrorEventArgs.OperationErrorType.FileNotFound, run.Error);
+        }
+
+        [Fact]
         public void AutoInsulationRecordsReadTheirFlagBitsAfterThe12ByteHeader()
         {
             // Bits 6 and 7 of byte 32 hold the first point's verdict, as in the two-wire record.
@@ -122,6 +149,27 @@ namespace NortaTia.Tests.MicMru
             Assert.Equal(Mic.Verdict.OK, new Mic.Auto_3Cable(record).L1G.verdict);
             Assert.Equal(Mic.Verdict.OK, new Mic.Auto_3Wire(record).NPE.verdict);
             Assert.Equal(Mic.Verdict.OK, new Mic.Auto_5Cable(record).L1G.verdict);
+        }
+
+        /// <summary>
+        /// Reads the tree config on the meter's thread, running this thread's window messages (the
+        /// Fetcher's control lives here), and lists each node as "ID:parent ID".
+        /// </summary>
+        private static string[] RetrieveConfig(Meter meter)
+        {
+            StructureConfig config = null;
+            EventHandler<ConfigRetrievedEventArgs> retrieved = (sender, e) => config = e.Config;
+            meter.ConfigRetrievingFinished += retrieved;
+            meter.RetrieveStructureConfig(MemoryStructure.MemoryType.TREE);
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (config == null && DateTime.Now < end)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            meter.ConfigRetrievingFinished -= retrieved;
+            Assert.NotNull(config);
+            return ((global::BriviNia.Structures.TreeConfig)config).Config.Results.Select(n => n.ID + ":" + n.IDparent).ToArray();
         }
 
         /// <summary>
