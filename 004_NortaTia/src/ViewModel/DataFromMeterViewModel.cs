@@ -41,7 +41,7 @@ namespace NortaTia.ViewModel
         private readonly System.Version ProfitestFirmwareVersion = new System.Version("01.16.00");
         /// <summary>
         /// Only meters in this list open the editable data grid, and only when editing of data is
-        /// enabled in settings.
+        /// enabled in settings and the run is not silent.
         /// </summary>
         private static readonly IList<BriviNia.Meters.Meter.MeterModel> ProperMetersToDisplayDataGrid =
             new ReadOnlyCollection<BriviNia.Meters.Meter.MeterModel>(new List<BriviNia.Meters.Meter.MeterModel>
@@ -431,7 +431,7 @@ namespace NortaTia.ViewModel
             }
             if (IsEditOfDataEnabledSettingManager.IsEditOfDataEnabled())
             {
-                if (IsPluggedProperMeterToDisplayDataGrid(meter))
+                if (!_silentMode && IsPluggedProperMeterToDisplayDataGrid(meter))
                 {
                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
