@@ -44,8 +44,10 @@ namespace BelvoVan.MemoryConverter
             }
             catch (Exception ex)
             {
-                // A failure mid-way is only logged, so the structure may be left partly converted.
+                // A failure mid-way is logged and handed on, so no partly converted structure is
+                // exported.
                 Helpers.Logger.LogError(ex);
+                throw;
             }
         }
 

@@ -201,6 +201,19 @@ namespace NortaTia.Tests.BelvoVan
         }
 
         [Fact]
+        public void AMIC10k1TreeThatCannotBeConvertedIsNotExported()
+        {
+            // The device is named as a device, not under the room name that the conversion reads.
+            var data = new MemoryStructure();
+            data.MemoryNodes.Add(With(Node(NodeType.Customer),
+                With(Node(NodeType.Building, (NodeParameter.Building_Name, "ACME")), Node(NodeType.Device, (NodeParameter.Device_Name, "Socket 1")))));
+
+            XDocument doc = new global::BelvoVan.BelvoVan().TryParseDataFromDeviceWithMemory(new TestingDeviceInfo { Type = Meter.MeterModel.MIC10k1 }, data);
+
+            Assert.Null(doc.Root);
+        }
+
+        [Fact]
         public void LimitsReadBeforeTheirValueAreExportedWithIt()
         {
             var sequence = Sequence("Seq1", "PASS", "0.25");
