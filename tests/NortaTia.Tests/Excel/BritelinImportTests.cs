@@ -87,6 +87,9 @@ namespace NortaTia.Tests.Excel
             // D-2 has an empty cell and D-3 one without a colon: neither takes D-1's serial number.
             Assert.Equal(new[] { "D-1:SN-1", "D-2:", "D-3:" }, property.ChildNodes.Select(d =>
                 d.NodeParameters[MemoryStructure.NodeParameter.Device_Id] + ":" + d.NodeParameters[MemoryStructure.NodeParameter.Device_SerialNumber]));
+            // D-1's second row, a day later with an empty cell, keeps the device's protection class.
+            Assert.Equal(new[] { "FIRST", "FIRST" }, property.ChildNodes[0].ChildNodes.Select(sequence =>
+                sequence.NodeParameters[MemoryStructure.NodeParameter.TestSequence_ProtectionClass]));
         }
 
         [Fact]

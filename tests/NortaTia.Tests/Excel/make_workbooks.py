@@ -117,7 +117,9 @@ britelin_rows = [
     ["K-1", "note", "Town Hall", "Customer", None, None, None, None, None, None],
     ["P-1", "note", "Annex", "Object", "Address: Mill Lane 4\nPostcode: 10-200\nCity: Eastfield",
      None, None, None, None, None],
-    ["D-1", "note", "Drill", "Appliance", "Serial no.: SN-1", "2024-03-05 10:30:00", "Pozytywny", "RPE", 0.12, "< 0.3"],
+    ["D-1", "note", "Drill", "Appliance", "Serial no.: SN-1\nProtection class: first", "2024-03-05 10:30:00", "Pozytywny",
+     "RPE", 0.12, "< 0.3"],
+    ["D-1", "note", "Drill", "Appliance", None, "2024-03-06 10:30:00", "Pozytywny", "RPE", 0.11, "< 0.3"],
     ["D-2", "note", "Kettle", "Appliance", None, "2024-03-05 10:30:00", "Pozytywny", "RPE", 0.2, "< 0.3"],
     ["D-3", "note", "Lamp", "Appliance", "Spare lamp", "2024-03-05 10:30:00", "Pozytywny", "RPE", 0.1, "< 0.3"],
 ]

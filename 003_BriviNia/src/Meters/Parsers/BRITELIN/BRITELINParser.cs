@@ -72,7 +72,8 @@ namespace BriviNia.Meters.Parsers.BRITELIN
         private string DeciType { get; set; }
         /// <summary>
         /// Holds the split lines of the row's additional-information cell. It is empty for a row
-        /// whose cell is empty.
+        /// whose cell is empty, except on a further row of the same device, which keeps the
+        /// device's lines.
         /// </summary>
         private List<string> liststring;
         /// <summary>
@@ -147,7 +148,8 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                             List<bool> visualResults = new List<bool>();
                             List<Node> functionalTestList = new List<Node>();
                             // A row with an empty additional-information cell has no lines and no
-                            // type of its own.
+                            // type of its own; a further row of the same device keeps its lines.
+                            var previousLines = liststring;
                             liststring = new List<string>();
                             DeciType = string.Empty;
                             for (int index = 0; index < r.FieldCount; index++)
@@ -327,6 +329,10 @@ namespace BriviNia.Meters.Parsers.BRITELIN
                                     // nodes from their arguments only, so no state carries between
                                     // rows.
                                     BaseBRITELINParser parser = new SecutestS2BRITELINParser();
+                                    if (liststring.Count == 0 && ID.Equals(lastDeviceID))
+                                    {
+                                        liststring = previousLines;
+                                    }
                                     var deviceAdditionalDict = ParseDeviceInformation(liststring);
                                     // Device and first sequence are created together. The first
                                     // sequence date is the row's date, or DateTime's default when
